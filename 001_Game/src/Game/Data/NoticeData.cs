@@ -1,0 +1,11 @@
+namespace Game.Data
+{
+    /// <summary>
+    /// Title and body of one announcement notice.
+    /// </summary>
+    public class NoticeData
+    {
+        public string Content;
+        public string Title;
+    }
+}

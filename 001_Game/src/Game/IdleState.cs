@@ -1,0 +1,67 @@
+using System;
+using UnityEngine;
+
+namespace Game
+{
+    public class IdleState : StateAction
+    {
+    /// <summary>
+    /// 不做任何行为，如果长時間沒事做，播放一個特殊待機動作.
+    /// </summary>
+     public override ActionState GetState()
+     {
+    return ActionState.Idle;
+     }
+
+    protected override void OnExit() { }
+
+    protected override void OnStart()
+    {
+    lastIdleTime = Time.time;
+    // The integer overload of Random.Range excludes the maximum, so the wait is a whole number of
+    // seconds from 60 to 599.
+    idleInterval = UnityEngine.Random.Range(60, 600);
+    if (this.a278.a2635 != null)
+    {
+    AnimatorStateInfo asi = this.a278.a2635.GetCurrentAnimatorStateInfo(0);
+    if (FightManager.Instance.IsFighting())
+    {   //如果正在戰鬥
+        this.a278.a2635.SetBool("move", false);
+    }
+    }
+    else
+    {
+    // The looping idle plays only when a2635 is null; otherwise this method just clears "move"
+    // during a fight.
+    this.a278.AnimationMgr.PlayAnimation(AnimationManager.StateType.Idle, AnimationManager.Priority.Lowest, WrapMode.Loop);
+    }
+    
+    }
+
+    protected override void OnUpdate()
+    {
+    // Time.time is scaled game time, so the wait does not advance while timeScale is zero.
+    if ((Time.time - lastIdleTime) > idleInterval)
+    {
+    if (this.a278.a2635 != null)
+    {
+    if (FightManager.Instance.IsFighting())
+    {//如果正在戰鬥
+        this.a278.a2635.SetBool("move", false);
+    }
+    }
+    else
+    {
+    this.a278.AnimationMgr.PlayAnimation(AnimationManager.StateType.SpecialIdle, AnimationManager.Priority.Low, WrapMode.Once);
+    }
+   
+        // This reset runs after either branch, so each new wait ends in at most one special idle.
+        lastIdleTime = Time.time;
+    idleInterval = UnityEngine.Random.Range(60, 600);
+    }
+    }
+
+    private float lastIdleTime = 0;
+    private float idleInterval = 600;
+    }
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+using Game.Utility;
+using Asyn.Module;
+using Game.Scene;
+using Engine;
+using Asyn.Utils;
+
+namespace Game.UI.UICommon
+{
+    // Checkbox
+	/// <summary>
+	/// Raises the check box on check event.
+	/// </summary>
+	/// <param name="checkBox">Check box.</param>
+	public delegate bool CheckBoxOnCheckEventHandler(IXUICheckBox checkBox);
+
+	/// <summary>
+	/// Raises the check box on click event.
+	/// </summary>
+	/// <param name="checkBox">Check box.</param>
+	public delegate bool CheckBoxOnClickEventHandler(IXUICheckBox checkBox);
+
+}
