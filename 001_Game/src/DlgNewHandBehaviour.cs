@@ -1,9 +1,6 @@
 using Game.UI.UICommon;
 using System.Collections.Generic;
 using UnityEngine;
-using Client;
-using Games.LogicObj;
-using Games.GlobeDefine;
 
 
 

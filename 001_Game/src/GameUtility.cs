@@ -7,7 +7,6 @@ using Game.UI.UICommon;
 using UnityEngine;
 using System.IO;
 
-using P31RestKit;
 
 /// <summary>
 /// Lazily created singleton: the first access to Instance builds the one shared object.

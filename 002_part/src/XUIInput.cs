@@ -7,7 +7,6 @@
  * XUITool.IsEventProcessed.
  */
 using UnityEngine;
-using com.game.Public.Message;
 using Game.UI.UICommon;
 
 [AddComponentMenu("XUI/XUIInput")]

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Config;
 using Game;
-using GameSys;
 using log4net;
 
 namespace Game

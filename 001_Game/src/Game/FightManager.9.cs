@@ -4,8 +4,6 @@ using System.Linq;
 using System.Text;
 using System.IO;
 
-using com.u3d.bases.debug;
-using LuaInterface;
 
 using UnityEngine;
 namespace Game

@@ -1,5 +1,4 @@
 using System;
-using Game.Utilities;
 namespace Game
 {
     /// <summary>

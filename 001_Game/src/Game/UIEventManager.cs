@@ -1,12 +1,7 @@
 using log4net;
 
-using stObjMessageBoxCallBack;
 using UnityEngine;
 using Game.UI.UICommon;
-using Game.UI.UIComponent;
-using Game.UI.UIModuleManage;
-using Game.UI.UIScene;
-using Game.UI.UITools;
 using Game.Common;
 
 namespace Game

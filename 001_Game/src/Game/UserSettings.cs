@@ -9,7 +9,6 @@ using UnityEngine;
 using Game.Platform;
 using Game.Common;
 using Game.Data;
-using Game.a428;
 
 namespace Game
 {

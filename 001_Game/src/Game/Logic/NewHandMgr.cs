@@ -10,18 +10,10 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using i3;
-using i3.DataType;
 using Game;
-using Common;
-using Client;
 using Game.UI;
-using GameUI.DataModel;
 using Game.UI.UICommon;
 using Game.Data;
-using Net;
-using Common.Events;
-using Common.ResMgr;
 
 namespace Game.Logic
 {

@@ -6,8 +6,6 @@
  */
 using System;
 using System.Collections.Generic;
-using XLibrary;
-using Common;
 namespace Game.LoginPlatforms
 {
     /// <summary>

@@ -7,7 +7,6 @@ namespace Game.UI
     using Game.Data;
     using Game.Logic;
     using Game.UI.UICommon;
-    using EvleTra;
 
     public class DlgFight : DlgBase<DlgFight, DlgFightBehaviour>
     {

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Games.GlobeDefine;
-using Games.LogicObj;
 using Game.UI.UICommon;
-using Client;
 
 namespace Game.UI
 {

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Game.Utility;
 
 namespace Game.UI
 {

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
 using Game.UI.UICommon;
-using GameUI;
-using Game.Story;
-using Game.Script;
 using Game.Startup;
 
 namespace Game.UI

@@ -8,11 +8,7 @@
  * helpers, billing key and root folder.
  */
 using System;
-using Game.Common.Monitor;
-using Game.UI.Game.Common;
-using Io;
 using UnityEngine;
-using ZylLib;
 
 namespace Game.Platform.Android
 {

@@ -1,10 +1,7 @@
 using System;
 using System.Diagnostics;
-using Game.Common.Monitor;
-using Game.Diagnostics;
 using Game.Platform;
 using Game.Platform.Editor;
-using Io;
 using UnityEngine;
 
 namespace Game.Platform.Editor

@@ -1,10 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Game.Utility;
 using Game.UI;
-using DataTable;
-using Engine;
-using Engine.Utility;
 
 namespace Game.UI.UICommon
 {

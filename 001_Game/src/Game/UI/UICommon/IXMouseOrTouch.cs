@@ -1,8 +1,6 @@
 using UnityEngine;
 using Game.UI;
-using DataTable;
 using Game.ImageEffect;
-using Engine;
 
 namespace Game.UI.UICommon
 {

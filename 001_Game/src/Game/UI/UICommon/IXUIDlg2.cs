@@ -1,6 +1,5 @@
 using Game.UI.UICommon;
 using UnityEngine;
-using Game.Utility;
 
 namespace Game.UI.UICommon
 {

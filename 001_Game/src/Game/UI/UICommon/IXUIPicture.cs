@@ -1,9 +1,4 @@
 using UnityEngine;
-using Engine.Utility;
-using Engine;
-using Asyn.Module;
-using DataTable;
-using Game.Utility;
 
 namespace Game.UI.UICommon
 {

@@ -1,13 +1,5 @@
-using DataTable;
 using UnityEngine;
-using Engine;
-using Engine.Utility;
-using Asyn;
-using Asyn.Module;
-using Game.Utility;
-using Debug = Engine.Utility.Log;
 using Game.UI;
-using Ghost.FileSystem;
 
 namespace Game.UI.UICommon
 {

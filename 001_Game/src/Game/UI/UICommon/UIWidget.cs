@@ -1,14 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Asyn;
-using DataTable;
 using Game;
-using Game.Utility;
-using Ghost.FileSystem;
-using Ghost.Utils;
-using ResData;
-using Debug = Engine.Utility.Log;
 
 namespace Game.UI.UICommon
 {

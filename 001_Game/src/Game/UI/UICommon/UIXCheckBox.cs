@@ -1,9 +1,4 @@
 using UnityEngine;
-using Game.Utility;
-using Asyn.Module;
-using Game.Scene;
-using Engine;
-using Asyn.Utils;
 
 namespace Game.UI.UICommon
 {

@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using Game.UI;
-using Engine;
-using DataTable;
 using Game.ImageEffect;
 
 namespace Game.UI.UICommon

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Game.Common;
-using Game.Events;
 using UnityEngine;
 
 namespace Game.UI.UICommon
