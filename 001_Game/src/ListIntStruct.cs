@@ -7,6 +7,6 @@ public class ListIntStruct
 
 	public void LoadFrom(Game.ByteBuffer buffer)
 	{
-		Data = buffer.a1957();
+		Data = buffer.ReadUInt32List();
 	}
 }

@@ -42,7 +42,7 @@ public class ScriptBridge
         // loads anything until the next Reset.
         if (!this.IsLoaded)
         {
-            string path = AssetBundleManager.GetFilePath("config/" + fileName);
+            string path = AssetBundleManager.GetLocalPath("config/" + fileName);
             if (!File.Exists(path))
             {
                 XDebug.Log("filename=" + fileName);
@@ -54,7 +54,7 @@ public class ScriptBridge
                 try
                 {
                     float realtimeSinceStartup = Time.realtimeSinceStartup;
-                    ByteBuffer package = new ByteBuffer();
+                    Game.ByteBuffer package = new Game.ByteBuffer();
                     // The cast to int assumes the file length fits in the int range. The whole
                     // file is held in memory at once.
                     int count = (int) stream.Length;
@@ -654,7 +654,7 @@ public class ScriptBridge
     /// Passes the call straight to the engine and leaves IsLoaded unchanged. Exceptions are not
     /// caught here.
     /// </summary>
-    public void UnloadPackage(ByteBuffer package)
+    public void UnloadPackage(Game.ByteBuffer package)
     {
         this.Engine.UnloadPackage(package);
     }
@@ -663,7 +663,7 @@ public class ScriptBridge
     /// Loads an extra package alongside whatever is already loaded. IsLoaded is not set, and
     /// exceptions reach the caller.
     /// </summary>
-    public void LoadPackage(ByteBuffer package)
+    public void LoadPackage(Game.ByteBuffer package)
     {
         this.Engine.LoadPackage(package);
     }

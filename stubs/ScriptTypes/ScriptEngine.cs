@@ -25,8 +25,10 @@ namespace ScriptTypes
     public class ScriptEngine : IScriptContext, IExpressionCompiler
     {
         const int PackageMagic = 0x4B505343;
+        const string SnippetAssembly = "ScriptSnippet";
         static readonly CSharpParseOptions s_parse = new CSharpParseOptions(LanguageVersion.Latest);
         static readonly Dictionary<string, MetadataReference> s_references = new Dictionary<string, MetadataReference>();
+        static readonly Dictionary<Assembly, HashSet<string>> s_globalNames = new Dictionary<Assembly, HashSet<string>>();
         static int s_serial;
 
         readonly ILogger m_logger;
@@ -35,8 +37,10 @@ namespace ScriptTypes
         readonly Dictionary<Type, ITypeHandler> m_byType = new Dictionary<Type, ITypeHandler>();
         readonly Dictionary<string, IScriptFunction> m_functions = new Dictionary<string, IScriptFunction>();
         readonly Dictionary<string, string> m_sources = new Dictionary<string, string>();
+        readonly Dictionary<string, string> m_dotted = new Dictionary<string, string>();
         Dictionary<string, ScriptClass> m_scripts = new Dictionary<string, ScriptClass>();
         byte[] m_image;
+        Assembly m_assembly;
 
         public ScriptEngine(ILogger logger)
         {
@@ -151,6 +155,7 @@ namespace ScriptTypes
         /// <summary>Adds the scripts (replacing those of the same name) and compiles all of them together.</summary>
         public void CompileProject(Dictionary<string, IList<ScriptSyntax>> project, bool debug)
         {
+            if (project.Count == 0) return;
             foreach (KeyValuePair<string, IList<ScriptSyntax>> kv in project) m_sources[kv.Key] = TokenParser.Join(kv.Value);
             Build(debug);
         }
@@ -163,6 +168,22 @@ namespace ScriptTypes
             Build(debug);
         }
 
+        /// <summary>
+        /// A snippet: statements (a last `;` may be left out), run as the body of a method that may return a value. It
+        /// sees the scripts' internal classes; each one gets a load context of its own, freed with it.
+        /// </summary>
+        sealed class SnippetLoadContext : AssemblyLoadContext
+        {
+            readonly Assembly m_scripts;
+
+            public SnippetLoadContext(Assembly scripts) : base(true) { m_scripts = scripts; }
+
+            protected override Assembly Load(AssemblyName name)
+            {
+                return m_scripts != null && name.Name == m_scripts.GetName().Name ? m_scripts : null;
+            }
+        }
+
         /// <summary>A snippet: statements (a last `;` may be left out), run as the body of a method that may return a value.</summary>
         public CompiledScript Compile(IList<ScriptSyntax> tokens, bool optimize)
         {
@@ -170,8 +191,10 @@ namespace ScriptTypes
             if (body.Length > 0 && !body.EndsWith(";") && !body.EndsWith("}")) body += ";";
             string cls = "Snippet" + (++s_serial);
             string code = "public static class " + cls + " { public static object Run() {\n#line 1\n" + body + "\n#line default\nreturn null; } }";
-            byte[] image = Emit(cls, new List<SyntaxTree> { CSharpSyntaxTree.ParseText(code, s_parse, "snippet") }, !optimize, true);
-            MethodInfo run = AssemblyLoadContext.Default.LoadFromStream(new MemoryStream(image)).GetType(cls).GetMethod("Run");
+            string names = RegisteredNames(m_scripts.Keys);
+            List<SyntaxTree> trees = new List<SyntaxTree> { CSharpSyntaxTree.ParseText(Rewrite(code), s_parse, "snippet"), CSharpSyntaxTree.ParseText(names, s_parse, "registered-types.cs") };
+            byte[] image = Emit(SnippetAssembly, trees, !optimize, true);
+            MethodInfo run = new SnippetLoadContext(m_assembly).LoadFromStream(new MemoryStream(image)).GetType(cls).GetMethod("Run");
             return new CompiledScript(run, body);
         }
 
@@ -187,9 +210,15 @@ namespace ScriptTypes
             if (m_sources.Count > 0)
             {
                 List<SyntaxTree> trees = m_sources.Select(kv => CSharpSyntaxTree.ParseText(kv.Value, s_parse, kv.Key, Encoding.UTF8)).ToList();
+                HashSet<string> declared = new HashSet<string>(trees.SelectMany(tree => tree.GetCompilationUnitRoot().Members)
+                    .OfType<Microsoft.CodeAnalysis.CSharp.Syntax.BaseTypeDeclarationSyntax>().Select(d => d.Identifier.Text));
+                string names = RegisteredNames(declared);
+                trees = m_sources.Select(kv => CSharpSyntaxTree.ParseText(Rewrite(kv.Value), s_parse, kv.Key, Encoding.UTF8)).ToList();
+                names += "[assembly: System.Runtime.CompilerServices.InternalsVisibleTo(\"" + SnippetAssembly + "\")]\n";
+                trees.Add(CSharpSyntaxTree.ParseText(names, s_parse, "registered-types.cs"));
                 byte[] image = Emit("Scripts" + (++s_serial), trees, debug, false);
-                Assembly assembly = AssemblyLoadContext.Default.LoadFromStream(new MemoryStream(image));
-                foreach (Type t in assembly.GetTypes())
+                m_assembly = AssemblyLoadContext.Default.LoadFromStream(new MemoryStream(image));
+                foreach (Type t in m_assembly.GetTypes())
                 {
                     if (!t.IsClass || t.IsGenericTypeDefinition || t.Name.Contains("<") || t.IsDefined(typeof(CompilerGeneratedAttribute), false)) continue;
                     string full = t.FullName.Replace('+', '.');
@@ -206,7 +235,6 @@ namespace ScriptTypes
 
         byte[] Emit(string assemblyName, List<SyntaxTree> trees, bool debug, bool withScripts)
         {
-            trees.Add(CSharpSyntaxTree.ParseText(RegisteredNames(), s_parse, "registered-types.cs"));
             List<MetadataReference> references = References();
             if (withScripts && m_image != null) references.Add(MetadataReference.CreateFromImage(m_image));
             CSharpCompilationOptions options = new CSharpCompilationOptions(OutputKind.DynamicallyLinkedLibrary,
@@ -247,26 +275,88 @@ namespace ScriptTypes
             return references;
         }
 
-        /// <summary>The source that makes the registered names reachable in every script.</summary>
-        string RegisteredNames()
+        /// <summary>
+        /// The source that makes the registered names reachable in every script: an alias for each plain name, and the
+        /// namespace of each generic registration. Dotted names (a657.a1665) are kept for Rewrite. A name that a global
+        /// type (of the game or of the scripts) already has gets no alias.
+        /// </summary>
+        string RegisteredNames(ICollection<string> globalTypes)
         {
             SortedSet<string> namespaces = new SortedSet<string>();
             StringBuilder sb = new StringBuilder();
+            m_dotted.Clear();
             foreach (KeyValuePair<string, ITypeHandler> kv in m_byName)
             {
                 Type t = kv.Value.ClrType.type;
                 if (!t.IsVisible) continue;
-                if (t.IsGenericTypeDefinition)
-                {
-                    if (!string.IsNullOrEmpty(t.Namespace)) namespaces.Add(t.Namespace);
-                    continue;
-                }
+                if (t.IsGenericType && !string.IsNullOrEmpty(t.Namespace)) namespaces.Add(t.Namespace);
                 string target = CsName(t);
-                if (target == null || !SyntaxFacts.IsValidIdentifier(kv.Key) || SyntaxFacts.GetKeywordKind(kv.Key) != SyntaxKind.None) continue;
-                sb.Append("global using ").Append(kv.Key).Append(" = ").Append(target).Append(";\n");
+                if (target == null || !kv.Key.Split('.').All(IsPlainName)) continue;
+                if (kv.Key.Contains(".")) m_dotted[kv.Key] = target;
+                else if (!globalTypes.Contains(kv.Key) && !GlobalNames(t.Assembly).Contains(kv.Key))
+                    sb.Append("global using ").Append(kv.Key).Append(" = ").Append(target).Append(";\n");
+                else if (t.Namespace != null || t.IsNested || t.Name != kv.Key)
+                    Warn("script name " + kv.Key + " is taken by a global type; " + t.FullName + " gets no alias");
             }
             foreach (string ns in namespaces) sb.Append("global using global::").Append(ns).Append(";\n");
             return sb.ToString();
+        }
+
+        /// <summary>Writes each dotted registered name (a657.a1665) in the source as the type it stands for.</summary>
+        string Rewrite(string source)
+        {
+            if (m_dotted.Count == 0) return source;
+            List<SyntaxToken> tokens = SyntaxFactory.ParseTokens(source).ToList();
+            StringBuilder sb = new StringBuilder();
+            int copied = 0;
+            for (int i = 0; i < tokens.Count; i++)
+            {
+                if (!tokens[i].IsKind(SyntaxKind.IdentifierToken) || (i > 0 && tokens[i - 1].IsKind(SyntaxKind.DotToken))) continue;
+                string path = tokens[i].Text, hit = null;
+                int end = i, hitEnd = i;
+                while (end + 2 < tokens.Count && tokens[end + 1].IsKind(SyntaxKind.DotToken) && tokens[end + 2].IsKind(SyntaxKind.IdentifierToken))
+                {
+                    end += 2;
+                    path += "." + tokens[end].Text;
+                    if (m_dotted.ContainsKey(path)) { hit = path; hitEnd = end; }
+                }
+                if (hit == null) continue;
+                sb.Append(source, copied, tokens[i].SpanStart - copied).Append(m_dotted[hit]);
+                copied = tokens[hitEnd].Span.End;
+                i = hitEnd;
+            }
+            return sb.Append(source, copied, source.Length - copied).ToString();
+        }
+
+        static bool IsPlainName(string name)
+        {
+            return SyntaxFacts.IsValidIdentifier(name) && SyntaxFacts.GetKeywordKind(name) == SyntaxKind.None;
+        }
+
+        /// <summary>The names of the global-namespace types of an assembly (an alias of the same name would clash).</summary>
+        static HashSet<string> GlobalNames(Assembly assembly)
+        {
+            lock (s_globalNames)
+            {
+                HashSet<string> names;
+                if (s_globalNames.TryGetValue(assembly, out names)) return names;
+                names = new HashSet<string>();
+                try
+                {
+                    foreach (Type t in assembly.GetExportedTypes())
+                        if (t.Namespace == null && !t.IsNested && !t.IsGenericTypeDefinition) names.Add(t.Name);
+                }
+                catch (Exception)
+                {
+                }
+                s_globalNames[assembly] = names;
+                return names;
+            }
+        }
+
+        void Warn(string message)
+        {
+            if (m_logger != null) m_logger.Log_Warn(message);
         }
 
         /// <summary>The type as C# source (global::Ns.Outer.Inner&lt;A, B&gt;[]); null when it cannot be named.</summary>

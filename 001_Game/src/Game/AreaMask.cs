@@ -37,10 +37,10 @@ namespace Game
 
         virtual public void OnEnter(ByteBuffer buffer)
         {
-            Width = buffer.a1949();
+            Width = buffer.ReadInt32();
             // The array read here is used as is; nothing checks that its length equals Width times
             // Width.
-            walkweights = buffer.a1927();
+            walkweights = buffer.PackReadBytes();
         }
 
         public bool GetMask(int x, int y)
@@ -53,10 +53,10 @@ namespace Game
 
         virtual public void OnExit(ByteBuffer buffer)
         {
-            buffer.a1971(Width);
+            buffer.Write(Width);
             // Written in the same order OnEnter reads, width first and then the weights, so a
             // saved buffer can be read back.
-            buffer.a1971(walkweights);
+            buffer.Write(walkweights);
         }
 
         public void SetMask(int x, int y, bool hasMask)

@@ -17,7 +17,7 @@ namespace Game
         public bool Load(string fileName)
         {
             // The file name is resolved to a full path before the existence check.
-            string path = AssetBundleManager.a1297(fileName);
+            string path = AssetBundleManager.GetLocalPath(fileName);
 
             if (!System.IO.File.Exists(path))
             {

@@ -193,13 +193,13 @@ public class Client
 
     public void Thread_LoadOtherXML()
     {
-        EffectManager.Instance.LoadConvertEffectDat(AssetBundleManager.GetResPath("config/effect.dat"));
-        CameraMovement.Instance.LoadBinary(AssetBundleManager.GetResPath("config/camera.dat"));
+        EffectManager.Instance.LoadConvertEffectDat(AssetBundleManager.GetLocalPath("config/effect.dat"));
+        CameraMovement.Instance.LoadBinary(AssetBundleManager.GetLocalPath("config/camera.dat"));
         EffectManager.Instance.ParseEffectObjectName();
-        CameraTestDataMgr.Instance.LoadXml(AssetBundleManager.GetResPath("config/cameratest.xml"));
-        SkillColliderManager.Instance.LoadData(AssetBundleManager.GetResPath("config/collider.xml"));
-        SkillColliderManager.Instance.LoadColliderDat(AssetBundleManager.GetResPath("config/AnimCollider.dat"));
-        SkillColliderManager.Instance.LoadEffectColliderDat(AssetBundleManager.GetResPath("config/EffectCollider.dat"));
+        CameraTestDataMgr.Instance.LoadXml(AssetBundleManager.GetLocalPath("config/cameratest.xml"));
+        SkillColliderManager.Instance.LoadData(AssetBundleManager.GetLocalPath("config/collider.xml"));
+        SkillColliderManager.Instance.LoadColliderDat(AssetBundleManager.GetLocalPath("config/AnimCollider.dat"));
+        SkillColliderManager.Instance.LoadEffectColliderDat(AssetBundleManager.GetLocalPath("config/EffectCollider.dat"));
         // Set last, so readers of this flag see it only once all seven files above have been
         // processed.
         bLoadedAllRes = true;
@@ -771,7 +771,7 @@ public class Client
         TextManager.Instance.Init();
         AssetBundleManager.Instance.Init();
 		
-        string mapPath = AssetBundleManager.GetResPath("config/nav.txt");
+        string mapPath = AssetBundleManager.GetLocalPath("config/nav.txt");
         // Uses the nav mesh in the resource path when it exists, and otherwise the copy in the
         // writable path.
         if (System.IO.File.Exists(mapPath))
@@ -787,7 +787,7 @@ public class Client
         //合同
         if (Interface.Instance.GetChannelLabel() == "KOREAN" || Interface.Instance.GetChannelLabel() == "KOREAN1" || Interface.Instance.GetChannelLabel() == "KOREAN2" || Interface.Instance.GetChannelLabel() == "KOREAN3")
         {
-            Login.Instance.LoadContract(AssetBundleManager.GetResPath("config/contract1.txt"), AssetBundleManager.GetResPath("config/contract2.txt"));
+            Login.Instance.LoadContract(AssetBundleManager.GetLocalPath("config/contract1.txt"), AssetBundleManager.GetLocalPath("config/contract2.txt"));
         }
 
         DlgBase<DlgInstall, StartupPanel>.singleton.SetUpdateState(0.8f, "InitRes_Progress1");

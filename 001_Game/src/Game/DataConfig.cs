@@ -136,12 +136,12 @@ namespace Game
 
         /// <summary>
         /// GetLocalString reads whatever this loads into m_config. ReloadLocalConfig passes the
-        /// relative path directly instead of resolving it through AssetBundleManager.a1297.
+        /// relative path directly instead of resolving it through AssetBundleManager.GetLocalPath.
         /// </summary>
         public void Init()
         {
             // 加载本地配置数据
-            m_config.LoadFromFile(AssetBundleManager.a1297("config/local.ini"));
+            m_config.LoadFromFile(AssetBundleManager.GetLocalPath("config/local.ini"));
         }
 
         public void ReloadLocalConfig()

@@ -20,7 +20,7 @@ namespace Game
         public bool LoadStaticData()
         {
             
-            string pathFile = AssetBundleManager.a1297("config/data.dat");
+            string pathFile = AssetBundleManager.GetLocalPath("config/data.dat");
 
             // Returns false before anything is opened or sent to the script.
             if (!System.IO.File.Exists(pathFile))
@@ -60,7 +60,7 @@ namespace Game
             if (bInitComplate)
                 return false;
 
-            string pathFile = AssetBundleManager.a1297("config/data2.dat");
+            string pathFile = AssetBundleManager.GetLocalPath("config/data2.dat");
 
             if (!System.IO.File.Exists(pathFile))
             {

@@ -32,29 +32,29 @@ namespace Game
         {
             // Fields are read in declaration order from one shared stream, so moving, adding or
             // dropping a read shifts every later field and the tasks after this one.
-            this.ID = stream.a1949();
-            this.NameIndex = stream.a1949();
-            this.DescIndex = stream.a1949();
-            this.Type = stream.a1960();
-            this.Achieve = stream.a1960();
-            this.IconPathIndex = stream.a1949();
-            this.ShowUIIndex = stream.a1949();
-            this.ControlPathIndex = stream.a1949();
-            this.UIParamIndex = stream.a1949();
-            this.NeedReturn = stream.a1960();
-            this.Direction = stream.a1960();
-            this.BeginTimeIndex = stream.a1949();
-            this.EndTimeIndex = stream.a1949();
-            this.CompleteNeedCount = stream.a1949();
-            this.CompleteTipIndex = stream.a1949();
-            this.UnCompleteTipIndex = stream.a1949();
+            this.ID = stream.ReadInt32();
+            this.NameIndex = stream.ReadInt32();
+            this.DescIndex = stream.ReadInt32();
+            this.Type = stream.ReadSByte();
+            this.Achieve = stream.ReadSByte();
+            this.IconPathIndex = stream.ReadInt32();
+            this.ShowUIIndex = stream.ReadInt32();
+            this.ControlPathIndex = stream.ReadInt32();
+            this.UIParamIndex = stream.ReadInt32();
+            this.NeedReturn = stream.ReadSByte();
+            this.Direction = stream.ReadSByte();
+            this.BeginTimeIndex = stream.ReadInt32();
+            this.EndTimeIndex = stream.ReadInt32();
+            this.CompleteNeedCount = stream.ReadInt32();
+            this.CompleteTipIndex = stream.ReadInt32();
+            this.UnCompleteTipIndex = stream.ReadInt32();
             // The three item lists are separate reads, and nothing here checks that they have
             // equal length.
-            this.TaskInfo = stream.a1957();
-            this.AddItem = stream.a1957();
-            this.AddItemNum = stream.a1957();
-            this.DataVar_TextIndex = stream.a1955();
-            this.DataVar_StringIndex = stream.a1955();
+            this.TaskInfo = stream.ReadUInt32List();
+            this.AddItem = stream.ReadUInt32List();
+            this.AddItemNum = stream.ReadUInt32List();
+            this.DataVar_TextIndex = stream.ReadInt32List();
+            this.DataVar_StringIndex = stream.ReadInt32List();
         }
 
         /// <summary>
@@ -153,7 +153,7 @@ namespace Game
         {
             // The count is cast to int before the loop, and each task is read straight after the
             // one before it.
-            int num = (int)stream.a1965();
+            int num = (int)stream.ReadUInt32();
             for (int i = 0; i < num; i++)
             {
                 DataTask task = new DataTask();

@@ -26,20 +26,20 @@ namespace Game
         /// </summary>
         public void Deserialize(ByteBuffer stream)
         {
-            this.CodeName = stream.a1963();
-            this.Name = stream.a1963();
-            this.SystemType = stream.a1949();
-            this.IsModal = stream.a1925();
-            this.IsFullScreen = stream.a1925();
-            this.IsTopMost = stream.a1925();
-            this.ParentName = stream.a1963();
-            this.UIPath = stream.a1963();
-            this.SortOrder = stream.a1949();
-            this.Depth = stream.a1949();
-            this.ResetQueue = stream.a1925();
-            this.IsPopup = stream.a1925();
-            this.IsPersistent = stream.a1925();
-            this.ExtraParams = stream.a1956();
+            this.CodeName = stream.ReadString();
+            this.Name = stream.ReadString();
+            this.SystemType = stream.ReadInt32();
+            this.IsModal = stream.ReadBool();
+            this.IsFullScreen = stream.ReadBool();
+            this.IsTopMost = stream.ReadBool();
+            this.ParentName = stream.ReadString();
+            this.UIPath = stream.ReadString();
+            this.SortOrder = stream.ReadInt32();
+            this.Depth = stream.ReadInt32();
+            this.ResetQueue = stream.ReadBool();
+            this.IsPopup = stream.ReadBool();
+            this.IsPersistent = stream.ReadBool();
+            this.ExtraParams = stream.ReadStringList();
         }
     }
 
@@ -66,7 +66,7 @@ namespace Game
         /// </summary>
         public void Deserialize(ByteBuffer stream)
         {
-            int num = (int)stream.a1965();
+            int num = (int)stream.ReadUInt32();
             for (int i = 0; i < num; i++)
             {
                 DataUI item = new DataUI();

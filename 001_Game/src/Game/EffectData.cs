@@ -80,19 +80,19 @@ public class EffectData : ISceneListener
     /// </summary>
     public void OnEnter(ByteBuffer buffer)
     {
-        Id = buffer.a1949();
-        buffer.a1963();
-        Life = buffer.a1947();
-        instanceDatas = buffer.a1952<EffectInstanceData>();
+        Id = buffer.ReadInt32();
+        buffer.ReadString();
+        Life = buffer.ReadFloat();
+        instanceDatas = buffer.ReadList<EffectInstanceData>();
     }
     public void OnExit(ByteBuffer buffer)
     {
-        buffer.a1971(Id);
+        buffer.Write(Id);
         // Writes an empty string in the slot where OnEnter skips a string, so Desc is never kept
         // in the binary file.
-        buffer.a1971("");
-        buffer.a1971(Life);
-        buffer.a1971(instanceDatas);
+        buffer.Write("");
+        buffer.Write(Life);
+        buffer.Write(instanceDatas);
     }
 
     /// <summary>

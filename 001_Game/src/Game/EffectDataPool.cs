@@ -22,7 +22,7 @@ public class EffectDataPool : ISceneListener
     }
     public void OnExit(ByteBuffer buffer)
     {
-		buffer.a1971<EffectData>(effectDatas);
+		buffer.Write<EffectData>(effectDatas);
     }
     public SortedDictionary<int, EffectData> EffectDatas
     {
@@ -67,7 +67,7 @@ public class EffectDataPool : ISceneListener
         ByteBuffer buffer = new ByteBuffer();
         OnExit(buffer);
 
-		int size = buffer.a1922();
+		int size = buffer.Length();
 
         // OpenOrCreate does not truncate, so a shorter write leaves old trailing bytes. LoadDat
         // stops at the size prefix, so those bytes are not read.
@@ -77,7 +77,7 @@ public class EffectDataPool : ISceneListener
         // The length prefix goes first so that LoadDat knows how many bytes to read back.
         bWriter.Write(size);
 
-		bWriter.Write(buffer.a1921());
+		bWriter.Write(buffer.ReadBytes());
 
         bWriter.Close();
         return true;
@@ -170,7 +170,7 @@ public class EffectDataPool : ISceneListener
         SecurityParser sp = new SecurityParser();
         sp.LoadXml(input.ToString());
 
-        SecurityElement se = sp.a2498();
+        SecurityElement se = sp.ToXml();
 
         foreach (SecurityElement element in se.Children)
         {
@@ -192,7 +192,7 @@ public class EffectDataPool : ISceneListener
         SecurityParser sp = new SecurityParser();
         sp.LoadXml(strXml.ToString());
 
-        SecurityElement se = sp.a2498();
+        SecurityElement se = sp.ToXml();
         // The pool is cleared only after the parse, so a parse exception leaves the old entries in
         // place.
         effectDatas.Clear();

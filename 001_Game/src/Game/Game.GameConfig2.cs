@@ -273,7 +273,7 @@ namespace Game
             Check512MDevice = true;
             rawSettings.Clear();
 
-            string path = AssetBundleManager.GetFullPath(GameConfig2.ConfigPath);
+            string path = AssetBundleManager.GetLocalPath(GameConfig2.ConfigPath);
             if (!File.Exists(path))
             {
                 return;

@@ -15,12 +15,12 @@ namespace Game
 
         public void Read(ByteBuffer buffer)
         {
-            MapId = buffer.a1965();
-            Name = buffer.a1963();
-            Scene = buffer.a1963();
-            Music = buffer.a1963();
-			Description = buffer.a1963();
-            Type = buffer.a1949();
+            MapId = buffer.ReadUInt32();
+            Name = buffer.ReadString();
+            Scene = buffer.ReadString();
+            Music = buffer.ReadString();
+			Description = buffer.ReadString();
+            Type = buffer.ReadInt32();
         }
     }
 }

@@ -15,7 +15,7 @@ namespace Game
 
         public void Read(ByteBuffer buffer)
         {
-            int count = (int)buffer.a1965();
+            int count = (int)buffer.ReadUInt32();
             for (int i = 0; i < count; ++i)
             {
                 MapInfo mapInfo = new MapInfo();

@@ -28,20 +28,20 @@ namespace Game
         /// </summary>
         public void Deserialize(ByteBuffer stream)
         {
-            this.BaseDamage = stream.a1947();
-            this.ElementDamageRate = stream.a1947();
-            this.ElementDamageAdd = stream.a1947();
-            this.DamageAdd = stream.a1947();
-            this.ElementDamageDec = stream.a1947();
-            this.SexDamageRate = stream.a1947();
-            this.CritDamageRate = stream.a1947();
-            this.ComboDamageRate = stream.a1947();
-            this.AirDamageRate = stream.a1947();
-            this.DamageReduce = stream.a1947();
-            this.HitDamageRate = stream.a1947();
-            this.KillDamageRate = stream.a1947();
-            this.FinalDamageRate = stream.a1947();
-            this.ResultDamage = stream.a1949();
+            this.BaseDamage = stream.ReadFloat();
+            this.ElementDamageRate = stream.ReadFloat();
+            this.ElementDamageAdd = stream.ReadFloat();
+            this.DamageAdd = stream.ReadFloat();
+            this.ElementDamageDec = stream.ReadFloat();
+            this.SexDamageRate = stream.ReadFloat();
+            this.CritDamageRate = stream.ReadFloat();
+            this.ComboDamageRate = stream.ReadFloat();
+            this.AirDamageRate = stream.ReadFloat();
+            this.DamageReduce = stream.ReadFloat();
+            this.HitDamageRate = stream.ReadFloat();
+            this.KillDamageRate = stream.ReadFloat();
+            this.FinalDamageRate = stream.ReadFloat();
+            this.ResultDamage = stream.ReadInt32();
         }
 
         /// <summary>
@@ -49,20 +49,20 @@ namespace Game
         /// </summary>
         public void Serialize(ByteBuffer stream)
         {
-            stream.a1971(this.BaseDamage);
-            stream.a1971(this.ElementDamageRate);
-            stream.a1971(this.ElementDamageAdd);
-            stream.a1971(this.DamageAdd);
-            stream.a1971(this.ElementDamageDec);
-            stream.a1971(this.SexDamageRate);
-            stream.a1971(this.CritDamageRate);
-            stream.a1971(this.ComboDamageRate);
-            stream.a1971(this.AirDamageRate);
-            stream.a1971(this.DamageReduce);
-            stream.a1971(this.HitDamageRate);
-            stream.a1971(this.KillDamageRate);
-            stream.a1971(this.FinalDamageRate);
-            stream.a1971(this.ResultDamage);
+            stream.Write(this.BaseDamage);
+            stream.Write(this.ElementDamageRate);
+            stream.Write(this.ElementDamageAdd);
+            stream.Write(this.DamageAdd);
+            stream.Write(this.ElementDamageDec);
+            stream.Write(this.SexDamageRate);
+            stream.Write(this.CritDamageRate);
+            stream.Write(this.ComboDamageRate);
+            stream.Write(this.AirDamageRate);
+            stream.Write(this.DamageReduce);
+            stream.Write(this.HitDamageRate);
+            stream.Write(this.KillDamageRate);
+            stream.Write(this.FinalDamageRate);
+            stream.Write(this.ResultDamage);
         }
     }
 
@@ -88,39 +88,39 @@ namespace Game
 
         public void Deserialize(ByteBuffer stream)
         {
-            this.Kind = stream.a1949();
-            this.uSrcID = stream.a1965();
-            this.uDstID = stream.a1965();
-            this.uSrcHP = stream.a1965();
-            this.uDstHP = stream.a1965();
-            this.bManualSkill = stream.a1925();
-            this.Flags = stream.a1949();
+            this.Kind = stream.ReadInt32();
+            this.uSrcID = stream.ReadUInt32();
+            this.uDstID = stream.ReadUInt32();
+            this.uSrcHP = stream.ReadUInt32();
+            this.uDstHP = stream.ReadUInt32();
+            this.bManualSkill = stream.ReadBool();
+            this.Flags = stream.ReadInt32();
             // The nested block is read inline at this point, so its field count sets the stream
             // offset for the positions that follow.
             this.DamageCalc.Deserialize(stream);
-            this.fSrcX = stream.a1947();
-            this.fSrcY = stream.a1947();
-            this.fDstX = stream.a1947();
-            this.fDstY = stream.a1947();
-            this.nSkillID = stream.a1949();
+            this.fSrcX = stream.ReadFloat();
+            this.fSrcY = stream.ReadFloat();
+            this.fDstX = stream.ReadFloat();
+            this.fDstY = stream.ReadFloat();
+            this.nSkillID = stream.ReadInt32();
         }
 
         public void Serialize(ByteBuffer stream)
         {
-            stream.a1971(this.Kind);
-            stream.a1971(this.uSrcID);
-            stream.a1971(this.uDstID);
-            stream.a1971(this.uSrcHP);
-            stream.a1971(this.uDstHP);
-            stream.a1971(this.bManualSkill);
-            stream.a1971(this.Flags);
+            stream.Write(this.Kind);
+            stream.Write(this.uSrcID);
+            stream.Write(this.uDstID);
+            stream.Write(this.uSrcHP);
+            stream.Write(this.uDstHP);
+            stream.Write(this.bManualSkill);
+            stream.Write(this.Flags);
             // Written at the same point where Deserialize reads it, between Flags and fSrcX.
             this.DamageCalc.Serialize(stream);
-            stream.a1971(this.fSrcX);
-            stream.a1971(this.fSrcY);
-            stream.a1971(this.fDstX);
-            stream.a1971(this.fDstY);
-            stream.a1971(this.nSkillID);
+            stream.Write(this.fSrcX);
+            stream.Write(this.fSrcY);
+            stream.Write(this.fDstX);
+            stream.Write(this.fDstY);
+            stream.Write(this.nSkillID);
         }
     }
 
@@ -134,12 +134,12 @@ namespace Game
         /// </summary>
         public void Deserialize(ByteBuffer stream)
         {
-            this.data = stream.a1957();
+            this.data = stream.ReadUInt32List();
         }
 
         public void Serialize(ByteBuffer stream)
         {
-            stream.a1971(this.data);
+            stream.Write(this.data);
         }
     }
 
@@ -153,14 +153,14 @@ namespace Game
         /// </summary>
         public void Deserialize(ByteBuffer stream)
         {
-            this.CardIdFirst = stream.a1965();
-            this.CardIdSecond = stream.a1965();
+            this.CardIdFirst = stream.ReadUInt32();
+            this.CardIdSecond = stream.ReadUInt32();
         }
 
         public void Serialize(ByteBuffer stream)
         {
-            stream.a1971(this.CardIdFirst);
-            stream.a1971(this.CardIdSecond);
+            stream.Write(this.CardIdFirst);
+            stream.Write(this.CardIdSecond);
         }
     }
 }

@@ -303,7 +303,7 @@ namespace Game
         public bool SaveData()
         {
             // Writes the same content to the read-config path and to the dev path.
-            SaveData(AssetBundleManager.Path_ReadConfig("config/collider.xml"));
+            SaveData(AssetBundleManager.GetLocalPath("config/collider.xml"));
             SaveData(AssetBundleManager.GetDevPath("config/collider.xml"));
             return true;
         }

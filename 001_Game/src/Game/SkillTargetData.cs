@@ -13,18 +13,18 @@ namespace Game
         /// </summary>
         public void Deserialize(ByteBuffer stream)
         {
-            this.uSrcIndex = stream.a1960();
-            this.uDstIndex = stream.a1960();
-            this.SkillLevel = stream.a1949();
-            this.bManualSkill = stream.a1925();
+            this.uSrcIndex = stream.ReadSByte();
+            this.uDstIndex = stream.ReadSByte();
+            this.SkillLevel = stream.ReadInt32();
+            this.bManualSkill = stream.ReadBool();
         }
 
         public void Serialize(ByteBuffer stream)
         {
-            stream.a1971(this.uSrcIndex);
-            stream.a1971(this.uDstIndex);
-            stream.a1971(this.SkillLevel);
-            stream.a1971(this.bManualSkill);
+            stream.Write(this.uSrcIndex);
+            stream.Write(this.uDstIndex);
+            stream.Write(this.SkillLevel);
+            stream.Write(this.bManualSkill);
         }
     }
 }

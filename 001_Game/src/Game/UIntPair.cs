@@ -11,14 +11,14 @@ namespace Game
         /// </summary>
         public void Deserialize(ByteBuffer stream)
         {
-            this.FirstValue = stream.a1965();
-            this.SecondValue = stream.a1965();
+            this.FirstValue = stream.ReadUInt32();
+            this.SecondValue = stream.ReadUInt32();
         }
 
         public void Serialize(ByteBuffer stream)
         {
-            stream.a1971(this.FirstValue);
-            stream.a1971(this.SecondValue);
+            stream.Write(this.FirstValue);
+            stream.Write(this.SecondValue);
         }
     }
 }

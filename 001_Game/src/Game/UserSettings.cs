@@ -233,7 +233,7 @@ namespace Game
             // overwritten by any nonempty saved value.
             for (int i = 0; i < customStrings.Length; i++)
             {
-                customStrings[i] = TextManager.Instance.a862( string.Format("CustomString{0}", i) );
+                customStrings[i] = TextManager.Instance.GetLocalString( string.Format("CustomString{0}", i) );
             }
         }
 
@@ -306,7 +306,7 @@ namespace Game
 
         private const string ConfigPath = "config/user/userconfig.xml";
         /// <summary>
-        /// Prefers the writable copy; falls back to the path from a1297 and silently keeps defaults
+        /// Prefers the writable copy; falls back to the path from GetLocalPath and silently keeps defaults
         /// if neither file exists or it is empty.
         /// </summary>
         public void LoadUserConfig()
@@ -314,7 +314,7 @@ namespace Game
             string path = AssetBundleManager.GetWritePath(ConfigPath);
             if (!File.Exists(path))
             {
-                path = AssetBundleManager.a1297(ConfigPath);
+                path = AssetBundleManager.GetLocalPath(ConfigPath);
                 if (!File.Exists(path))
                 {
                     return;
@@ -328,7 +328,7 @@ namespace Game
 
             Mono.Xml.SecurityParser securityParser = new Mono.Xml.SecurityParser();
             securityParser.LoadXml(xml.ToString());
-            System.Security.SecurityElement rootElement = securityParser.a2498();
+            System.Security.SecurityElement rootElement = securityParser.ToXml();
             if (rootElement == null) return;
 
             foreach (System.Security.SecurityElement subElement in rootElement.Children)

@@ -32,14 +32,14 @@ namespace Game.Data
         {
             try
             {
-                string path = AssetBundleManager.a1297("Config/Local.xml");
+                string path = AssetBundleManager.GetLocalPath("Config/Local.xml");
                 if (File.Exists(path))
                 {
                     StreamReader reader = File.OpenText(path);
                     string str2 = reader.ReadToEnd();
                     SecurityParser parser = new SecurityParser();
                     parser.LoadXml(str2.ToString());
-                    SecurityElement element = parser.a2498();
+                    SecurityElement element = parser.ToXml();
                     // Only direct children of the root are checked. When a tag repeats, the last
                     // one wins.
                     foreach (SecurityElement element2 in element.Children)

@@ -121,7 +121,7 @@ namespace Game.Data
             // be parsed, or holds no area.
             if (!this.Load())
             {
-                DlgBase<FlyTextDialog, FlyTextPanel>.singleton.AddUniqueSystemInfo(TextManager.Instance.a862("Login_ServerListError"));
+                DlgBase<FlyTextDialog, FlyTextPanel>.singleton.AddUniqueSystemInfo(TextManager.Instance.GetLocalString("Login_ServerListError"));
                 this.LoadDefault();
             }
             return true;
@@ -136,7 +136,7 @@ namespace Game.Data
             this.areas.Clear();
             try
             {
-                string path = AssetBundleManager.a1297("config/serverlist.xml");
+                string path = AssetBundleManager.GetLocalPath("config/serverlist.xml");
                 if (!File.Exists(path))
                 {
                     return false;
@@ -145,7 +145,7 @@ namespace Game.Data
                 string str2 = reader.ReadToEnd();
                 SecurityParser parser = new SecurityParser();
                 parser.LoadXml(str2.ToString());
-                SecurityElement se = parser.a2498();
+                SecurityElement se = parser.ToXml();
                 this.ParseServerList(se);
                 reader.Close();
             }
@@ -172,7 +172,7 @@ namespace Game.Data
                 {
                     SecurityParser parser = new SecurityParser();
                     parser.LoadXml(asset.text);
-                    SecurityElement se = parser.a2498();
+                    SecurityElement se = parser.ToXml();
                     this.ParseServerList(se);
                 }
             }
@@ -200,7 +200,7 @@ namespace Game.Data
                 {
                     SecurityParser parser = new SecurityParser();
                     parser.LoadXml(asset.text);
-                    SecurityElement se = parser.a2498();
+                    SecurityElement se = parser.ToXml();
                     this.ParseServerList(se);
                 }
             }

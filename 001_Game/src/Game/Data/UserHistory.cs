@@ -63,7 +63,7 @@ namespace Game.Data
 
             Mono.Xml.SecurityParser parser = new Mono.Xml.SecurityParser();
             parser.LoadXml(info.ToString());
-            SecurityElement root = parser.a2498();
+            SecurityElement root = parser.ToXml();
             if (root == null)
                 return;
 

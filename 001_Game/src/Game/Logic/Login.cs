@@ -305,9 +305,9 @@ namespace Game.Logic
             }
             // Only a higher version is stored and written, so equal or older versions cause no
             // disk write.
-            if (ServerListManager.Instance.Announcements.version > UserHistory.Instance.Announcement)
+            if (ServerListManager.Instance.Announcements.Version > UserHistory.Instance.Announcement)
             {
-                UserHistory.Instance.Announcement = ServerListManager.Instance.Announcements.version;
+                UserHistory.Instance.Announcement = ServerListManager.Instance.Announcements.Version;
                 UserHistory.Instance.Write();
             }
         }

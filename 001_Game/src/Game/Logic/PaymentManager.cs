@@ -59,7 +59,7 @@ namespace Game.Logic
             else
             {
                 // Shown when the app-store build reports that payment is not possible.
-                DlgBase<FlyTextDialog, FlyTextPanel>.singleton.AddUniqueSystemInfo(TextManager.Instance.GetText("Pay_DisableWarning"));
+                DlgBase<FlyTextDialog, FlyTextPanel>.singleton.AddUniqueSystemInfo(TextManager.Instance.GetLocalString("Pay_DisableWarning"));
             }
         }
 
@@ -160,19 +160,19 @@ namespace Game.Logic
         public void HandleSdkPayCancel()
         {
             _G_LOG.Info("OnSdkPayCancel");
-            DlgBase<FlyTextDialog, FlyTextPanel>.singleton.AddUniqueSystemInfo(TextManager.Instance.GetText("Pay_Canceled"));
+            DlgBase<FlyTextDialog, FlyTextPanel>.singleton.AddUniqueSystemInfo(TextManager.Instance.GetLocalString("Pay_Canceled"));
         }
 
         public void HandleSdkPayFail()
         {
             _G_LOG.Info("OnSdkPayFail");
-            DlgBase<FlyTextDialog, FlyTextPanel>.singleton.AddUniqueSystemInfo(TextManager.Instance.GetText("Pay_Failed"));
+            DlgBase<FlyTextDialog, FlyTextPanel>.singleton.AddUniqueSystemInfo(TextManager.Instance.GetLocalString("Pay_Failed"));
         }
 
         public void HandleSdkPayInvalidOrder()
         {
             _G_LOG.Info("OnSdkPayInvalidOrder");
-            DlgBase<FlyTextDialog, FlyTextPanel>.singleton.AddUniqueSystemInfo(TextManager.Instance.GetText("Pay_InvalidOrder"));
+            DlgBase<FlyTextDialog, FlyTextPanel>.singleton.AddUniqueSystemInfo(TextManager.Instance.GetLocalString("Pay_InvalidOrder"));
         }
 
         public void HandleSdkPaySubmit()
@@ -183,7 +183,7 @@ namespace Game.Logic
         public void HandleSdkPaySuccess()
         {
             _G_LOG.Info("OnSdkPaySuccess");
-            DlgBase<FlyTextDialog, FlyTextPanel>.singleton.AddUniqueSystemInfo(TextManager.Instance.GetText("Pay_Succeeded"));
+            DlgBase<FlyTextDialog, FlyTextPanel>.singleton.AddUniqueSystemInfo(TextManager.Instance.GetLocalString("Pay_Succeeded"));
         }
 
         public void ReadReceiptFromDisk()

@@ -238,7 +238,7 @@ namespace Game.Platform.Android
 		{
 			// Logs the default asset path; the same call is logged again after the root has been
 			// chosen.
-			CustomInterface.log.InfoFormat("Android Default Path {0}", AssetBundleManager.GetAssetPath(string.Empty));
+			CustomInterface.log.InfoFormat("Android Default Path {0}", AssetBundleManager.GetLocalPath(string.Empty));
 			string text = string.Empty;
 			try
 			{
@@ -277,7 +277,7 @@ namespace Game.Platform.Android
 					CustomInterface.rootPath = string.Format("{0}/ProX", text);
 				}
 			}
-			CustomInterface.log.InfoFormat("Android New Path {0}", AssetBundleManager.GetAssetPath(string.Empty));
+			CustomInterface.log.InfoFormat("Android New Path {0}", AssetBundleManager.GetLocalPath(string.Empty));
 		}
 
 		public override string GetDataPath()
