@@ -177,7 +177,7 @@ public class APIScriptHelper
         strParam += "Product=" + strGUID + "&";
         strParam += "GameID=" + pAPITWData.m_GameID.ToString() + "&";
         ushort nServerID = 0;
-        Game.Data.ServerInfo pServerData = Game.Data.ServerListManager.Instance.FindServerByName(Login.Instance.CurLoginNTID);
+        Game.Data.ServerInfo pServerData = Game.Data.ServerListManager.Instance.FindServerByName(Login.Instance.ServerId);
         if (pServerData != null)
         {
             nServerID = pServerData.Id;

@@ -339,7 +339,7 @@ public class ScriptBridge
         this.Engine.RegType(TypeDescriptorFactory.Create(typeof(Game.CrashManager), "CrashManager"));
         this.Engine.RegType(TypeDescriptorFactory.Create(typeof(eClashFighterType), "eClashFighterType"));
         this.Engine.RegType(TypeDescriptorFactory.Create(typeof(eClashAttackType), "eClashAttackType"));
-        this.Engine.RegType(TypeDescriptorFactory.Create(typeof(eClashDamageType), "eClashDamageType "));
+        this.Engine.RegType(TypeDescriptorFactory.Create(typeof(eClashDamageType), "eClashDamageType"));
         this.Engine.RegType(TypeDescriptorFactory.Create(typeof(CameraTestDataMgr), "CameraTestDataMgr"));
         this.Engine.RegType(TypeDescriptorFactory.Create(typeof(Game.CharacterBase), "a278"));
         this.Engine.RegType(TypeDescriptorFactory.Create(typeof(Game.EntityManager), "a279"));
@@ -572,7 +572,7 @@ public class ScriptBridge
         this.Engine.RegType(TypeDescriptorFactory.Create(typeof(Game.UI.LoadingDialog), "a636"));
         this.Engine.RegType(TypeDescriptorFactory.Create(typeof(LoadingDialogData), "a637"));
         this.Engine.RegType(TypeDescriptorFactory.Create(typeof(Game.UI.MessageBox), "a657"));
-        this.Engine.RegType(TypeDescriptorFactory.Create(typeof(MessageBoxPanel), "a658"));
+        this.Engine.RegType(TypeDescriptorFactory.Create(typeof(MessageBoxDialog), "a658"));
         this.Engine.RegType(TypeDescriptorFactory.Create(typeof(Game.UI.MessageBox.MessageType), "a657.a1666"));
         this.Engine.RegType(TypeDescriptorFactory.Create(typeof(Game.UI.MessageBox.ButtonResult), "a657.a1665"));
         this.Engine.RegType(TypeDescriptorFactory.Create(typeof(Game.UI.JoyStickDialog), "a646"));

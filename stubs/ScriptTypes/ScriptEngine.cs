@@ -8,488 +8,415 @@ using System.Runtime.CompilerServices;
 using System.Runtime.Loader;
 using System.Text;
 using ExpressionEngine;
+using ICompiledScript = ExpressionEngine.CompiledScript;
+using Value = ErrorReporter.Value;
+using Values = System.Collections.Generic.IList<ErrorReporter.Value>;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.CSharp;
+using Microsoft.CodeAnalysis.CSharp.Syntax;
 
-namespace ScriptTypes
+namespace ScriptTypes;
+
+/// <summary>
+/// Holds the host types registered under script names and the script sources, and compiles all sources together
+/// with Roslyn into one assembly, referencing the loaded assemblies and the framework's. For the scripts, each
+/// registered name that is a plain identifier becomes `global using name = type;`, the namespace of each generic
+/// registration (KeyValuePair, DlgBase, Action&lt;int&gt;) is imported, and a dotted name (a657.a1665) is written
+/// as its type. Every class of the compiled assembly is a script, found by name (GetTypeByKeyword); a name that
+/// is not there gives null, so a program with no scripts runs.
+/// Package (SaveProject/LoadProject, LoadPackage): int32 0x4B505343 ("CSPK"), int32 script count, then per script
+/// its name (BinaryWriter string) and its tokens (WriteTokens: int32 count, per token a byte kind and its text).
+/// </summary>
+public class ScriptEngine : IScriptContext, IExpressionCompiler
 {
-    /// <summary>
-    /// Holds the host types registered under script names and the script sources, and compiles the sources with
-    /// Roslyn into one assembly. Each registered name that is a plain identifier becomes a `global using name = type;`
-    /// for the scripts, and the namespace of each registered open generic (KeyValuePair, DlgBase) is imported. Every
-    /// class of the compiled assembly is a script, found by its name (GetTypeByKeyword); a name that is not there
-    /// gives null, so a program with no scripts runs.
-    /// Package (SaveProject/LoadProject, LoadPackage): int32 0x4B505343 ("CSPK"), int32 script count, then per script
-    /// its name (BinaryWriter string) and its tokens (WriteTokens: int32 count, per token a byte kind and its text).
-    /// </summary>
-    public class ScriptEngine : IScriptContext, IExpressionCompiler
+    const int PackageMagic = 0x4B505343;
+    const string SnippetAssembly = "ScriptSnippet";
+    static readonly CSharpParseOptions s_parse = new CSharpParseOptions(LanguageVersion.Latest);
+    static readonly Dictionary<string, MetadataReference> s_references = new Dictionary<string, MetadataReference>();
+    static readonly Dictionary<Assembly, HashSet<string>> s_globalNames = new Dictionary<Assembly, HashSet<string>>();
+    static int s_serial;
+
+    readonly ILogger m_logger;
+    readonly TokenParser m_parser = new TokenParser();
+    readonly Dictionary<string, ITypeHandler> m_byName = new Dictionary<string, ITypeHandler>();
+    readonly Dictionary<Type, ITypeHandler> m_byType = new Dictionary<Type, ITypeHandler>();
+    readonly Dictionary<string, IScriptFunction> m_functions = new Dictionary<string, IScriptFunction>();
+    readonly Dictionary<string, string> m_sources = new Dictionary<string, string>();
+    readonly Dictionary<string, string> m_dotted = new Dictionary<string, string>();
+    Dictionary<string, ScriptClass> m_scripts = new Dictionary<string, ScriptClass>();
+    byte[] m_image;
+    Assembly m_assembly;
+
+    public ScriptEngine(ILogger logger) { m_logger = logger; }
+
+    public string Name => "ScriptEngine";
+    public ExpressionEngine.ILogger Logger => m_logger;
+    public ITokenParser Parser => m_parser;
+
+    // ---- types, functions, contexts
+
+    public void RegType(ITypeHandler type)
     {
-        const int PackageMagic = 0x4B505343;
-        const string SnippetAssembly = "ScriptSnippet";
-        static readonly CSharpParseOptions s_parse = new CSharpParseOptions(LanguageVersion.Latest);
-        static readonly Dictionary<string, MetadataReference> s_references = new Dictionary<string, MetadataReference>();
-        static readonly Dictionary<Assembly, HashSet<string>> s_globalNames = new Dictionary<Assembly, HashSet<string>>();
-        static int s_serial;
+        if (type == null) return;
+        m_byName[type.Name] = type;
+        m_byType[type.ClrType.type] = type;
+    }
 
-        readonly ILogger m_logger;
-        readonly TokenParser m_parser = new TokenParser();
-        readonly Dictionary<string, ITypeHandler> m_byName = new Dictionary<string, ITypeHandler>();
-        readonly Dictionary<Type, ITypeHandler> m_byType = new Dictionary<Type, ITypeHandler>();
-        readonly Dictionary<string, IScriptFunction> m_functions = new Dictionary<string, IScriptFunction>();
-        readonly Dictionary<string, string> m_sources = new Dictionary<string, string>();
-        readonly Dictionary<string, string> m_dotted = new Dictionary<string, string>();
-        Dictionary<string, ScriptClass> m_scripts = new Dictionary<string, ScriptClass>();
-        byte[] m_image;
-        Assembly m_assembly;
+    /// <summary>The registered handler of a type, or a new one (not registered) named after it.</summary>
+    public ITypeHandler GetType(ScriptParamType type) =>
+        m_byType.TryGetValue(type.type, out ITypeHandler h) ? h : TypeDescriptorFactory.Create(type.type, null);
 
-        public ScriptEngine(ILogger logger)
+    /// <summary>A script class, or else a registered type, by name.</summary>
+    public ITypeHandler FindType(string typeName) =>
+        GetTypeByKeyword(typeName) ?? (typeName != null && m_byName.TryGetValue(typeName, out ITypeHandler h) ? h : null);
+
+    public ITypeHandler LookupType(string typeName) => FindType(typeName);
+
+    /// <summary>A script class by name (or dotted full name); null when there is none.</summary>
+    public ITypeHandler GetTypeByKeyword(string scriptName) =>
+        scriptName != null && m_scripts.TryGetValue(scriptName, out ScriptClass c) ? c : null;
+
+    public void RegisterFunction(IScriptFunction function) { m_functions[function.Name] = function; }
+    public IScriptFunction GetFunction(string name) => m_functions.TryGetValue(name, out IScriptFunction f) ? f : null;
+
+    public ErrorReporter CreateContext() => new ErrorReporter();
+    public ErrorReporter CreateContent() => CreateContext();
+    public ErrorReporter CreateErrorReporter() => CreateContext();
+
+    // ---- packages and projects
+
+    public void LoadPackage(byte[] package)
+    {
+        using (MemoryStream ms = new MemoryStream(package)) CompileProject(LoadProject(ms), false);
+    }
+
+    /// <summary>Reads the package from the buffer's position on; an empty package loads no script.</summary>
+    public void LoadPackage(global::Game.ByteBuffer package) { CompileProject(LoadProject(package.Stream), false); }
+
+    /// <summary>Drops the scripts that the package holds and compiles the rest again.</summary>
+    public void UnloadPackage(global::Game.ByteBuffer package)
+    {
+        foreach (string name in LoadProject(package.Stream).Keys) m_sources.Remove(name);
+        Build(false);
+    }
+
+    public void SaveProject(Dictionary<string, IList<ScriptSyntax>> project, Stream outstream)
+    {
+        BinaryWriter w = new BinaryWriter(outstream, Encoding.UTF8, true);
+        w.Write(PackageMagic);
+        w.Write(project.Count);
+        foreach (KeyValuePair<string, IList<ScriptSyntax>> kv in project)
         {
-            m_logger = logger;
-        }
-
-        public string Name { get { return "ScriptEngine"; } }
-        public ExpressionEngine.ILogger Logger { get { return m_logger; } }
-        public ITokenParser Parser { get { return m_parser; } }
-
-        // ---- types and functions
-
-        public void RegType(ITypeHandler type)
-        {
-            if (type == null) return;
-            m_byName[type.Name] = type;
-            m_byType[type.ClrType.type] = type;
-        }
-
-        /// <summary>The registered handler of a type, or a new one (not registered) named after it.</summary>
-        public ITypeHandler GetType(ScriptParamType type)
-        {
-            ITypeHandler h;
-            return m_byType.TryGetValue(type.type, out h) ? h : TypeDescriptorFactory.Create(type.type, null);
-        }
-
-        /// <summary>A script class or a registered type by name.</summary>
-        public ITypeHandler FindType(string typeName)
-        {
-            ITypeHandler h;
-            return GetTypeByKeyword(typeName) ?? (typeName != null && m_byName.TryGetValue(typeName, out h) ? h : null);
-        }
-
-        public ITypeHandler LookupType(string typeName) { return FindType(typeName); }
-
-        /// <summary>A script class by name (or dotted full name); null when there is none.</summary>
-        public ITypeHandler GetTypeByKeyword(string scriptName)
-        {
-            ScriptClass c;
-            return scriptName != null && m_scripts.TryGetValue(scriptName, out c) ? c : null;
-        }
-
-        public void RegisterFunction(IScriptFunction function) { m_functions[function.Name] = function; }
-
-        public IScriptFunction GetFunction(string name)
-        {
-            IScriptFunction f;
-            return m_functions.TryGetValue(name, out f) ? f : null;
-        }
-
-        // ---- contexts
-
-        public ErrorReporter CreateContext() { return new ErrorReporter(); }
-        public ErrorReporter CreateContent() { return CreateContext(); }
-        public ErrorReporter CreateErrorReporter() { return CreateContext(); }
-
-        // ---- packages and projects
-
-        public void LoadPackage(byte[] package)
-        {
-            using (MemoryStream ms = new MemoryStream(package)) CompileProject(LoadProject(ms), false);
-        }
-
-        /// <summary>Reads the package from the buffer's position on; an empty package loads no script.</summary>
-        public void LoadPackage(global::Game.ByteBuffer package)
-        {
-            CompileProject(LoadProject(package.Stream), false);
-        }
-
-        /// <summary>Drops the scripts that the package holds and compiles the rest again.</summary>
-        public void UnloadPackage(global::Game.ByteBuffer package)
-        {
-            foreach (string name in LoadProject(package.Stream).Keys) m_sources.Remove(name);
-            Build(false);
-        }
-
-        public void SaveProject(Dictionary<string, IList<ScriptSyntax>> project, Stream outstream)
-        {
-            BinaryWriter w = new BinaryWriter(outstream, Encoding.UTF8, true);
-            w.Write(PackageMagic);
-            w.Write(project.Count);
-            foreach (KeyValuePair<string, IList<ScriptSyntax>> kv in project)
-            {
-                w.Write(kv.Key);
-                w.Flush();
-                m_parser.WriteTokens(kv.Value, outstream);
-            }
+            w.Write(kv.Key);
             w.Flush();
-        }
-
-        public Dictionary<string, IList<ScriptSyntax>> LoadProject(Stream instream)
-        {
-            Dictionary<string, IList<ScriptSyntax>> project = new Dictionary<string, IList<ScriptSyntax>>();
-            if (instream.CanSeek && instream.Position >= instream.Length) return project;
-            BinaryReader r = new BinaryReader(instream, Encoding.UTF8, true);
-            if (r.ReadInt32() != PackageMagic) throw new InvalidDataException("not a script package");
-            int count = r.ReadInt32();
-            for (int i = 0; i < count; i++)
-            {
-                string name = r.ReadString();
-                project[name] = m_parser.ReadTokens(instream);
-            }
-            return project;
-        }
-
-        // ---- compiling
-
-        [Obsolete("use tokenParser.Parse instead.")]
-        public IList<ScriptSyntax> ParseTokens(string source) { return m_parser.Parse(source); }
-        public IList<ScriptSyntax> ParseSource(string source) { return m_parser.Parse(source); }
-
-        /// <summary>Adds the scripts (replacing those of the same name) and compiles all of them together.</summary>
-        public void CompileProject(Dictionary<string, IList<ScriptSyntax>> project, bool debug)
-        {
-            if (project.Count == 0) return;
-            foreach (KeyValuePair<string, IList<ScriptSyntax>> kv in project) m_sources[kv.Key] = TokenParser.Join(kv.Value);
-            Build(debug);
-        }
-
-        public void AddScript(string scriptName, IList<ScriptSyntax> tokens) { AddScriptWithOptions(scriptName, tokens, false); }
-
-        public void AddScriptWithOptions(string scriptName, IList<ScriptSyntax> tokens, bool debug)
-        {
-            m_sources[scriptName] = TokenParser.Join(tokens);
-            Build(debug);
-        }
-
-        /// <summary>
-        /// A snippet: statements (a last `;` may be left out), run as the body of a method that may return a value. It
-        /// sees the scripts' internal classes; each one gets a load context of its own, freed with it.
-        /// </summary>
-        sealed class SnippetLoadContext : AssemblyLoadContext
-        {
-            readonly Assembly m_scripts;
-
-            public SnippetLoadContext(Assembly scripts) : base(true) { m_scripts = scripts; }
-
-            protected override Assembly Load(AssemblyName name)
-            {
-                return m_scripts != null && name.Name == m_scripts.GetName().Name ? m_scripts : null;
-            }
-        }
-
-        /// <summary>A snippet: statements (a last `;` may be left out), run as the body of a method that may return a value.</summary>
-        public CompiledScript Compile(IList<ScriptSyntax> tokens, bool optimize)
-        {
-            string body = TokenParser.Join(tokens).Trim();
-            if (body.Length > 0 && !body.EndsWith(";") && !body.EndsWith("}")) body += ";";
-            string cls = "Snippet" + (++s_serial);
-            string code = "public static class " + cls + " { public static object Run() {\n#line 1\n" + body + "\n#line default\nreturn null; } }";
-            string names = RegisteredNames(m_scripts.Keys);
-            List<SyntaxTree> trees = new List<SyntaxTree> { CSharpSyntaxTree.ParseText(Rewrite(code), s_parse, "snippet"), CSharpSyntaxTree.ParseText(names, s_parse, "registered-types.cs") };
-            byte[] image = Emit(SnippetAssembly, trees, !optimize, true);
-            MethodInfo run = new SnippetLoadContext(m_assembly).LoadFromStream(new MemoryStream(image)).GetType(cls).GetMethod("Run");
-            return new CompiledScript(run, body);
-        }
-
-        public ExpressionEngine.CompiledScript CompileTokens(IList<ScriptSyntax> tokens, bool optimize) { return Compile(tokens, optimize); }
-        [Obsolete("use Expr_CompileToken instead.")]
-        public ExpressionEngine.CompiledScript CompileTokensLegacy(IList<ScriptSyntax> tokens, bool optimize) { return Compile(tokens, optimize); }
-        public ExpressionEngine.CompiledScript Optimize(ExpressionEngine.CompiledScript old) { return old; }
-        public ErrorReporter.Value Evaluate(ExpressionEngine.CompiledScript script, ErrorReporter reporter) { return script.Evaluate(reporter); }
-
-        void Build(bool debug)
-        {
-            Dictionary<string, ScriptClass> scripts = new Dictionary<string, ScriptClass>();
-            if (m_sources.Count > 0)
-            {
-                List<SyntaxTree> trees = m_sources.Select(kv => CSharpSyntaxTree.ParseText(kv.Value, s_parse, kv.Key, Encoding.UTF8)).ToList();
-                HashSet<string> declared = new HashSet<string>(trees.SelectMany(tree => tree.GetCompilationUnitRoot().Members)
-                    .OfType<Microsoft.CodeAnalysis.CSharp.Syntax.BaseTypeDeclarationSyntax>().Select(d => d.Identifier.Text));
-                string names = RegisteredNames(declared);
-                trees = m_sources.Select(kv => CSharpSyntaxTree.ParseText(Rewrite(kv.Value), s_parse, kv.Key, Encoding.UTF8)).ToList();
-                names += "[assembly: System.Runtime.CompilerServices.InternalsVisibleTo(\"" + SnippetAssembly + "\")]\n";
-                trees.Add(CSharpSyntaxTree.ParseText(names, s_parse, "registered-types.cs"));
-                byte[] image = Emit("Scripts" + (++s_serial), trees, debug, false);
-                m_assembly = AssemblyLoadContext.Default.LoadFromStream(new MemoryStream(image));
-                foreach (Type t in m_assembly.GetTypes())
-                {
-                    if (!t.IsClass || t.IsGenericTypeDefinition || t.Name.Contains("<") || t.IsDefined(typeof(CompilerGeneratedAttribute), false)) continue;
-                    string full = t.FullName.Replace('+', '.');
-                    string local = t.Namespace == null ? full : full.Substring(t.Namespace.Length + 1);
-                    ScriptClass c = new ScriptClass(t, local);
-                    if (!scripts.ContainsKey(local)) scripts[local] = c;
-                    if (!scripts.ContainsKey(full)) scripts[full] = c;
-                }
-                m_image = image;
-            }
-            m_scripts = scripts;
-            if (m_logger != null) m_logger.Log("scripts compiled: " + m_sources.Count + " sources, " + scripts.Count + " names");
-        }
-
-        byte[] Emit(string assemblyName, List<SyntaxTree> trees, bool debug, bool withScripts)
-        {
-            List<MetadataReference> references = References();
-            if (withScripts && m_image != null) references.Add(MetadataReference.CreateFromImage(m_image));
-            CSharpCompilationOptions options = new CSharpCompilationOptions(OutputKind.DynamicallyLinkedLibrary,
-                optimizationLevel: debug ? OptimizationLevel.Debug : OptimizationLevel.Release, allowUnsafe: true);
-            CSharpCompilation compilation = CSharpCompilation.Create(assemblyName, trees, references, options);
-            using (MemoryStream ms = new MemoryStream())
-            {
-                Microsoft.CodeAnalysis.Emit.EmitResult result = compilation.Emit(ms);
-                if (!result.Success)
-                {
-                    IEnumerable<Diagnostic> errors = result.Diagnostics.Where(d => d.Severity == DiagnosticSeverity.Error).Take(20);
-                    throw new InvalidOperationException("script compile failed:\n" + string.Join("\n", errors));
-                }
-                return ms.ToArray();
-            }
-        }
-
-        /// <summary>The loaded assemblies (the game, the engine stand-in, ...) and the framework's, one per file name.</summary>
-        static List<MetadataReference> References()
-        {
-            List<string> files = new List<string>();
-            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-                if (!a.IsDynamic && !string.IsNullOrEmpty(a.Location)) files.Add(a.Location);
-            string tpa = AppContext.GetData("TRUSTED_PLATFORM_ASSEMBLIES") as string;
-            if (tpa != null) files.AddRange(tpa.Split(Path.PathSeparator));
-            HashSet<string> seen = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-            List<MetadataReference> references = new List<MetadataReference>();
-            lock (s_references)
-            {
-                foreach (string file in files)
-                {
-                    if (file.Length == 0 || !seen.Add(Path.GetFileName(file)) || !File.Exists(file)) continue;
-                    MetadataReference r;
-                    if (!s_references.TryGetValue(file, out r)) s_references[file] = r = MetadataReference.CreateFromFile(file);
-                    references.Add(r);
-                }
-            }
-            return references;
-        }
-
-        /// <summary>
-        /// The source that makes the registered names reachable in every script: an alias for each plain name, and the
-        /// namespace of each generic registration. Dotted names (a657.a1665) are kept for Rewrite. A name that a global
-        /// type (of the game or of the scripts) already has gets no alias.
-        /// </summary>
-        string RegisteredNames(ICollection<string> globalTypes)
-        {
-            SortedSet<string> namespaces = new SortedSet<string>();
-            StringBuilder sb = new StringBuilder();
-            m_dotted.Clear();
-            foreach (KeyValuePair<string, ITypeHandler> kv in m_byName)
-            {
-                Type t = kv.Value.ClrType.type;
-                if (!t.IsVisible) continue;
-                if (t.IsGenericType && !string.IsNullOrEmpty(t.Namespace)) namespaces.Add(t.Namespace);
-                string target = CsName(t);
-                if (target == null || !kv.Key.Split('.').All(IsPlainName)) continue;
-                if (kv.Key.Contains(".")) m_dotted[kv.Key] = target;
-                else if (!globalTypes.Contains(kv.Key) && !GlobalNames(t.Assembly).Contains(kv.Key))
-                    sb.Append("global using ").Append(kv.Key).Append(" = ").Append(target).Append(";\n");
-                else if (t.Namespace != null || t.IsNested || t.Name != kv.Key)
-                    Warn("script name " + kv.Key + " is taken by a global type; " + t.FullName + " gets no alias");
-            }
-            foreach (string ns in namespaces) sb.Append("global using global::").Append(ns).Append(";\n");
-            return sb.ToString();
-        }
-
-        /// <summary>Writes each dotted registered name (a657.a1665) in the source as the type it stands for.</summary>
-        string Rewrite(string source)
-        {
-            if (m_dotted.Count == 0) return source;
-            List<SyntaxToken> tokens = SyntaxFactory.ParseTokens(source).ToList();
-            StringBuilder sb = new StringBuilder();
-            int copied = 0;
-            for (int i = 0; i < tokens.Count; i++)
-            {
-                if (!tokens[i].IsKind(SyntaxKind.IdentifierToken) || (i > 0 && tokens[i - 1].IsKind(SyntaxKind.DotToken))) continue;
-                string path = tokens[i].Text, hit = null;
-                int end = i, hitEnd = i;
-                while (end + 2 < tokens.Count && tokens[end + 1].IsKind(SyntaxKind.DotToken) && tokens[end + 2].IsKind(SyntaxKind.IdentifierToken))
-                {
-                    end += 2;
-                    path += "." + tokens[end].Text;
-                    if (m_dotted.ContainsKey(path)) { hit = path; hitEnd = end; }
-                }
-                if (hit == null) continue;
-                sb.Append(source, copied, tokens[i].SpanStart - copied).Append(m_dotted[hit]);
-                copied = tokens[hitEnd].Span.End;
-                i = hitEnd;
-            }
-            return sb.Append(source, copied, source.Length - copied).ToString();
-        }
-
-        static bool IsPlainName(string name)
-        {
-            return SyntaxFacts.IsValidIdentifier(name) && SyntaxFacts.GetKeywordKind(name) == SyntaxKind.None;
-        }
-
-        /// <summary>The names of the global-namespace types of an assembly (an alias of the same name would clash).</summary>
-        static HashSet<string> GlobalNames(Assembly assembly)
-        {
-            lock (s_globalNames)
-            {
-                HashSet<string> names;
-                if (s_globalNames.TryGetValue(assembly, out names)) return names;
-                names = new HashSet<string>();
-                try
-                {
-                    foreach (Type t in assembly.GetExportedTypes())
-                        if (t.Namespace == null && !t.IsNested && !t.IsGenericTypeDefinition) names.Add(t.Name);
-                }
-                catch (Exception)
-                {
-                }
-                s_globalNames[assembly] = names;
-                return names;
-            }
-        }
-
-        void Warn(string message)
-        {
-            if (m_logger != null) m_logger.Log_Warn(message);
-        }
-
-        /// <summary>The type as C# source (global::Ns.Outer.Inner&lt;A, B&gt;[]); null when it cannot be named.</summary>
-        static string CsName(Type t)
-        {
-            if (t.IsArray)
-            {
-                string element = CsName(t.GetElementType());
-                return element == null ? null : element + "[" + new string(',', t.GetArrayRank() - 1) + "]";
-            }
-            if (t.IsByRef || t.IsPointer || t.ContainsGenericParameters) return null;
-            string name = t.Name;
-            int tick = name.IndexOf('`');
-            if (tick >= 0) name = name.Substring(0, tick);
-            string outer;
-            if (t.IsNested)
-            {
-                if (t.DeclaringType.IsGenericType) return null;
-                outer = CsName(t.DeclaringType);
-                if (outer == null) return null;
-                outer += ".";
-            }
-            else
-                outer = "global::" + (string.IsNullOrEmpty(t.Namespace) ? "" : t.Namespace + ".");
-            if (!t.IsGenericType) return outer + name;
-            List<string> args = t.GetGenericArguments().Select(CsName).ToList();
-            return args.Contains(null) ? null : outer + name + "<" + string.Join(", ", args) + ">";
+            m_parser.WriteTokens(kv.Value, outstream);
         }
     }
 
-    /// <summary>A compiled snippet (ScriptEngine.Compile).</summary>
-    public class CompiledScript : ExpressionEngine.CompiledScript
+    public Dictionary<string, IList<ScriptSyntax>> LoadProject(Stream instream)
     {
-        readonly MethodInfo m_run;
-        readonly List<ExpressionEngine.CompiledScript> m_children = new List<ExpressionEngine.CompiledScript>();
-        readonly int m_endLine, m_endColumn;
-
-        public CompiledScript(MethodInfo run, string source)
+        Dictionary<string, IList<ScriptSyntax>> project = new Dictionary<string, IList<ScriptSyntax>>();
+        if (instream.CanSeek && instream.Position >= instream.Length) return project;
+        BinaryReader r = new BinaryReader(instream, Encoding.UTF8, true);
+        if (r.ReadInt32() != PackageMagic) throw new InvalidDataException("not a script package");
+        for (int i = r.ReadInt32(); i > 0; i--)
         {
-            m_run = run;
-            string[] lines = source.Split('\n');
-            m_endLine = lines.Length;
-            m_endColumn = lines[lines.Length - 1].Length + 1;
+            string name = r.ReadString();
+            project[name] = m_parser.ReadTokens(instream);
         }
-
-        public List<ExpressionEngine.CompiledScript> Children { get { return m_children; } }
-        public int StartLine { get { return 1; } }
-        public int StartColumn { get { return 1; } }
-        public int EndLine { get { return m_endLine; } }
-        public int EndColumn { get { return m_endColumn; } }
-
-        public ErrorReporter.Value Evaluate(ErrorReporter reporter)
-        {
-            return TypeDescriptor.Run(reporter, "snippet", typeof(object), delegate { return m_run.Invoke(null, null); });
-        }
-
-        public ErrorReporter.Value Execute(ErrorReporter reporter) { return Evaluate(reporter); }
-
-        public void OnEnter(global::Game.ByteBuffer buffer) { }
-        public void OnExit(global::Game.ByteBuffer buffer) { }
+        return project;
     }
 
-    /// <summary>Splits C# source into tokens with Roslyn's lexer; the blanks and comments between them are kept, so the
-    /// tokens joined give the source back.</summary>
-    public sealed class TokenParser : ITokenParser
+    // ---- compiling
+
+    [Obsolete("use tokenParser.Parse instead.")]
+    public IList<ScriptSyntax> ParseTokens(string source) => m_parser.Parse(source);
+    public IList<ScriptSyntax> ParseSource(string source) => m_parser.Parse(source);
+
+    /// <summary>Adds the scripts (replacing those of the same name) and compiles all of them together.</summary>
+    public void CompileProject(Dictionary<string, IList<ScriptSyntax>> project, bool debug)
     {
-        public List<string> Keywords { get { return SyntaxFacts.GetKeywordKinds().Select(SyntaxFacts.GetText).ToList(); } }
-        public List<string> Operators { get { return SyntaxFacts.GetPunctuationKinds().Select(SyntaxFacts.GetText).ToList(); } }
+        if (project.Count == 0) return;
+        foreach (KeyValuePair<string, IList<ScriptSyntax>> kv in project) m_sources[kv.Key] = TokenParser.Join(kv.Value);
+        Build(debug);
+    }
 
-        public IList<ScriptSyntax> Parse(string source)
+    public void AddScript(string scriptName, IList<ScriptSyntax> tokens) { AddScriptWithOptions(scriptName, tokens, false); }
+
+    public void AddScriptWithOptions(string scriptName, IList<ScriptSyntax> tokens, bool debug)
+    {
+        m_sources[scriptName] = TokenParser.Join(tokens);
+        Build(debug);
+    }
+
+    /// <summary>A snippet: statements (a last `;` may be left out) run as the body of a method that may return a
+    /// value. It sees the scripts' internal classes, and has a load context of its own, freed with it.</summary>
+    public CompiledScript Compile(IList<ScriptSyntax> tokens, bool optimize)
+    {
+        string body = TokenParser.Join(tokens).Trim();
+        if (body.Length > 0 && !body.EndsWith(";") && !body.EndsWith("}")) body += ";";
+        string cls = "Snippet" + (++s_serial);
+        string code = "public static class " + cls + " { public static object Run() {\n#line 1\n" + body + "\n#line default\nreturn null; } }";
+        string names = RegisteredNames(m_scripts.Keys);
+        List<SyntaxTree> trees = new List<SyntaxTree> { Parse(Rewrite(code), "snippet"), Parse(names, "registered-types.cs") };
+        byte[] image = Emit(SnippetAssembly, trees, !optimize, true);
+        MethodInfo run = new SnippetLoadContext(m_assembly).LoadFromStream(new MemoryStream(image)).GetType(cls).GetMethod("Run");
+        return new CompiledScript(run, body);
+    }
+
+    public ICompiledScript CompileTokens(IList<ScriptSyntax> tokens, bool optimize) => Compile(tokens, optimize);
+    [Obsolete("use Expr_CompileToken instead.")]
+    public ICompiledScript CompileTokensLegacy(IList<ScriptSyntax> tokens, bool optimize) => Compile(tokens, optimize);
+    public ICompiledScript Optimize(ICompiledScript old) => old;
+    public Value Evaluate(ICompiledScript script, ErrorReporter reporter) => script.Evaluate(reporter);
+
+    sealed class SnippetLoadContext : AssemblyLoadContext
+    {
+        readonly Assembly m_scripts;
+        public SnippetLoadContext(Assembly scripts) : base(true) { m_scripts = scripts; }
+        protected override Assembly Load(AssemblyName name) => m_scripts != null && name.Name == m_scripts.GetName().Name ? m_scripts : null;
+    }
+
+    static SyntaxTree Parse(string source, string path) => CSharpSyntaxTree.ParseText(source, s_parse, path, Encoding.UTF8);
+
+    void Build(bool debug)
+    {
+        Dictionary<string, ScriptClass> scripts = new Dictionary<string, ScriptClass>();
+        if (m_sources.Count > 0)
         {
-            List<ScriptSyntax> list = new List<ScriptSyntax>();
-            foreach (SyntaxToken token in SyntaxFactory.ParseTokens(source, options: CSharpParseOptions.Default.WithLanguageVersion(LanguageVersion.Latest)))
+            HashSet<string> declared = new HashSet<string>(m_sources.Values.SelectMany(s => Parse(s, "").GetCompilationUnitRoot().Members)
+                .OfType<BaseTypeDeclarationSyntax>().Select(d => d.Identifier.Text));
+            string names = RegisteredNames(declared) + "[assembly: System.Runtime.CompilerServices.InternalsVisibleTo(\"" + SnippetAssembly + "\")]\n";
+            List<SyntaxTree> trees = m_sources.Select(kv => Parse(Rewrite(kv.Value), kv.Key)).ToList();
+            trees.Add(Parse(names, "registered-types.cs"));
+            byte[] image = Emit("Scripts" + (++s_serial), trees, debug, false);
+            m_assembly = AssemblyLoadContext.Default.LoadFromStream(new MemoryStream(image));
+            m_image = image;
+            foreach (Type t in m_assembly.GetTypes())
             {
-                AddTrivia(list, token.LeadingTrivia);
-                if (token.Span.Length > 0) list.Add(new ScriptSyntax(KindOf(token.Kind()), token.Text));
-                AddTrivia(list, token.TrailingTrivia);
+                if (!t.IsClass || t.IsGenericTypeDefinition || t.Name.Contains("<") || t.IsDefined(typeof(CompilerGeneratedAttribute), false)) continue;
+                string full = t.FullName.Replace('+', '.');
+                string local = t.Namespace == null ? full : full.Substring(t.Namespace.Length + 1);
+                ScriptClass c = new ScriptClass(t, local);
+                scripts.TryAdd(local, c);
+                scripts.TryAdd(full, c);
             }
-            return list;
         }
+        m_scripts = scripts;
+        m_logger?.Log("scripts compiled: " + m_sources.Count + " sources, " + scripts.Count + " names");
+    }
 
-        public static string Join(IList<ScriptSyntax> tokens)
+    byte[] Emit(string assemblyName, List<SyntaxTree> trees, bool debug, bool withScripts)
+    {
+        List<MetadataReference> references = References();
+        if (withScripts && m_image != null) references.Add(MetadataReference.CreateFromImage(m_image));
+        CSharpCompilationOptions options = new CSharpCompilationOptions(OutputKind.DynamicallyLinkedLibrary,
+            optimizationLevel: debug ? OptimizationLevel.Debug : OptimizationLevel.Release, allowUnsafe: true);
+        using (MemoryStream ms = new MemoryStream())
         {
-            StringBuilder sb = new StringBuilder();
-            foreach (ScriptSyntax t in tokens) sb.Append(t.text);
-            return sb.ToString();
+            Microsoft.CodeAnalysis.Emit.EmitResult result = CSharpCompilation.Create(assemblyName, trees, references, options).Emit(ms);
+            if (!result.Success)
+                throw new InvalidOperationException("script compile failed:\n" +
+                    string.Join("\n", result.Diagnostics.Where(d => d.Severity == DiagnosticSeverity.Error).Take(20)));
+            return ms.ToArray();
         }
+    }
 
-        public void WriteTokens(IList<ScriptSyntax> tokenlist, Stream outstream)
+    /// <summary>The loaded assemblies (the game, the engine stand-in, ...) and the framework's, one per file name.</summary>
+    static List<MetadataReference> References()
+    {
+        List<string> files = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic && !string.IsNullOrEmpty(a.Location)).Select(a => a.Location).ToList();
+        if (AppContext.GetData("TRUSTED_PLATFORM_ASSEMBLIES") is string tpa) files.AddRange(tpa.Split(Path.PathSeparator));
+        HashSet<string> seen = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        List<MetadataReference> references = new List<MetadataReference>();
+        lock (s_references)
         {
-            BinaryWriter w = new BinaryWriter(outstream, Encoding.UTF8, true);
-            w.Write(tokenlist.Count);
-            foreach (ScriptSyntax t in tokenlist)
+            foreach (string file in files)
             {
-                w.Write((byte)t.kind);
-                w.Write(t.text ?? "");
+                if (file.Length == 0 || !seen.Add(Path.GetFileName(file)) || !File.Exists(file)) continue;
+                if (!s_references.TryGetValue(file, out MetadataReference r)) s_references[file] = r = MetadataReference.CreateFromFile(file);
+                references.Add(r);
             }
-            w.Flush();
         }
+        return references;
+    }
 
-        public IList<ScriptSyntax> ReadTokens(Stream instream)
+    /// <summary>The source that makes the registered names reachable (see the class comment). A name that a global
+    /// type (of the game or of the scripts) already has gets no alias.</summary>
+    string RegisteredNames(ICollection<string> globalTypes)
+    {
+        SortedSet<string> namespaces = new SortedSet<string>();
+        StringBuilder sb = new StringBuilder();
+        m_dotted.Clear();
+        foreach (KeyValuePair<string, ITypeHandler> kv in m_byName)
         {
-            BinaryReader r = new BinaryReader(instream, Encoding.UTF8, true);
-            int count = r.ReadInt32();
-            List<ScriptSyntax> list = new List<ScriptSyntax>(count);
-            for (int i = 0; i < count; i++)
+            Type t = kv.Value.ClrType.type;
+            if (!t.IsVisible) continue;
+            if (t.IsGenericType && !string.IsNullOrEmpty(t.Namespace)) namespaces.Add(t.Namespace);
+            string target = CsName(t);
+            if (target == null || !kv.Key.Split('.').All(IsPlainName)) continue;
+            if (kv.Key.Contains(".")) m_dotted[kv.Key] = target;
+            else if (!globalTypes.Contains(kv.Key) && !GlobalNames(t.Assembly).Contains(kv.Key))
+                sb.Append("global using ").Append(kv.Key).Append(" = ").Append(target).Append(";\n");
+            else if (t.Namespace != null || t.IsNested || t.Name != kv.Key)
+                m_logger?.Log_Warn("script name " + kv.Key + " is taken by a global type; " + t.FullName + " gets no alias");
+        }
+        foreach (string ns in namespaces) sb.Append("global using global::").Append(ns).Append(";\n");
+        return sb.ToString();
+    }
+
+    /// <summary>Writes each dotted registered name (a657.a1665) in the source as the type it stands for.</summary>
+    string Rewrite(string source)
+    {
+        if (m_dotted.Count == 0) return source;
+        List<SyntaxToken> tokens = SyntaxFactory.ParseTokens(source).ToList();
+        StringBuilder sb = new StringBuilder();
+        int copied = 0;
+        for (int i = 0; i < tokens.Count; i++)
+        {
+            if (!tokens[i].IsKind(SyntaxKind.IdentifierToken) || (i > 0 && tokens[i - 1].IsKind(SyntaxKind.DotToken))) continue;
+            string path = tokens[i].Text, hit = null;
+            int end = i, hitEnd = i;
+            while (end + 2 < tokens.Count && tokens[end + 1].IsKind(SyntaxKind.DotToken) && tokens[end + 2].IsKind(SyntaxKind.IdentifierToken))
             {
-                TokenKind kind = (TokenKind)r.ReadByte();
-                list.Add(new ScriptSyntax(kind, r.ReadString()));
+                end += 2;
+                path += "." + tokens[end].Text;
+                if (m_dotted.ContainsKey(path)) { hit = path; hitEnd = end; }
             }
-            return list;
+            if (hit == null) continue;
+            sb.Append(source, copied, tokens[i].SpanStart - copied).Append(m_dotted[hit]);
+            copied = tokens[hitEnd].Span.End;
+            i = hitEnd;
         }
+        return sb.Append(source, copied, source.Length - copied).ToString();
+    }
 
-        static void AddTrivia(List<ScriptSyntax> list, SyntaxTriviaList trivia)
+    static bool IsPlainName(string name) => SyntaxFacts.IsValidIdentifier(name) && SyntaxFacts.GetKeywordKind(name) == SyntaxKind.None;
+
+    /// <summary>The names of the global-namespace types of an assembly (an alias of the same name would clash).</summary>
+    static HashSet<string> GlobalNames(Assembly assembly)
+    {
+        lock (s_globalNames)
         {
-            foreach (SyntaxTrivia t in trivia)
+            if (s_globalNames.TryGetValue(assembly, out HashSet<string> names)) return names;
+            names = new HashSet<string>();
+            try
             {
-                SyntaxKind k = t.Kind();
-                bool comment = k == SyntaxKind.SingleLineCommentTrivia || k == SyntaxKind.MultiLineCommentTrivia
-                    || k == SyntaxKind.SingleLineDocumentationCommentTrivia || k == SyntaxKind.MultiLineDocumentationCommentTrivia;
-                list.Add(new ScriptSyntax(comment ? TokenKind.COMMENT : TokenKind.UNKNOWN, t.ToFullString()));
+                foreach (Type t in assembly.GetExportedTypes())
+                    if (t.Namespace == null && !t.IsNested && !t.IsGenericTypeDefinition) names.Add(t.Name);
             }
+            catch (Exception)
+            {
+            }
+            return s_globalNames[assembly] = names;
         }
+    }
 
-        static TokenKind KindOf(SyntaxKind k)
+    /// <summary>The type as C# source (global::Ns.Outer.Inner&lt;A, B&gt;[]); null when it cannot be named.</summary>
+    static string CsName(Type t)
+    {
+        if (t.IsArray)
         {
-            if (SyntaxFacts.IsPredefinedType(k)) return TokenKind.TYPE;
-            if (SyntaxFacts.IsKeywordKind(k)) return TokenKind.KEYWORD;
-            if (k == SyntaxKind.IdentifierToken) return TokenKind.IDENTIFIER;
-            if (k == SyntaxKind.NumericLiteralToken) return TokenKind.VALUE;
-            if (k == SyntaxKind.CharacterLiteralToken || k.ToString().Contains("String")) return TokenKind.STRING;
-            if (SyntaxFacts.IsPunctuation(k)) return TokenKind.PUNCTUATION;
-            return TokenKind.UNKNOWN;
+            string element = CsName(t.GetElementType());
+            return element == null ? null : element + "[" + new string(',', t.GetArrayRank() - 1) + "]";
         }
+        if (t.IsByRef || t.IsPointer || t.ContainsGenericParameters || (t.IsNested && t.DeclaringType.IsGenericType)) return null;
+        string name = t.Name.Split('`')[0];
+        string outer = t.IsNested ? CsName(t.DeclaringType) : "global::" + t.Namespace;
+        if (outer == null) return null;
+        outer += outer == "global::" ? "" : ".";
+        if (!t.IsGenericType) return outer + name;
+        List<string> args = t.GetGenericArguments().Select(CsName).ToList();
+        return args.Contains(null) ? null : outer + name + "<" + string.Join(", ", args) + ">";
+    }
+}
+
+/// <summary>A compiled snippet (ScriptEngine.Compile).</summary>
+public class CompiledScript : ICompiledScript
+{
+    readonly MethodInfo m_run;
+
+    public CompiledScript(MethodInfo run, string source)
+    {
+        m_run = run;
+        string[] lines = source.Split('\n');
+        EndLine = lines.Length;
+        EndColumn = lines[lines.Length - 1].Length + 1;
+    }
+
+    public List<ICompiledScript> Children { get; } = new List<ICompiledScript>();
+    public int StartLine => 1;
+    public int StartColumn => 1;
+    public int EndLine { get; }
+    public int EndColumn { get; }
+    public Value Evaluate(ErrorReporter reporter) => TypeDescriptor.Run(reporter, "snippet", typeof(object), () => m_run.Invoke(null, null));
+    public Value Execute(ErrorReporter reporter) => Evaluate(reporter);
+    public void OnEnter(global::Game.ByteBuffer buffer) { }
+    public void OnExit(global::Game.ByteBuffer buffer) { }
+}
+
+/// <summary>Splits C# source into tokens with Roslyn's lexer, keeping the blanks and comments between them, so the
+/// tokens joined give the source back.</summary>
+public sealed class TokenParser : ITokenParser
+{
+    public List<string> Keywords => SyntaxFacts.GetKeywordKinds().Select(SyntaxFacts.GetText).ToList();
+    public List<string> Operators => SyntaxFacts.GetPunctuationKinds().Select(SyntaxFacts.GetText).ToList();
+
+    public IList<ScriptSyntax> Parse(string source)
+    {
+        List<ScriptSyntax> list = new List<ScriptSyntax>();
+        foreach (SyntaxToken token in SyntaxFactory.ParseTokens(source, options: new CSharpParseOptions(LanguageVersion.Latest)))
+        {
+            AddTrivia(list, token.LeadingTrivia);
+            if (token.Span.Length > 0) list.Add(new ScriptSyntax(KindOf(token.Kind()), token.Text));
+            AddTrivia(list, token.TrailingTrivia);
+        }
+        return list;
+    }
+
+    public static string Join(IList<ScriptSyntax> tokens) => string.Concat(tokens.Select(t => t.text));
+
+    public void WriteTokens(IList<ScriptSyntax> tokenlist, Stream outstream)
+    {
+        BinaryWriter w = new BinaryWriter(outstream, Encoding.UTF8, true);
+        w.Write(tokenlist.Count);
+        foreach (ScriptSyntax t in tokenlist)
+        {
+            w.Write((byte)t.kind);
+            w.Write(t.text ?? "");
+        }
+        w.Flush();
+    }
+
+    public IList<ScriptSyntax> ReadTokens(Stream instream)
+    {
+        BinaryReader r = new BinaryReader(instream, Encoding.UTF8, true);
+        List<ScriptSyntax> list = new List<ScriptSyntax>();
+        for (int i = r.ReadInt32(); i > 0; i--)
+        {
+            TokenKind kind = (TokenKind)r.ReadByte();
+            list.Add(new ScriptSyntax(kind, r.ReadString()));
+        }
+        return list;
+    }
+
+    static void AddTrivia(List<ScriptSyntax> list, SyntaxTriviaList trivia)
+    {
+        foreach (SyntaxTrivia t in trivia)
+        {
+            bool comment = t.IsKind(SyntaxKind.SingleLineCommentTrivia) || t.IsKind(SyntaxKind.MultiLineCommentTrivia)
+                || t.IsKind(SyntaxKind.SingleLineDocumentationCommentTrivia) || t.IsKind(SyntaxKind.MultiLineDocumentationCommentTrivia);
+            list.Add(new ScriptSyntax(comment ? TokenKind.COMMENT : TokenKind.UNKNOWN, t.ToFullString()));
+        }
+    }
+
+    static TokenKind KindOf(SyntaxKind k)
+    {
+        if (SyntaxFacts.IsPredefinedType(k)) return TokenKind.TYPE;
+        if (SyntaxFacts.IsKeywordKind(k)) return TokenKind.KEYWORD;
+        if (k == SyntaxKind.IdentifierToken) return TokenKind.IDENTIFIER;
+        if (k == SyntaxKind.NumericLiteralToken) return TokenKind.VALUE;
+        if (k == SyntaxKind.CharacterLiteralToken || k.ToString().Contains("String")) return TokenKind.STRING;
+        return SyntaxFacts.IsPunctuation(k) ? TokenKind.PUNCTUATION : TokenKind.UNKNOWN;
     }
 }

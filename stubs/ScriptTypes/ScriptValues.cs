@@ -2,7 +2,6 @@
 // reaches them both through `using ScriptTypes;` (ScriptBridge) and through `using ExpressionEngine;` (ScriptInstanceState).
 using System;
 using System.Collections.Generic;
-using System.Text;
 using ExpressionEngine;
 
 /// <summary>A CLR type as the engine passes it around; made from System.Type, prints as the CLR full name.</summary>
@@ -10,23 +9,16 @@ public sealed class ScriptParamType
 {
     public readonly Type type;
 
-    public ScriptParamType(Type type)
-    {
-        if (type == null) throw new ArgumentNullException("type");
-        this.type = type;
-    }
+    public ScriptParamType(Type type) { this.type = type ?? throw new ArgumentNullException(nameof(type)); }
 
-    public static implicit operator ScriptParamType(Type type) { return type == null ? null : new ScriptParamType(type); }
-
-    public override string ToString() { return type.FullName ?? type.Name; }
-    public override bool Equals(object obj) { return obj is ScriptParamType && ((ScriptParamType)obj).type == type; }
-    public override int GetHashCode() { return type.GetHashCode(); }
+    public static implicit operator ScriptParamType(Type type) => type == null ? null : new ScriptParamType(type);
+    public override string ToString() => type.FullName ?? type.Name;
+    public override bool Equals(object obj) => obj is ScriptParamType p && p.type == type;
+    public override int GetHashCode() => type.GetHashCode();
 }
 
-/// <summary>
-/// The call context: which script object a call runs against, the script frames being run, and the last error with
-/// the frames it happened in.
-/// </summary>
+/// <summary>The call context: the script object a call runs against, the frames being run, and the last error with
+/// the frames it happened in.</summary>
 public class ErrorReporter
 {
     /// <summary>A typed value: an argument or the result of a call.</summary>
@@ -37,7 +29,6 @@ public class ErrorReporter
 
         public Value() { }
         public Value(ScriptParamType type, object value) { this.type = type; this.value = value; }
-        public override string ToString() { return "(" + type + ")" + value; }
     }
 
     public ScriptTypes.ScriptClass CallType;
@@ -53,36 +44,24 @@ public class ErrorReporter
         LastErrorFrames = "";
     }
 
-    public string GetErrorMessage()
-    {
-        return LastError == null ? "" : "script error: " + LastError.Message + "\n";
-    }
+    public string GetErrorMessage() => LastError == null ? "" : "script error: " + LastError.Message + "\n";
 
     /// <summary>The script frames of the last error, then the CLR stack of the given exception (or of the last error).</summary>
-    public string GetStackTrace(Exception error)
-    {
-        Exception e = error ?? LastError;
-        return "script stack: " + LastErrorFrames + "\n" + (e == null ? "" : e.StackTrace + "\n");
-    }
+    public string GetStackTrace(Exception error) => "script stack: " + LastErrorFrames + "\n" + (error ?? LastError)?.StackTrace;
 
-    public string CustomDump()
-    {
-        StringBuilder sb = new StringBuilder();
-        sb.Append("script: ").Append(CallType == null ? "(none)" : CallType.Name);
-        sb.Append(", frames: ").Append(Frames.Count > 0 ? string.Join(" > ", Frames) : LastErrorFrames);
-        if (LastError != null) sb.Append("\n").Append(LastError);
-        return sb.ToString();
-    }
+    public string CustomDump() =>
+        "script: " + (CallType == null ? "(none)" : CallType.Name) + ", frames: " + (Frames.Count > 0 ? string.Join(" > ", Frames) : LastErrorFrames)
+        + (LastError == null ? "" : "\n" + LastError);
 }
 
-/// <summary>One piece of script source: a token or the blanks and comments between tokens.</summary>
+/// <summary>One piece of script source: a token, or the blanks or a comment between tokens.</summary>
 public class ScriptSyntax
 {
     public TokenKind kind;
     public string text;
 
     public ScriptSyntax(TokenKind kind, string text) { this.kind = kind; this.text = text; }
-    public override string ToString() { return text; }
+    public override string ToString() => text;
 }
 
 /// <summary>An instance of a script class (instance is null for a static class).</summary>
@@ -92,19 +71,18 @@ public class ScriptObject
     public object instance;
 
     public ScriptObject(ScriptTypes.ScriptClass type, object instance) { this.type = type; this.instance = instance; }
-    public override string ToString() { return type.Name + ":" + instance; }
 }
 
-/// <summary>A script function value: delegate handlers turn it into a .NET delegate.</summary>
+/// <summary>A script function as a value: delegate handlers turn it into a .NET delegate.</summary>
 public class ScriptLambda
 {
     public readonly Func<object[], object> body;
 
     public ScriptLambda(Func<object[], object> body) { this.body = body; }
-    public object Invoke(params object[] args) { return body(args); }
+    public object Invoke(params object[] args) => body(args);
 }
 
-/// <summary>A script function value whose parameter types are known.</summary>
+/// <summary>A script function whose parameter types are known.</summary>
 public class TypedScriptLambda : ScriptLambda
 {
     public readonly ScriptParamType[] paramTypes;
@@ -112,7 +90,7 @@ public class TypedScriptLambda : ScriptLambda
     public TypedScriptLambda(ScriptParamType[] paramTypes, Func<object[], object> body) : base(body) { this.paramTypes = paramTypes; }
 }
 
-/// <summary>Call options: type arguments for a generic method (GetComponent&lt;T&gt; and the like).</summary>
+/// <summary>Call options: the type arguments of a generic method (GetComponent&lt;T&gt; and the like).</summary>
 public class ScriptCallOptions
 {
     public ScriptParamType[] typeArguments;
@@ -137,10 +115,8 @@ public static class CLS_ValueObjectPool
     }
 }
 
-/// <summary>
-/// Call contexts the engine lends itself when a call comes without one. They are handed out and taken back in
-/// order; Release takes back every one still out (after an exception cut a call short).
-/// </summary>
+/// <summary>Call contexts the engine lends itself for a call that comes without one, taken back in order; Release
+/// takes back every one still out (after an exception cut a call short).</summary>
 public static class CLS_ContentObjectPool
 {
     static readonly List<ErrorReporter> s_items = new List<ErrorReporter>();
@@ -159,23 +135,15 @@ public static class CLS_ContentObjectPool
         if (s_used > 0 && s_items[s_used - 1] == reporter) s_used--;
     }
 
-    public static void Release()
-    {
-        s_used = 0;
-    }
+    public static void Release() { s_used = 0; }
 }
 
 /// <summary>The short call forms the game uses on a type's member accessor.</summary>
 public static class ScriptAccessorExtensions
 {
-    public static ErrorReporter.Value New(this IMemberAccessor accessor, ErrorReporter reporter, IList<ErrorReporter.Value> args)
-    {
-        return accessor.Construct(reporter, args, null);
-    }
+    public static ErrorReporter.Value New(this IMemberAccessor accessor, ErrorReporter reporter, IList<ErrorReporter.Value> args) =>
+        accessor.Construct(reporter, args, null);
 
     public static ErrorReporter.Value MemberCall(this IMemberAccessor accessor, ErrorReporter reporter, object target, string name,
-        IList<ErrorReporter.Value> args, ScriptCallOptions options)
-    {
-        return accessor.InvokeMember(reporter, target, name, args, options);
-    }
+        IList<ErrorReporter.Value> args, ScriptCallOptions options) => accessor.InvokeMember(reporter, target, name, args, options);
 }

@@ -7,13 +7,44 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public int samples { get; private set; }
-        public int channels { get; private set; }
         public int frequency { get; private set; }
         public float length { get { return frequency > 0 ? (float)samples / frequency : 0f; } }
-        public bool isReadyToPlay { get { return true; } }
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+            return new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
         }
+    }
+
+    public class AudioSource : Behaviour
+    {
+        float m_time, m_stamp;
+        bool m_playing, m_paused;
+        public AudioClip clip { get; set; }
+        public float volume { get; set; } = 1f;
+        public float pitch { get; set; } = 1f;
+        public bool loop { get; set; }
+        public bool mute { get; set; }
+        public float minDistance { get; set; } = 1f;
+        public float time
+        {
+            get { return m_playing && !m_paused ? m_time + (Time.time - m_stamp) * pitch : m_time; }
+            set { m_time = value; m_stamp = Time.time; }
+        }
+        public bool isPlaying
+        {
+            get { return m_playing && !m_paused && clip != null && (loop || time < clip.length); }
+        }
+        public void Play() { m_time = m_paused ? m_time : 0f; m_stamp = Time.time; m_playing = true; m_paused = false; }
+        public void Play(ulong delay) { Play(); }
+        public void Stop() { m_playing = m_paused = false; m_time = 0f; }
+        public void Pause() { if (m_playing) { m_time = time; m_paused = true; } }
+        public void PlayOneShot(AudioClip clip) { }
+        public void PlayOneShot(AudioClip clip, float volumeScale) { }
+    }
+
+    public class AudioListener : Behaviour
+    {
+        public static float volume { get; set; } = 1f;
+        public static bool pause { get; set; }
     }
 }

@@ -5,32 +5,22 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, RGBA4444 = 13 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
 
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; }
-        public int anisoLevel { get; set; } = 1;
     }
 
     public class Texture2D : Texture
     {
         byte[] m_bytes;
-        Color[] m_pixels;
-        public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
-        public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { this.format = format; }
 
         // Keeps the bytes; a PNG's size is read from its header.
         public bool LoadImage(byte[] data)
         {
             m_bytes = data;
-            m_pixels = null;
             if (data != null && data.Length >= 24 && data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
             {
                 width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
@@ -39,15 +29,7 @@ namespace UnityEngine
             return data != null;
         }
         public byte[] EncodeToPNG() { return m_bytes ?? new byte[0]; }
-        Color[] Pixels { get { return m_pixels ?? (m_pixels = new Color[Math.Max(0, width * height)]); } }
-        public Color GetPixel(int x, int y) { int i = y * width + x; return i >= 0 && i < Pixels.Length ? Pixels[i] : new Color(0f, 0f, 0f, 0f); }
-        public void SetPixel(int x, int y, Color c) { int i = y * width + x; if (i >= 0 && i < Pixels.Length) Pixels[i] = c; }
-        public Color[] GetPixels() { return (Color[])Pixels.Clone(); }
-        public void SetPixels(Color[] colors) { m_pixels = (Color[])colors.Clone(); }
-        public void Resize(int w, int h) { width = w; height = h; m_pixels = null; }
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-        public void Compress(bool highQuality) { }
     }
 
     public class MeshFilter : Component
@@ -58,25 +40,47 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
+        Material[] m_shared = new Material[0];
+        bool m_own; // materials already copied for this renderer
+
         public bool enabled { get; set; } = true;
         public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
-        public Material[] sharedMaterials { get; set; } = new Material[0];
+        public Material[] sharedMaterials { get { return (Material[])m_shared.Clone(); } set { m_shared = value != null ? (Material[])value.Clone() : new Material[0]; m_own = false; } }
         public Material sharedMaterial
         {
-            get { return sharedMaterials.Length > 0 ? sharedMaterials[0] : null; }
-            set { if (sharedMaterials.Length == 0) sharedMaterials = new Material[1]; sharedMaterials[0] = value; }
+            get { return m_shared.Length > 0 ? m_shared[0] : null; }
+            set { if (m_shared.Length == 0) m_shared = new Material[1]; m_shared[0] = value; m_own = false; }
         }
-        public Material[] materials { get { return sharedMaterials; } set { sharedMaterials = value ?? new Material[0]; } }
-        public Material material { get { return sharedMaterial ?? (sharedMaterial = new Material(Shader.Find("Diffuse"))); } set { sharedMaterial = value; } }
-        public bool castShadows { get; set; } = true;
-        public bool receiveShadows { get; set; } = true;
-        public int sortingOrder { get; set; }
-        public int lightmapIndex { get; set; } = -1;
+        // As the engine does, the first use copies the shared materials for this renderer alone.
+        public Material[] materials
+        {
+            get
+            {
+                if (!m_own)
+                {
+                    for (int i = 0; i < m_shared.Length; i++)
+                        if (m_shared[i] != null) m_shared[i] = new Material(m_shared[i]) { name = m_shared[i].name + " (Instance)" };
+                    m_own = true;
+                }
+                return (Material[])m_shared.Clone();
+            }
+            set { sharedMaterials = value; m_own = true; }
+        }
+        public Material material
+        {
+            get
+            {
+                if (m_shared.Length == 0 || m_shared[0] == null) sharedMaterial = new Material(Shader.Find("Diffuse"));
+                return materials[0];
+            }
+            set { sharedMaterial = value; m_own = true; }
+        }
+        public bool useLightProbes { get; set; }
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
         internal override Component CloneComponent()
         {
             var r = (Renderer)base.CloneComponent();
-            r.sharedMaterials = (Material[])sharedMaterials.Clone();
+            r.m_shared = (Material[])m_shared.Clone();
             return r;
         }
     }
@@ -88,16 +92,67 @@ namespace UnityEngine
             get
             {
                 MeshFilter f = GetComponent<MeshFilter>();
-                return f != null && f.sharedMesh != null ? Geometry.WorldBounds(f.sharedMesh.bounds, transform) : base.bounds;
+                return f != null && f.sharedMesh != null ? RenderUtil.WorldBounds(f.sharedMesh.bounds, transform) : base.bounds;
             }
         }
+    }
+
+    public class SkinnedMeshRenderer : Renderer
+    {
+        public Mesh sharedMesh { get; set; }
+        public Transform[] bones { get; set; } = new Transform[0];
+        public bool updateWhenOffscreen { get; set; }
+        public override Bounds bounds { get { return sharedMesh != null ? RenderUtil.WorldBounds(sharedMesh.bounds, transform) : base.bounds; } }
+        // No skinning here: the baked mesh is the shared mesh as it is.
+        public void BakeMesh(Mesh mesh)
+        {
+            if (mesh == null || sharedMesh == null) return;
+            mesh.vertices = (Vector3[])sharedMesh.vertices.Clone();
+            mesh.triangles = (int[])sharedMesh.triangles.Clone();
+            mesh.bounds = sharedMesh.bounds;
+        }
+    }
+
+    public class TrailRenderer : Renderer
+    {
+        public float time { get; set; } = 5f;
+        public float startWidth { get; set; } = 1f;
+        public float endWidth { get; set; } = 1f;
+    }
+
+    public struct CombineInstance
+    {
+        public Mesh mesh { get; set; }
+        public int subMeshIndex { get; set; }
+        public Matrix4x4 transform { get; set; }
     }
 
     public class Mesh : Object
     {
         public Vector3[] vertices { get; set; } = new Vector3[0];
-        public int vertexCount { get { return vertices.Length; } }
+        public int[] triangles { get; set; } = new int[0];
+        public Vector2[] uv { get; set; } = new Vector2[0];
+        public int subMeshCount { get; set; } = 1;
         public Bounds bounds { get; set; }
+        public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; bounds = new Bounds(); }
+        // Vertices moved by each instance's matrix; triangles renumbered.
+        public void CombineMeshes(CombineInstance[] combine) { CombineMeshes(combine, true, true); }
+        public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes) { CombineMeshes(combine, mergeSubMeshes, true); }
+        public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices)
+        {
+            var v = new List<Vector3>(); var t = new List<int>(); var u = new List<Vector2>();
+            foreach (CombineInstance ci in combine)
+            {
+                if (ci.mesh == null) continue;
+                int start = v.Count;
+                foreach (Vector3 p in ci.mesh.vertices) v.Add(useMatrices ? ci.transform.MultiplyPoint3x4(p) : p);
+                foreach (int i in ci.mesh.triangles) t.Add(start + i);
+                u.AddRange(ci.mesh.uv);
+            }
+            vertices = v.ToArray(); triangles = t.ToArray(); uv = u.ToArray();
+            subMeshCount = mergeSubMeshes ? 1 : Math.Max(1, combine.Length);
+            RecalculateBounds();
+        }
         public void RecalculateBounds()
         {
             if (vertices.Length == 0) { bounds = new Bounds(); return; }
@@ -107,7 +162,7 @@ namespace UnityEngine
         }
     }
 
-    internal static class Geometry
+    internal static class RenderUtil
     {
         // The world box around a local box under a transform.
         internal static Bounds WorldBounds(Bounds local, Transform t)
@@ -122,8 +177,14 @@ namespace UnityEngine
 
     public class Shader : Object
     {
+        public int renderQueue { get; set; } = 2000;
         static readonly Dictionary<string, int> s_ids = new Dictionary<string, int>();
-        public static Shader Find(string name) { return new Shader { name = name }; }
+        static readonly Dictionary<string, Shader> s_shaders = new Dictionary<string, Shader>();
+        // The same object for the same name, as the engine does.
+        public static Shader Find(string name)
+        {
+            lock (s_shaders) { if (!s_shaders.TryGetValue(name, out Shader s)) s_shaders[name] = s = new Shader { name = name }; return s; }
+        }
         public static int PropertyToID(string name)
         {
             lock (s_ids) { if (!s_ids.TryGetValue(name, out int id)) s_ids[name] = id = s_ids.Count + 1; return id; }
@@ -137,15 +198,14 @@ namespace UnityEngine
         public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
         public Material(Material source)
         {
-            shader = source.shader; name = source.name; renderQueue = source.renderQueue;
+            shader = source.shader; name = source.name; m_queue = source.m_queue;
             m_props = new Dictionary<string, object>(source.m_props);
         }
         public Shader shader { get; set; }
-        public int renderQueue { get; set; } = 2000;
+        int m_queue = -1;
+        public int renderQueue { get { return m_queue >= 0 ? m_queue : shader != null ? shader.renderQueue : 2000; } set { m_queue = value; } }
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-        public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-        public Vector2 mainTextureScale { get { return m_props.TryGetValue("_MainTex#scale", out object v) ? (Vector2)v : Vector2.one; } set { m_props["_MainTex#scale"] = value; } }
 
         T Get<T>(string name, T def) { return m_props.TryGetValue(name, out object v) && v is T t ? t : def; }
         public bool HasProperty(string name) { return m_props.ContainsKey(name); }
@@ -163,6 +223,78 @@ namespace UnityEngine
         public void SetVector(string name, Vector4 v) { m_props[name] = v; }
         public Vector4 GetVector(string name) { return Get(name, Vector4.zero); }
         public void SetTextureOffset(string name, Vector2 o) { m_props[name + "#offset"] = o; }
-        public Vector2 GetTextureOffset(string name) { return Get(name + "#offset", Vector2.zero); }
+        public void SetTextureScale(string name, Vector2 s) { m_props[name + "#scale"] = s; }
+    }
+}
+
+namespace UnityEngine
+{
+    public class RenderTexture : Texture
+    {
+        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
+        public static RenderTexture active { get; set; }
+        public bool Create() { return true; }
+        public void Release() { }
+    }
+
+    public enum LightType { Spot, Directional, Point, Area }
+    public enum LightShadows { None, Hard, Soft }
+    public enum FogMode { Linear = 1, Exponential, ExponentialSquared }
+
+    public class Light : Behaviour
+    {
+        public LightType type { get; set; } = LightType.Point;
+        public Color color { get; set; } = Color.white;
+        public float intensity { get; set; } = 1f;
+        public float range { get; set; } = 10f;
+        public LightShadows shadows { get; set; }
+        public int cullingMask { get; set; } = -1;
+        // Unity 4's old switch: the light's object is active.
+        public bool active { get { return gameObject.activeSelf; } set { gameObject.SetActive(value); } }
+    }
+
+    public static class RenderSettings
+    {
+        public static bool fog { get; set; }
+        public static FogMode fogMode { get; set; } = FogMode.ExponentialSquared;
+        public static float fogEndDistance { get; set; } = 300f;
+        public static Color ambientLight { get; set; } = new Color(0.2f, 0.2f, 0.2f, 1f);
+    }
+
+    // Emits nothing; Play/Stop/Simulate keep its clock, which follows Time while playing.
+    public class ParticleSystem : Component
+    {
+        float m_time, m_stamp;
+        bool m_playing, m_paused;
+        public float startSize { get; set; } = 1f;
+        public float startSpeed { get; set; } = 5f;
+        public float duration { get; set; } = 5f;
+        public bool loop { get; set; } = true;
+        public bool isPlaying { get { return m_playing && !m_paused && (loop || time < duration); } }
+        public float time
+        {
+            get { return m_playing && !m_paused ? m_time + (Time.time - m_stamp) : m_time; }
+            set { m_time = value; m_stamp = Time.time; }
+        }
+        ParticleSystem[] Tree(bool withChildren) { return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this }; }
+        public void Play() { Play(true); }
+        public void Play(bool withChildren)
+        {
+            foreach (ParticleSystem p in Tree(withChildren))
+            {
+                if (!p.m_playing || p.m_paused) { p.m_time = p.m_paused ? p.m_time : 0f; p.m_stamp = Time.time; }
+                p.m_playing = true; p.m_paused = false;
+            }
+        }
+        public void Stop() { Stop(true); }
+        public void Stop(bool withChildren) { foreach (ParticleSystem p in Tree(withChildren)) { p.m_time = p.time; p.m_playing = p.m_paused = false; } }
+        public void Clear() { Clear(true); }
+        public void Clear(bool withChildren) { }
+        public void Simulate(float t) { Simulate(t, true, true); }
+        public void Simulate(float t, bool withChildren) { Simulate(t, withChildren, true); }
+        public void Simulate(float t, bool withChildren, bool restart)
+        {
+            foreach (ParticleSystem p in Tree(withChildren)) { p.m_time = (restart ? 0f : p.time) + t; p.m_stamp = Time.time; p.m_paused = true; p.m_playing = true; }
+        }
     }
 }

@@ -68,6 +68,19 @@ namespace ExpressionEngine
             get { return false; }
         }
 
+        // Constants, conversions, operators and members of bool are the engine's own.
+        static readonly ITypeHandler s_bool = ScriptTypes.TypeDescriptorFactory.Create(typeof(bool), "bool");
+
+        public IValueExpression MakeConstant(object value) { return s_bool.MakeConstant(value); }
+
+        public object Convert(ErrorReporter reporter, object value, ScriptParamType targetType) { return s_bool.Convert(reporter, value, targetType); }
+
+        public object ApplyOperator(ErrorReporter reporter, char op, object left, ErrorReporter.Value right, out ScriptParamType resultType) { return s_bool.ApplyOperator(reporter, op, left, right, out resultType); }
+
+        public bool Compare(ErrorReporter reporter, ComparisonOperator op, object left, ErrorReporter.Value right) { return s_bool.Compare(reporter, op, left, right); }
+
+        public IMemberAccessor MemberAccessor { get { return s_bool.MemberAccessor; } }
+
         #endregion
     }
 

@@ -54,7 +54,7 @@ namespace Game
 
         public static string GetLocalPath(string relativePath)
         {
-            return Platform.Interface.Instance.a1297(relativePath);
+            return Platform.Interface.Instance.GetAssetPath(relativePath);
         }
         public static string GetWritePath(string relativePath)
         {

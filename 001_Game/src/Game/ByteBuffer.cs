@@ -55,6 +55,10 @@ namespace Game
         public bool ReadBool() { return reader.ReadBoolean(); }
         public string ReadString() { return reader.ReadString(); }
 
+        /// <summary>
+        /// Every item takes at least one byte, so a count beyond the bytes left is a broken file
+        /// (rejected before anything is allocated).
+        /// </summary>
         private int ReadCount()
         {
             int count = reader.ReadInt32();

@@ -195,8 +195,8 @@ namespace Game
             fTime = msg.ReadSingle();
             // These fields are sbyte and are read back with ReadByte, matching the sbyte values
             // written in OnExit.
-            bOrienttopath = msg.ReadByte();
-            nLoopType = msg.ReadByte();
+            bOrienttopath = (sbyte)msg.ReadByte();
+            nLoopType = (sbyte)msg.ReadByte();
             strNext = msg.ReadString();
             vRot.x = msg.ReadSingle();
             vRot.y = msg.ReadSingle();
@@ -205,9 +205,9 @@ namespace Game
             vLookat.y = msg.ReadSingle();
             vLookat.z = msg.ReadSingle();
             fDelayTime = msg.ReadSingle();
-            sLookat = msg.ReadByte();
+            sLookat = (sbyte)msg.ReadByte();
             fRollbackTime = msg.ReadSingle();
-            easetype = msg.ReadByte();
+            easetype = (sbyte)msg.ReadByte();
         }
         public void OnExit(ByteBuffer data)
         {

@@ -494,27 +494,27 @@ public class Client
                         break;
                     case "loginCancel":
                         {
-                            Login.Instance.OnLoginCancel();
+                            Login.Instance.OnSdkLoginFail();
                         }
                         break;
                     case "loginFail":
                         {
-                            Login.Instance.OnLoginFail();
+                            Login.Instance.OnSdkLoginPlatformFailed();
                         }
                         break;
                     case "logout":
                         {
-                            Login.Instance.OnLogout();
+                            Login.Instance.OnSdkLogout();
                         }
                         break;
                     case "logoutRestart":
                         {
-                            Login.Instance.OnLogoutReStart();
+                            Login.Instance.OnSdkLogoutRestart();
                         }
                         break;
                     case "onTokenInvalid":
                         {
-                            Login.Instance.OnTokenInvalid();
+                            Login.Instance.OnSdkSessionInvalid();
                         }
                         break;
                     case "paySuccess":
@@ -762,12 +762,14 @@ public class Client
     {
         global::ScriptBridge.Instance.Reset(null);
         global::ScriptBridge.Instance.LoadConfigFile("config.dat");
+        // Without a script package, the script sources under the streaming assets are compiled.
+        if (Directory.Exists(Application.streamingAssetsPath)) global::ScriptBridge.Instance.LoadScriptSources();
 
         ScriptInstanceState.Instance.Init();
         // The main script must be initialised before InitSettings, and the second script after it.
-        ScriptInstanceState.Instance.OnInit(StringUtility.ConvertUshortHash("ScriptMain"));
+        ScriptInstanceState.Instance.OnInit("ScriptMain");
         InitSettings();
-        ScriptInstanceState.Instance.OnInit(StringUtility.ConvertUshortHash("YunvaManger"));
+        ScriptInstanceState.Instance.OnInit("YunvaManger");
         TextManager.Instance.Init();
         AssetBundleManager.Instance.Init();
 		
@@ -813,7 +815,7 @@ public class Client
             sceneMgr.ChangeMap(0);
             PlayerMover.Instance.SessionId = 1;
 
-            Vector2 vBornPos = Login.Instance.GetBornPos();
+            Vector2 vBornPos = Login.Instance.RandomCityEnterPosition();
             PlayerMover.Instance.MoveToXZ(vBornPos.x, vBornPos.y);
             PlayerMover.Instance.OnSetup();
 
@@ -1020,7 +1022,7 @@ public class Client
 	            // is cleared only when a message of exactly that type arrives.
 	            if(Client.Instance.Network.SendWaitMsgId != 0)
 	            {
-	                if(Client.Instance.Network.SendWaitMsgId == msg.Type())
+	                if(Client.Instance.Network.SendWaitMsgId == msg.GetPacketType())
 	                {
                         Client.Instance.Network.ResetSendWait();            
 	                }

@@ -618,7 +618,7 @@ namespace Game
                     // layer with its side.
                     if ((fighter.SessionId == 1) || (fighter.SessionId == 2))
                     {
-                        ScriptInstanceState.Instance.CallFunction("RoyalLogic", "OnTowerDead", (ScriptBridge.ScriptType) typeof(bool), (object) fighter.IsMirrored);
+                        ScriptInstanceState.Instance.CallFunction("RoyalLogic", "OnTowerDead", typeof(bool), (object) fighter.IsMirrored);
                         if (fighter.IsMirrored)
                         {
                             int index = 0;

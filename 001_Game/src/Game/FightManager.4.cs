@@ -127,7 +127,7 @@ namespace Game
                 }
                 this.m_nRecordStartIndex = 0;
                 this.UpdateFeatureToggle();
-                ScriptInstanceState.Instance.CallFunction("FightSceneMgr_Script", "ResetFightLog", new object[0]);
+                ScriptInstanceState.Instance.CallFunction("FightSceneMgr_Script", "ResetFightLog");
                 this.m_bExit = false;
                 // Fight power is captured after the team reset and before passive statuses and
                 // opening power are applied, so it reflects the bare lineup.

@@ -401,7 +401,7 @@ namespace Game
 								fighterFrom.ProcessStatus(true, true, false);
 								fighterFrom.ProcessPassiveStatus(true, true, false);
 
-								bool bRet = ScriptInstanceState.Instance.CallFunction("ScriptMain", "CheckSpecialMonsterLive", (object)fighterFrom);								
+								bool bRet = ScriptInstanceState.Instance.CallFunction("ScriptMain", "CheckSpecialMonsterLive", typeof(Fighter), fighterFrom);								
 								// A special monster that fails the script check flees 5 units
 								// along +x. The continue skips its attack count and collider
 								// reset.

@@ -27,7 +27,7 @@ namespace Game
             this.bPlayManualSkillSound = false;
             this.m_nManualSkillCount++;
             this.m_ManualFighterList.Clear();
-            ScriptInstanceState.Instance.CallFunction("DlgFightSkillName_Script", "SetSkillName", (ScriptBridge.ScriptType)typeof(string), this.m_Manualskilldata.GetName());
+            ScriptInstanceState.Instance.CallFunction("DlgFightSkillName_Script", "SetSkillName", typeof(string), this.m_Manualskilldata.GetName());
             SkillColliderData skillColliderData = SkillColliderManager.Instance.GetSkillColliderData(this.m_Manualskilldata.ColliderID);
             // Only skills with collider data and no camera path get the feature-art cutscene. A
             // camera-path skill, or one with no collider data at all, takes the else branch.

@@ -107,19 +107,19 @@ namespace Game
             }
             // Received bytes are counted from the raw buffer length. Both counters are int, so
             // they reset each report rather than grow without bound.
-            receivedTotal += message.Buffer.Length;
+            receivedTotal += message.GetLength();
             // A type seen first as a send keeps IsReceived false. Later receives of the same type
             // add to that record and are reported as sends.
             if (records.ContainsKey((uint)message.GetPacketType()))
             {
                 records[(uint)message.GetPacketType()].Count++;
-                records[(uint)message.GetPacketType()].PacketSum += (uint)message.Buffer.Length;
+                records[(uint)message.GetPacketType()].PacketSum += (uint)message.GetLength();
             }
             else {
                 PacketRecord record = new PacketRecord();
                 record.IsReceived = true;
                 record.Count = 1;
-                record.PacketSum = (uint)message.Buffer.Length;
+                record.PacketSum = (uint)message.GetLength();
                 // The new record leaves BaseType and SubType unset, so the report prints their
                 // defaults for it.
                 records[(uint)message.GetPacketType()] = record;

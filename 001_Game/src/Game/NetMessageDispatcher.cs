@@ -52,10 +52,10 @@ namespace Game
             Action<NetMessage> msgHandler = null;
 
             // Records the type being handled; this stays set after dispatch finishes.
-            ProcessMsgType = msgSrc.a1285();
+            ProcessMsgType = msgSrc.GetPacketType();
 
             // Messages whose type has no handler are dropped silently.
-            if (handlers.TryGetValue(msgSrc.a1285(), out msgHandler))
+            if (handlers.TryGetValue(msgSrc.GetPacketType(), out msgHandler))
             {
                 msgHandler(_msg);
             }

@@ -1075,7 +1075,7 @@ namespace Game
         }
         public void OnDrag(string strObjectID, Vector2 delta)
         {
-            ScriptInstanceState.Instance.CallFunction2("ScriptMain", "UIManager_OnDrag", (ScriptBridge.ScriptType)typeof(string), strObjectID, (ScriptBridge.ScriptType)typeof(Vector2), delta);
+            ScriptInstanceState.Instance.CallFunction2("ScriptMain", "UIManager_OnDrag", typeof(string), strObjectID, typeof(Vector2), delta);
         }
 
         /// <summary>
@@ -1083,22 +1083,22 @@ namespace Game
         /// </summary>
         public void OnClick(string strObjectID)
         {
-            ScriptInstanceState.Instance.CallFunction("ScriptMain", "UIManager_OnClick", (ScriptBridge.ScriptType)typeof(string), strObjectID);
+            ScriptInstanceState.Instance.CallFunction("ScriptMain", "UIManager_OnClick", typeof(string), strObjectID);
             Singleton<UIEventManager>.singleton.OnObjectSelected(strObjectID);
         }
 
         public void OnDlgClosePre(IXUIDlg2 dlg)
         {
-            ScriptInstanceState.Instance.CallFunction("ScriptMain", "UIManager_OnDlgClosePre", (ScriptBridge.ScriptType)typeof(IXUIDlg2), dlg);
+            ScriptInstanceState.Instance.CallFunction("ScriptMain", "UIManager_OnDlgClosePre", typeof(IXUIDlg2), dlg);
         }
 
         public void OnDlgClose(IXUIDlg2 dlg)
         {
-            ScriptInstanceState.Instance.CallFunction("ScriptMain", "UIManager_OnDlgClose", (ScriptBridge.ScriptType)typeof(IXUIDlg2), dlg);
+            ScriptInstanceState.Instance.CallFunction("ScriptMain", "UIManager_OnDlgClose", typeof(IXUIDlg2), dlg);
         }
         public void OnDlgShow(IXUIDlg2 dlg)
         {
-            ScriptInstanceState.Instance.CallFunction("ScriptMain", "UIManager_OnDlgShow", (ScriptBridge.ScriptType)typeof(IXUIDlg2), dlg);
+            ScriptInstanceState.Instance.CallFunction("ScriptMain", "UIManager_OnDlgShow", typeof(IXUIDlg2), dlg);
         }
 
         /// <summary>
@@ -1113,7 +1113,7 @@ namespace Game
             }
             if (IsVisible("DlgActHelp")) return; 
             if (IsVisible("DlgMapLoading")) return;
-            ScriptInstanceState.Instance.CallFunction2("ScriptMain", "UIManager_OnPress", (ScriptBridge.ScriptType)typeof(string), strObjectID, (ScriptBridge.ScriptType)typeof(bool), bPressDown);
+            ScriptInstanceState.Instance.CallFunction2("ScriptMain", "UIManager_OnPress", typeof(string), strObjectID, typeof(bool), bPressDown);
         }
 
         public void AddComponentByCompName(GameObject go, string compName, string param, string scriptOnClick)
@@ -1458,7 +1458,7 @@ namespace Game
                     }
 
                     if (bNeedUpdate)
-                        ScriptInstanceState.Instance.CallFunction2("DlgMainButton_Script", "a5143", (ScriptBridge.ScriptType)typeof(bool), m_dicOpenDlgs.Count > 0, (ScriptBridge.ScriptType)typeof(bool), m_DataUI.IsPersistent);
+                        ScriptInstanceState.Instance.CallFunction2("DlgMainButton_Script", "a5143", typeof(bool), m_dicOpenDlgs.Count > 0, typeof(bool), m_DataUI.IsPersistent);
                 }
 
                 // A dialog that is not yet prepared is loaded when it is shown, and nothing is

@@ -155,7 +155,7 @@ namespace Game
                 noEffect = value;
                 // NoEffect switches the effect manager mode at once, including when the value is
                 // read from the config file.
-                EffectManager.Instance.State = noEffect ? EffectManager.CastMode.FirstLike : EffectManager.CastMode.Default;
+                EffectManager.Instance.State = noEffect ? EffectManager.CastMode.None : EffectManager.CastMode.Normal;
             }
         }
 

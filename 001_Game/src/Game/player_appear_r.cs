@@ -110,7 +110,7 @@ namespace Game
 
 		public override void OnSetup()
 		{
-			ScriptInstanceState.Instance.CallFunction2("ScriptMain", "Player_RefreshLogicCard", (ScriptBridge.ScriptType)typeof(uint), (object)Id, (ScriptBridge.ScriptType)typeof(bool), (object)IsUIScene);
+			ScriptInstanceState.Instance.CallFunction2("ScriptMain", "Player_RefreshLogicCard", typeof(uint), (object)Id, typeof(bool), (object)IsUIScene);
 		}
 
 		public override void Release()
@@ -143,7 +143,7 @@ namespace Game
 				{
 					// The timer restarts at the moment the move is issued, not when the walk ends.
 					m_MoveStartTime = UnityEngine.Time.realtimeSinceStartup;
-					Vector2 randomPoint = Game.Logic.Login.Instance.a1229();
+					Vector2 randomPoint = Game.Logic.Login.Instance.RandomCityEnterPosition();
 					Vector3 target = new Vector3(randomPoint.x, 0f, randomPoint.y);
 					MoveToNormal(target);
 				}

@@ -125,7 +125,7 @@ namespace Game.Logic
                     }
 
                     PaymentReceipt enterGameData = new PaymentReceipt();
-                    enterGameData.EnterGameAccount = Login.Instance.CurrentRoleAccount;
+                    enterGameData.EnterGameAccount = Login.Instance.reservedId;
                     enterGameData.ProductId = productId;
                     enterGameData.TransactionIdentifier = transactionId;
                     enterGameData.Receipt = receipt;
@@ -234,7 +234,7 @@ namespace Game.Logic
                             }
                         }
 
-                        _G_LOG.ErrorFormat("ReadReceiptFromDisk: account {0}, m_MyReceipts count {1}", Login.Instance.CurrentRoleAccount, m_lEntersGameDatas.Count);
+                        _G_LOG.ErrorFormat("ReadReceiptFromDisk: account {0}, m_MyReceipts count {1}", Login.Instance.reservedId, m_lEntersGameDatas.Count);
                     }
                 }
                 catch (Exception e)

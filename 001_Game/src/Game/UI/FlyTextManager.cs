@@ -426,7 +426,7 @@ namespace Game.UI
             // matched with the decrements in Update.
             if(m_nBullNum == 0)
             {
-                DlgBase<FlyTextDialog, DlgFightTimerBehaviour>.singleton.Panel.uiSprite_BulletinBG.SetVisibleCheck(true);
+                DlgBase<FlyTextDialog, FlyTextPanel>.singleton.Panel.uiSprite_BulletinBG.SetVisibleCheck(true);
             }
             m_nBullNum ++;
         }
@@ -483,7 +483,7 @@ namespace Game.UI
                     m_nBullNum --;
                     if(m_nBullNum == 0)
                     {
-                        DlgBase<FlyTextDialog, DlgFightTimerBehaviour>.singleton.Panel.uiSprite_BulletinBG.SetVisibleCheck(false);
+                        DlgBase<FlyTextDialog, FlyTextPanel>.singleton.Panel.uiSprite_BulletinBG.SetVisibleCheck(false);
                     }
                 }
             }

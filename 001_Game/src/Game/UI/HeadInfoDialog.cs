@@ -8,7 +8,7 @@ namespace Game.UI
     using System.Collections.Generic;
     using UnityEngine;
 
-    public class HeadInfoDialog : DlgBase<HeadInfoDialog, DialogModel>
+    public class HeadInfoDialog : DlgBase<HeadInfoDialog, CharacterInfo>
     {
         private const int MaxPoolSize = 50;
         private const int InitialPoolSize = 20;

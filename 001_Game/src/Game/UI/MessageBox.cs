@@ -12,7 +12,7 @@ namespace Game.UI
     /// displays the newest one. Answering a prompt removes only that entry, so any older prompt
     /// shows up again on the next frame.
     /// </summary>
-    public class MessageBox : DlgBase<MessageBox, MessageBoxPanel>
+    public class MessageBox : DlgBase<MessageBox, MessageBoxDialog>
     {
         /// <summary>
         /// This is the entry the buttons act on. Update sets it to the displayed entry, and each
@@ -116,13 +116,13 @@ namespace Game.UI
 		public override void RegisterEventHandlers()
 		{
             Panel.OkButton.RegisterClickEventHandler( new ButtonClickEventHandler( OnOkClicked ) );
-            Panel.YesNoYesButton.RegisterClickEventHandler( new ButtonClickEventHandler( OnOkClicked ) );
-            Panel.YesNoCancelYesButton.RegisterClickEventHandler( new ButtonClickEventHandler( OnOkClicked ) );
+            Panel.Ok2Button.RegisterClickEventHandler( new ButtonClickEventHandler( OnOkClicked ) );
+            Panel.Ok3Button.RegisterClickEventHandler( new ButtonClickEventHandler( OnOkClicked ) );
 			
-			Panel.YesNoCancelCancelButton.RegisterClickEventHandler( new ButtonClickEventHandler( OnCancelClicked ) );
+			Panel.CancelButton.RegisterClickEventHandler( new ButtonClickEventHandler( OnCancelClicked ) );
 			
-            Panel.YesNoNoButton.RegisterClickEventHandler( new ButtonClickEventHandler( OnNoClicked ) );
-            Panel.YesNoCancelNoButton.RegisterClickEventHandler( new ButtonClickEventHandler( OnNoClicked ) );
+            Panel.No2Button.RegisterClickEventHandler( new ButtonClickEventHandler( OnNoClicked ) );
+            Panel.No3Button.RegisterClickEventHandler( new ButtonClickEventHandler( OnNoClicked ) );
 			
             Panel.CloseButton.RegisterClickEventHandler( new ButtonClickEventHandler( OnCloseClicked ) );
 		}
@@ -135,12 +135,12 @@ namespace Game.UI
 		{
 			if( Prepared )
 			{
-                Panel.OkGroup.SetVisible(false);
-                Panel.YesNoGroup.SetVisible(false);
-                Panel.YesNoCancelGroup.SetVisible(false);
-                Panel.ContentLabel.SetText("");
-                Panel.CountdownLabel.SetText("");
-                Panel.CountdownWidget.SetVisible(false);
+                Panel.ButtonGroup.SetVisible(false);
+                Panel.Group2.SetVisible(false);
+                Panel.Group3.SetVisible(false);
+                Panel.InfoLabel.SetText("");
+                Panel.TimeLabel.SetText("");
+                Panel.Time1Label.SetVisible(false);
 			}
 		}
 
@@ -330,60 +330,60 @@ namespace Game.UI
 				if( last != null )
 				{
                     Panel.TitleLabel.SetText(last.Title);
-                    Panel.ContentLabel.SetText(last.Text);
+                    Panel.InfoLabel.SetText(last.Text);
 					if( last.Duration > 0f )
 					{
                         // The remaining seconds are truncated toward zero. For example, a Duration
                         // of 20 with 7.6 elapsed shows 12.
-                        Panel.CountdownLabel.SetText(((int)(last.Duration - last.ElapsedTime)).ToString());
-                        Panel.CountdownWidget.SetVisible(true);
+                        Panel.TimeLabel.SetText(((int)(last.Duration - last.ElapsedTime)).ToString());
+                        Panel.Time1Label.SetVisible(true);
                     }
 					else
 					{
-                        Panel.CountdownLabel.SetText("");
-                        Panel.CountdownWidget.SetVisible(false);
+                        Panel.TimeLabel.SetText("");
+                        Panel.Time1Label.SetVisible(false);
 					}
 					switch (last.Type)
 					{
                         case MessageBox.MessageType.OK:
-                            Panel.YesNoGroup.SetVisible(false);
-                            Panel.YesNoCancelGroup.SetVisible(false);
-                            Panel.OkGroup.SetVisible(true);
+                            Panel.Group2.SetVisible(false);
+                            Panel.Group3.SetVisible(false);
+                            Panel.ButtonGroup.SetVisible(true);
                             Panel.OkButton.SetCaption(last.YesText);
                             Panel.OkButton.SetVisible(true);
 							break;
                         case MessageBox.MessageType.YesNo:
-                            Panel.OkGroup.SetVisible(false);
-                            Panel.YesNoCancelGroup.SetVisible(false);
-                            Panel.YesNoGroup.SetVisible(true);
-                            Panel.YesNoYesButton.SetCaption(last.YesText);
-                            Panel.YesNoYesButton.SetVisible(true);
-                            Panel.YesNoNoButton.SetCaption(last.NoText);
-                            Panel.YesNoNoButton.SetVisible(true);
+                            Panel.ButtonGroup.SetVisible(false);
+                            Panel.Group3.SetVisible(false);
+                            Panel.Group2.SetVisible(true);
+                            Panel.Ok2Button.SetCaption(last.YesText);
+                            Panel.Ok2Button.SetVisible(true);
+                            Panel.No2Button.SetCaption(last.NoText);
+                            Panel.No2Button.SetVisible(true);
 							break;
                         case MessageBox.MessageType.YesNoCancle:
-                            Panel.OkGroup.SetVisible(false);
-                            Panel.YesNoGroup.SetVisible(false);
-                            Panel.YesNoCancelGroup.SetVisible(true);
-                            Panel.YesNoCancelYesButton.SetCaption(last.YesText);
-                            Panel.YesNoCancelYesButton.SetVisible(true);
-                            Panel.YesNoCancelNoButton.SetCaption(last.NoText);
-                            Panel.YesNoCancelNoButton.SetVisible(true);
-                            Panel.YesNoCancelCancelButton.SetCaption(last.CancelText);
-                            Panel.YesNoCancelCancelButton.SetVisible(true);
+                            Panel.ButtonGroup.SetVisible(false);
+                            Panel.Group2.SetVisible(false);
+                            Panel.Group3.SetVisible(true);
+                            Panel.Ok3Button.SetCaption(last.YesText);
+                            Panel.Ok3Button.SetVisible(true);
+                            Panel.No3Button.SetCaption(last.NoText);
+                            Panel.No3Button.SetVisible(true);
+                            Panel.CancelButton.SetCaption(last.CancelText);
+                            Panel.CancelButton.SetVisible(true);
 							break;
                         // The single-button layout reuses the OK group with the cancel caption.
                         // The OK button still routes to OnOkClicked.
                         case MessageBox.MessageType.Cancel:
-                            Panel.OkGroup.SetVisible(true);
-                            Panel.YesNoGroup.SetVisible(false);
-                            Panel.YesNoCancelGroup.SetVisible(false);
-                            Panel.YesNoCancelYesButton.SetCaption(last.YesText);
-                            Panel.YesNoCancelYesButton.SetVisible(false);
-                            Panel.YesNoCancelNoButton.SetCaption(last.NoText);
-                            Panel.YesNoCancelNoButton.SetVisible(false);
-                            Panel.YesNoCancelCancelButton.SetCaption(last.CancelText);
-                            Panel.YesNoCancelCancelButton.SetVisible(false);
+                            Panel.ButtonGroup.SetVisible(true);
+                            Panel.Group2.SetVisible(false);
+                            Panel.Group3.SetVisible(false);
+                            Panel.Ok3Button.SetCaption(last.YesText);
+                            Panel.Ok3Button.SetVisible(false);
+                            Panel.No3Button.SetCaption(last.NoText);
+                            Panel.No3Button.SetVisible(false);
+                            Panel.CancelButton.SetCaption(last.CancelText);
+                            Panel.CancelButton.SetVisible(false);
                             Panel.OkButton.SetVisible(true);
                             Panel.OkButton.SetCaption(last.CancelText);
 							break;

@@ -23,6 +23,22 @@ namespace Game.UI.UICommon
     /// </summary>
     public delegate uint AddLoadHeadTaskEventHandler(string path, Action<UnityEngine.Object> callback);
     public delegate uint AddLoadTaskEventHandler(string path, Action<UnityEngine.Object> callback);
+    /// <summary>
+    /// Cancels a task by the id its add handler returned; the callback is the one given there.
+    /// </summary>
+    public delegate void RemoveLoadHeadTaskEventHandler(uint taskId, Action<UnityEngine.Object> callback);
+    public delegate void RemoveLoadTaskEventHandler(uint taskId, Action<UnityEngine.Object> callback);
+    #endregion
+
+    #region 动画与提示
+    /// <summary>
+    /// 动画播放完成
+    /// </summary>
+    public delegate void PlayAnimFinishHandler();
+    /// <summary>
+    /// 显示提示文字
+    /// </summary>
+    public delegate void ShowTipsEventHandler(string text);
     #endregion
 
     #region 按钮
@@ -35,6 +51,21 @@ namespace Game.UI.UICommon
     /// </summary>
     public delegate bool ButtonPressEventHandler(bool pressed);
 
+    #endregion
+
+    #region Sprite
+    /// <summary>
+    /// 精灵点击事件
+    /// </summary>
+    public delegate bool SpriteClickEventHandler(IXUISprite sprite);
+    /// <summary>
+    /// 精灵按住事件,false 表示松开
+    /// </summary>
+    public delegate bool SpritePressEventHandler(bool pressed);
+    /// <summary>
+    /// 精灵拖动事件, delta 为本次移动量
+    /// </summary>
+    public delegate bool SpriteDragEventHandler(Vector2 delta);
     #endregion
 
     #region DynamicList
@@ -68,6 +99,13 @@ namespace Game.UI.UICommon
     /// </summary>
     public delegate bool ListOnRepositionEventHandler();
     public delegate bool ListOnRecenterFinished();
+    /// <summary>
+    /// The item clicked, double-clicked, selected, or refilled by a dynamic list.
+    /// </summary>
+    public delegate bool ListOnClickEventHandler(IXUIListItem item);
+    public delegate bool ListOnDoubleClickEventHandler(IXUIListItem item);
+    public delegate bool ListOnSelectEventHandler(IXUIListItem item);
+    public delegate bool ListOnDynamicEventHandler(IXUIListItem item);
 
     #endregion
 

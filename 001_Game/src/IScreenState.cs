@@ -1,0 +1,8 @@
+/*
+ * A screen that StateHolder enters and leaves.
+ */
+public interface IScreenState
+{
+    void OnInit();
+    void OnExit();
+}

@@ -1,0 +1,28 @@
+// Stand-in for the Unity engine: Unity 4's shortcut properties on GameObject and Component
+// (go.renderer, go.animation, ...), each the object's component of that type.
+namespace UnityEngine
+{
+    public partial class GameObject
+    {
+        public Renderer renderer { get { return GetComponent<Renderer>(); } }
+        public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
+        public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
+        public Animation animation { get { return GetComponent<Animation>(); } }
+        public Collider collider { get { return GetComponent<Collider>(); } }
+        public Camera camera { get { return GetComponent<Camera>(); } }
+        public Light light { get { return GetComponent<Light>(); } }
+        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
+    }
+
+    public partial class Component
+    {
+        public Renderer renderer { get { return GetComponent<Renderer>(); } }
+        public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
+        public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
+        public Animation animation { get { return GetComponent<Animation>(); } }
+        public Collider collider { get { return GetComponent<Collider>(); } }
+        public Camera camera { get { return GetComponent<Camera>(); } }
+        public Light light { get { return GetComponent<Light>(); } }
+        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
+    }
+}
