@@ -74,18 +74,31 @@ public class APIScriptHelper
 
     public string GetUserIP()
     {
-        return Dns.GetHostEntry(Dns.GetHostName()).AddressList.FirstOrDefault(a => a.AddressFamily.ToString().Equals("InterNetwork")).ToString();
+        // A machine whose name does not resolve, or resolves to no IPv4 address, reports the
+        // loopback address instead of failing the request.
+        IPAddress address = null;
+        try
+        {
+            address = Dns.GetHostEntry(Dns.GetHostName()).AddressList.FirstOrDefault(a => a.AddressFamily.ToString().Equals("InterNetwork"));
+        }
+        catch (System.Net.Sockets.SocketException e)
+        {
+            Debug.Log("GetUserIP: " + e.Message);
+        }
+        return (address ?? IPAddress.Loopback).ToString();
     }
 
     public void SendRequest(eAPIRequestType type, string strParam)
     {
-        DlgBase<LoadingDialog, LoadingDialogData>.singleton.SetVisible(true, "");
-        
+        // Without an address there is no request and nothing to wait for: the loading dialog is
+        // shown only for a request that will answer and hide it.
         APITWData pAPITWData = ServerListManager.Instance.APITW;
         if (string.IsNullOrEmpty(pAPITWData.m_UrlName))
         {
+            Debug.Log("SendRequest: no apitw address in the server list");
             return;
         }
+        DlgBase<LoadingDialog, LoadingDialogData>.singleton.SetVisible(true, "");
         Debug.Log("SendRequest: Url " + pAPITWData.m_UrlName);
         Debug.Log("SendRequest: Param " + strParam);
         HTTPRequest request = null;

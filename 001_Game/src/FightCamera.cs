@@ -79,6 +79,13 @@ public sealed class FightCamera
 
     public void Update()
     {
+        // Nothing else calls Start: it runs once before the first Update, as the engine does for
+        // a component, so portal and the tuning values are set before they are read.
+        if (portal == null)
+        {
+            Start();
+        }
+
         // Outside a fight or during a scripted camera, only the target is reset and nothing moves.
         if (!portal.IsFighting() || portal.IsCameraPlaying())
         {

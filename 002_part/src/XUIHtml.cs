@@ -41,8 +41,13 @@ public class XUIHtml : XUIObject, IXUIObject, IXUIHtml
         }
     }
 
-    public void Awake()
+    /// <summary>
+    /// Runs from XUIObjectBase's Awake, so the base still takes the start visibility and the
+    /// animation component.
+    /// </summary>
+    protected override void OnAwake()
     {
+        base.OnAwake();
         m_Html = GetComponent<NGUIHTML>();
         if (m_Html != null && m_Html.html.Length > 0)
         {
@@ -70,6 +75,14 @@ public class XUIHtml : XUIObject, IXUIObject, IXUIHtml
                 }
             }
         }
+    }
+
+    /// <summary>
+    /// Plain form: shows the markup without refreshing "time" labels.
+    /// </summary>
+    public void SetHtmlText(string text)
+    {
+        SetHtmlText(text, false);
     }
 
     public void SetHtmlText(string text, bool updateTime)

@@ -1079,7 +1079,7 @@ public class XUIList : XUIObject, IXUIObject, IXUIList
   {
     if (m_recenterFinishedHandler != null && this.CenteredObject != null)
     {
-      m_recenterFinishedHandler(this.CenteredObject.GetComponent<XUIListItem>());
+      m_recenterFinishedHandler();
     }
   }
 

@@ -224,14 +224,13 @@ public class XUIPopupList : XUIObject, IXUIObject, IXUIPopupList
     {
         if (null != m_popuiListSelectEventHandler)
         {
-            // The flag is reset before the call so it reflects only this handler's result; with no
-            // handler, it is left as it was. The handler gets SelectedIndex, not the text.
+            // The handler returns nothing, so the event counts as processed once it has run. It
+            // gets SelectedIndex and that entry's data, not the text.
             XUITool.IsEventProcessed = false;
 
-            if (true == m_popuiListSelectEventHandler(this.SelectedIndex))
-            {
-                XUITool.IsEventProcessed = true;
-            }
+            short index = this.SelectedIndex;
+            m_popuiListSelectEventHandler(index, GetDataByIndex(index));
+            XUITool.IsEventProcessed = true;
         }
     }
 

@@ -1,6 +1,7 @@
 // Stand-in for BestHTTP (HTTP client library): only the members the game calls, on System.Net.Http.
 // A request runs on a worker task; its callbacks are queued and delivered on the game's thread
-// by HTTPManager.OnUpdate(), which the engine's frame loop calls once a frame.
+// by HTTPManager.OnUpdate(), which runs at the start of each frame of the engine's loop
+// (EngineLoop.BeforeFrame, hooked by the first request sent).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -40,6 +41,15 @@ namespace BestHTTP
         }) { Timeout = Timeout.InfiniteTimeSpan };
 
         private static readonly ConcurrentQueue<Action> events = new ConcurrentQueue<Action>();
+        private static bool pumpHooked;
+
+        // Called by Send on the game's thread: the first request hooks the pump to the frame loop.
+        internal static void HookPump()
+        {
+            if (pumpHooked) return;
+            pumpHooked = true;
+            UnityEngine.EngineLoop.BeforeFrame += OnUpdate;
+        }
 
         internal static void Post(Action a) { events.Enqueue(a); }
 
@@ -112,6 +122,7 @@ namespace BestHTTP
         public HTTPRequest Send()
         {
             State = HTTPRequestStates.Queued;
+            HTTPManager.HookPump();
             Task.Run(Run);
             return this;
         }

@@ -169,7 +169,13 @@ namespace UnityEngine
             if (type == typeof(string)) return v;
             if (type == typeof(Vector3)) { float[] n = nums(); return new Vector3(n[0], n[1], n.Length > 2 ? n[2] : 0f); }
             if (type == typeof(Vector2)) { float[] n = nums(); return new Vector2(n[0], n[1]); }
+            if (type == typeof(Vector4)) { float[] n = nums(); return new Vector4(n[0], n[1], n[2], n[3]); }
             if (type == typeof(Color)) { float[] n = nums(); return new Color(n[0], n[1], n[2], n.Length > 3 ? n[3] : 1f); }
+            if (type == typeof(List<string>) || type == typeof(string[]))
+            {
+                var items = v.Split(',').ToList();
+                return type == typeof(string[]) ? (object)items.ToArray() : items;
+            }
             if (type.IsEnum) return Enum.Parse(type, v, true);
             return System.Convert.ChangeType(v, type, inv);
         }

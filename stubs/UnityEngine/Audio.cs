@@ -21,9 +21,9 @@ namespace UnityEngine
         bool m_playing, m_paused;
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public bool mute { get; set; }
+        public float pitch { get; set; } = 1f;
         public float minDistance { get; set; } = 1f;
         public float time
         {
@@ -35,7 +35,6 @@ namespace UnityEngine
             get { return m_playing && !m_paused && clip != null && (loop || time < clip.length); }
         }
         public void Play() { m_time = m_paused ? m_time : 0f; m_stamp = Time.time; m_playing = true; m_paused = false; }
-        public void Play(ulong delay) { Play(); }
         public void Stop() { m_playing = m_paused = false; m_time = 0f; }
         public void Pause() { if (m_playing) { m_time = time; m_paused = true; } }
         public void PlayOneShot(AudioClip clip) { }
@@ -45,6 +44,5 @@ namespace UnityEngine
     public class AudioListener : Behaviour
     {
         public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 }

@@ -10,12 +10,8 @@ namespace UnityEngine
     public class GUIContent
     {
         public string text { get; set; } = "";
-        public Texture image { get; set; }
-        public string tooltip { get; set; } = "";
         public GUIContent() { }
         public GUIContent(string text) { this.text = text; }
-        public GUIContent(Texture image) { this.image = image; }
-        public static GUIContent none { get { return new GUIContent(); } }
     }
 
     public class GUIStyleState
@@ -37,7 +33,6 @@ namespace UnityEngine
         public FontStyle fontStyle { get; set; }
         public int fontSize { get; set; }
         public float fixedWidth { get; set; }
-        public static GUIStyle none { get { return new GUIStyle(); } }
     }
 
     public class GUISkin : Object
@@ -64,22 +59,17 @@ namespace UnityEngine
     public static class GUI
     {
         static GUISkin s_skin;
-        static string s_focused = "";
         public static GUISkin skin { get { return s_skin ?? (s_skin = new GUISkin()); } set { s_skin = value; } }
-        public static Color color { get; set; } = Color.white;
         public static Color backgroundColor { get; set; } = Color.white;
         public static Color contentColor { get; set; } = Color.white;
         public static int depth { get; set; }
-        public static bool enabled { get; set; } = true;
 
         public static void Label(Rect position, string text) { }
         public static void Label(Rect position, string text, GUIStyle style) { }
-        public static void Label(Rect position, Texture image) { }
         public static void Box(Rect position, string text) { }
         public static void Box(Rect position, string text, GUIStyle style) { }
         public static bool Button(Rect position, string text) { return false; }
         public static bool Button(Rect position, string text, GUIStyle style) { return false; }
-        public static bool Button(Rect position, Texture image) { return false; }
         public static string TextField(Rect position, string text) { return text; }
         public static string TextField(Rect position, string text, int maxLength) { return text; }
         public static string TextField(Rect position, string text, GUIStyle style) { return text; }
@@ -90,7 +80,7 @@ namespace UnityEngine
         public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) { return scrollPosition; }
         public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, bool alwaysShowHorizontal, bool alwaysShowVertical) { return scrollPosition; }
         public static void EndScrollView() { }
-        public static string GetNameOfFocusedControl() { return s_focused; }
+        public static string GetNameOfFocusedControl() { return ""; } // no control has the keyboard
     }
 
     public static class GUILayout

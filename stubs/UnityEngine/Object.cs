@@ -400,7 +400,25 @@ namespace UnityEngine
         public void SendMessage(string methodName, SendMessageOptions options) { m_gameObject.SendMessage(methodName, options); }
         public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { m_gameObject.BroadcastMessage(methodName, parameter, options); }
 
-        internal virtual Component CloneComponent() { return (Component)MemberwiseClone(); }
+        // A copy field by field; lists, arrays and dictionaries get their own copies, as the
+        // engine's serialised copy has.
+        internal virtual Component CloneComponent()
+        {
+            var copy = (Component)MemberwiseClone();
+            for (Type t = GetType(); t != typeof(Component); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    object v = f.GetValue(this);
+                    if (v is Array a) f.SetValue(copy, a.Clone());
+                    else if (v is IList || v is IDictionary)
+                    {
+                        Type vt = v.GetType();
+                        if (vt.IsGenericType && vt.GetConstructor(new[] { vt }) is ConstructorInfo ctor) f.SetValue(copy, ctor.Invoke(new[] { v }));
+                        else if (vt.IsGenericType && vt.GetConstructor(new[] { typeof(IEnumerable<>).MakeGenericType(vt.GetGenericArguments()[0]) }) is ConstructorInfo c2) f.SetValue(copy, c2.Invoke(new[] { v }));
+                    }
+                }
+            return copy;
+        }
         internal virtual void DestroyComponent() { base.OnDestroyObject(); }
         protected override void OnDestroyObject()
         {

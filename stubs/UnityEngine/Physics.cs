@@ -145,6 +145,7 @@ namespace UnityEngine
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
         public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
         public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
+        public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z), ForceMode.Force); }
         public void AddForce(Vector3 force, ForceMode mode)
         {
             if (isKinematic) return;

@@ -135,6 +135,9 @@ namespace UnityEngine
         {
             foreach (var p in s_pending.ToArray())
             {
+                // Loaded but not activated until the game allows it.
+                p.op.m_loaded = true;
+                if (!p.op.allowSceneActivation) continue;
                 s_pending.Remove(p);
                 LoadLevel(p.name);
                 p.op.isDone = true;
@@ -221,5 +224,15 @@ namespace UnityEngine
         }
         // A new run in the same process (tests) reads the file again.
         public static void Reload() { s_values = null; }
+    }
+}
+
+namespace UnityEngine
+{
+    static class RuntimeSetup
+    {
+        // The engine's runtime (Mono) offers the legacy code pages such as GB2312.
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void Init() { System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance); }
     }
 }

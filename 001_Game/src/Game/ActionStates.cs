@@ -81,9 +81,8 @@ namespace Game
             {
                 for (int i = 0; i < 3; i++)
                 {
-                    // Slot 0 is included in the check, so a running idle marks bPriority false and
-                    // is ended below, then restarted on the next update.
-                    if (actions[i].GetState() != AIActionType.None && !actions[i].Finished)
+                    // The idle slot reads as None, so only a running move or attack ends idle.
+                    if ((AIActionType)actions[i].GetState() != AIActionType.None && !actions[i].Finished)
                     {
                         bPriority = false;
                     }
@@ -93,7 +92,7 @@ namespace Game
             {
                 for (int i = 0; i < 2; i++)
                 {
-                    if (actions[i].GetState() != AIActionType.None && !actions[i].Finished)
+                    if ((AIActionType)actions[i].GetState() != AIActionType.None && !actions[i].Finished)
                     {
                         bPriority = false;
                     }

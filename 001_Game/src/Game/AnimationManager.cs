@@ -283,7 +283,7 @@ namespace Game
         /// name.
         /// </summary>
         bool comboMixing = false;
-        WeaponTrail[] trails = null;
+        TimedEffect[] trails = null;
 
         public string AnimationName { get; set; }
         public uint SequenceId { get; set; }
@@ -540,12 +540,12 @@ namespace Game
                 }
                 currentSkill = name;
                 skillStartTime = Time.time;
-                trails = character.Object.GetComponentsInChildren<WeaponTrail>();
+                trails = character.Object.GetComponentsInChildren<TimedEffect>();
             }
 
             if (character != null && character.Object != null)
             {
-                EffectController effect = character.Object.GetComponent<EffectController>();
+                global::EffectController effect = character.Object.GetComponent<global::EffectController>();
                 if (effect != null)
                 {
                     effect.SpawnEffect(name);
@@ -790,9 +790,9 @@ namespace Game
             trailFading = false;
             if (trails != null)
             {
-                foreach (WeaponTrail st in trails)
+                foreach (TimedEffect st in trails)
                 {
-                    st.a301();
+                    st.StopTrail();
                 }
             }
         }

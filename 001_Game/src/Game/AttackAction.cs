@@ -12,7 +12,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
-using AppDebug;
 using Game.Common;
 using Game.UI;
 
@@ -174,13 +173,13 @@ namespace Game
                     OutPos.y = fighter.Pos.y;
                     OutPos.z = fighter.Pos.z;
                     fighter.Pos = OutPos;
-                    if (fighter.a3751 != null)
-                        fighter.a3751.transform.localPosition = Vector3.zero;
+                    if (fighter.planeObject != null)
+                        fighter.planeObject.transform.localPosition = Vector3.zero;
                     fighter.Play("idle", 0, false);
-                    fighter.a2635.SetBool("movecast", false);
+                    fighter.ModelAnimator.SetBool("movecast", false);
                     Vector3 OffsetPos = fighter.Pos - fighter.InitPos;
                     
-                    AppDebug.XDebug.Log(FightManager.Instance.m_nCurrFrameTime + " " + fighter.Id + " AttackBreak: PosOffset:(" + Mathf.Abs(OffsetPos.x).ToString("F4") + "," + Mathf.Abs(OffsetPos.y).ToString("F4") + ") Frame:" + (FightManager.Instance.m_nCurrFrameTime - nAttackTime) / 33);
+                    XDebug.Log(FightManager.Instance.m_nCurrFrameTime + " " + fighter.Id + " AttackBreak: PosOffset:(" + Mathf.Abs(OffsetPos.x).ToString("F4") + "," + Mathf.Abs(OffsetPos.y).ToString("F4") + ") Frame:" + (FightManager.Instance.m_nCurrFrameTime - nAttackTime) / 33);
                 }
             }
             if (fighter != null && Skill != null)
@@ -196,7 +195,7 @@ namespace Game
                     if (recoverHp > 0)
                     {
                         fighter.Hp = (uint)Math.Min(fighter.Hp + recoverHp, fighter.MaxHP);
-                        fighter.a6032((uint)recoverHp);
+                        fighter.ShowRecoverText((uint)recoverHp);
                     }
                     else
                     {
@@ -210,11 +209,11 @@ namespace Game
                         {
                             fighter.Hp = 0;
                         }
-                        fighter.a2055((uint)-recoverHp, 2, 240, false, false, false, false);
+                        fighter.ShowDamageText((uint)-recoverHp, 2, 240, false, false, false, false);
                     }
-                    // If a1476() holds after the HP change, the same relive roll and dead-state
+                    // If IsDead() holds after the HP change, the same relive roll and dead-state
                     // entry as in ApplyDamage are applied here.
-                    if (fighter.a1476())
+                    if (fighter.IsDead())
                     {
                         // Relive is decided by a CheckOdds roll against ReliveOdds; on success the
                         // fighter is marked revivable with ReliveHP as a fraction of MaxHP, for
@@ -370,8 +369,8 @@ namespace Game
                                 List<Fighter> trigger = new List<Fighter>();
                                 // Self_A takes the selected target, Foe_A the living DefendFighter
                                 // entries, Self the attacker, and Foe the living AttackFighter
-                                // entries; entries for which a1476() is true are skipped.
-                                switch (awakedata.TriggerTarget)
+                                // entries; entries for which IsDead() is true are skipped.
+                                switch ((uint)awakedata.TriggerTarget)
                                 {
                                     case (uint)ESkillAwakeTarget.Self_A:
                                         trigger.Add(SelTarget);
@@ -380,7 +379,7 @@ namespace Game
                                         {
                                             foreach (Fighter fighter in FightManager.Instance.DefendFighter)
                                             {
-                                                if (fighter != null && !fighter.a1476())
+                                                if (fighter != null && !fighter.IsDead())
                                                 {
                                                     trigger.Add(fighter);
                                                 }
@@ -394,7 +393,7 @@ namespace Game
                                         {
                                             foreach (Fighter fighter in FightManager.Instance.AttackFighter)
                                             {
-                                                if (fighter != null && !fighter.a1476())
+                                                if (fighter != null && !fighter.IsDead())
                                                 {
                                                     trigger.Add(fighter);
                                                 }
@@ -406,7 +405,7 @@ namespace Game
                                 // Only the damage-rate effects are handled at cast time; any other
                                 // TriggerEffect value leaves bDamageEffect false, so nothing is
                                 // armed here.
-                                switch (awakedata.TriggerEffect)
+                                switch ((uint)awakedata.TriggerEffect)
                                 {
                                     case (uint)ESkillAwakeTriggerEffect.Other_Damage:
                                         {
@@ -420,7 +419,7 @@ namespace Game
                                         {
                                             foreach (Fighter fighter in trigger)
                                             {
-                                                if (fighter != null && !fighter.a1476())
+                                                if (fighter != null && !fighter.IsDead())
                                                 {
                                                     // The per-target bonus grows with the number of
                                                     // buffs, up to MaxBuffNum; for example, rate 0.1
@@ -443,7 +442,7 @@ namespace Game
                                         {
                                             foreach (Fighter fighter in trigger)
                                             {
-                                                if (fighter != null && !fighter.a1476())
+                                                if (fighter != null && !fighter.IsDead())
                                                 {
                                                     float awakedamage = awakedata.TriggerParam1 * Math.Min(awakedata.MaxBuffNum, fighter.GetDebuffNum());
                                                     if (TargetBuffDamageRate.ContainsKey(fighter.Id))
@@ -463,7 +462,7 @@ namespace Game
                                         {
                                             foreach (Fighter fighter in trigger)
                                             {
-                                                if (fighter != null && !fighter.a1476())
+                                                if (fighter != null && !fighter.IsDead())
                                                 {
                                                     float awakedamage = awakedata.TriggerParam1 * Math.Min(awakedata.MaxBuffNum, fighter.GetStatusNum());
                                                     if (TargetBuffDamageRate.ContainsKey(fighter.Id))
@@ -555,7 +554,7 @@ namespace Game
 
             if (FightManager.Instance.IsEnableFightLog())
             {
-                FightManager.Instance.AddFightLog(attacker, SelTarget, FightManager.Instance.IsManualSkillState(), Skill.SkillID, -2);
+                FightManager.Instance.AddFightLog(attacker, SelTarget, FightManager.Instance.IsManualSkillState(), Skill.SkillID, -2, null);
             }
             FightManager fightMgr = FightManager.Instance;
             HitIndex = 1;
@@ -573,25 +572,25 @@ namespace Game
             NextShadowTimeValue = fightMgr.m_fCurrFrameTime;
             // Keeps the animator's movecast flag matching whether this skill moves the fighter
             // during the cast.
-            if (attacker.a2635)
+            if (attacker.ModelAnimator)
             {
                 if (SkillCollider.bCastMove)
                 {
-                    attacker.a2635.SetBool("movecast", true);
+                    attacker.ModelAnimator.SetBool("movecast", true);
                 }
                 else
                 {
-                    attacker.a2635.SetBool("movecast", false);
+                    attacker.ModelAnimator.SetBool("movecast", false);
                 }
             }
 #endregion Init Data
             // Length of the skill animation, used to scale every collider hittime.
-            AnimLength = attacker.a864(Skill.GetSkillAction());
+            AnimLength = attacker.GetAnimLength(Skill.GetSkillAction());
 
             nAnimTime = (int)(AnimLength * 1000);
             strSkillAnim = Skill.GetSkillAction();
             //播放技能动作
-            if (attacker.a2635)
+            if (attacker.ModelAnimator)
             {
                 attacker.Play(Skill.GetSkillAction(), 0, false);
             }
@@ -642,8 +641,8 @@ namespace Game
                 attacker.Target = null;
                 attacker.AttackTargetPos = TargetHitPos;
             }
-            attacker.a2546();
-            // Taken after a2546() so the anchor uses the attacker's current position.
+            attacker.UpdateLookAt();
+            // Taken after UpdateLookAt() so the anchor uses the attacker's current position.
             SelfHitPos = attacker.Pos;
 #region Damage
             nHitOverTime = 0;
@@ -665,15 +664,15 @@ namespace Game
                 FightManager.Instance.RequestRefresh();
             }
             dicExecuteDamage.Clear();
-            // An idle target that has a block rate and a2635 is switched into its defend pose, and
+            // An idle target that has a block rate and ModelAnimator is switched into its defend pose, and
             // a block recovery time is scheduled. ApplySkillDamage then tests for that defend
             // animation when the hit lands.
             if (Skill.AttackType == (uint)(Common.ESkillAttackType.Single))
             {
-                if (SelTarget != null && SelTarget.IsPlay(Game.Common.CAnimName.idle) && SelTarget.m_fInitBlockRate > 0 && SelTarget.a2635 != null)
+                if (SelTarget != null && SelTarget.IsPlay(Game.Common.CAnimName.idle) && SelTarget.m_fInitBlockRate > 0 && SelTarget.ModelAnimator != null)
                 {
                     SelTarget.Play("defend", 0, false);
-                    SelTarget.a2635.SetBool("def", true);
+                    SelTarget.ModelAnimator.SetBool("def", true);
                     SelTarget.m_fBlockRateRecoverTime = FightManager.Instance.m_fCurrFrameTime + FightManager.Instance.BlockRecoverInterval;
                 }
 
@@ -754,8 +753,8 @@ namespace Game
             // Crit is rolled fresh for each action, on its first hit.
             bCalcCrit.Clear();
             bCrit.Clear();
-            // Per-skill cast counts are kept only for attackers for which a1489() is true.
-            if (attacker.a1489())
+            // Per-skill cast counts are kept only for attackers for which IsHero() is true.
+            if (attacker.IsHero())
             {
                 if (FightManager.Instance.m_dicSkillCast.ContainsKey(Skill.SkillID))
                 {
@@ -806,11 +805,11 @@ namespace Game
         {
             nHitOverTime = 0;
             ClearHitColliders();
-            // Drops are only possible for targets that have a2635, outside the manual-skill round,
+            // Drops are only possible for targets that have ModelAnimator, outside the manual-skill round,
             // and during the player's round or a PVP or auto-PVP fight.
-            if (_Target != null && _Target.a2635 != null && FightManager.Instance.GetState() != FightState.Round_ManualSkill && (FightManager.Instance.IsYouRound() || FightManager.Instance.IsAutoPVP() || FightManager.Instance.IsPVP()))
+            if (_Target != null && _Target.ModelAnimator != null && FightManager.Instance.GetState() != FightState.Round_ManualSkill && (FightManager.Instance.IsYouRound() || FightManager.Instance.IsAutoPVP() || FightManager.Instance.IsPVP()))
             {
-                AnimatorStateInfo stateInfo = _Target.a2635.GetCurrentAnimatorStateInfo(0);
+                AnimatorStateInfo stateInfo = _Target.ModelAnimator.GetCurrentAnimatorStateInfo(0);
                 // Needs both the global drop switch and a successful CheckAPOdds roll; the effect
                 // ID is registered with AddAPDrop so the callback above can update it.
                 if (FightManager.Instance.m_bPowerBallDrop && FightManager.Instance.CheckAPOdds())
@@ -864,9 +863,9 @@ namespace Game
             }
             DebugColliderObjects.Clear();
             Fighter owner = this.Owner2 as Fighter;
-            // Nothing advances while the owner lacks a2635 or its scene object, and the action
+            // Nothing advances while the owner lacks ModelAnimator or its scene object, and the action
             // does not finish on its own in that case.
-            if (owner.a2635 == null || owner.Object == null)
+            if (owner.ModelAnimator == null || owner.Object == null)
             {
                 return;
             }
@@ -1060,18 +1059,18 @@ namespace Game
                         nHitOverTime = 0;
                     }
                 }
-                // During Attack and End, a3751 follows the animated cast position at ground
+                // During Attack and End, planeObject follows the animated cast position at ground
                 // height; OnFinish or the End branch commits the real position later.
                 if (State != BattleState.WaitEnd)
                     if (SkillCollider.bCastMove)
                     {
-                        if (owner.a3751 != null)
+                        if (owner.planeObject != null)
                         {
                             Vector3 ActionCastPosition = owner.GetSkillCastPosition(strSkillAnim, (FightManager.Instance.m_nCurrFrameTime - nAttackTime) / 33);
                             Vector3 OutPos = owner.Object.transform.TransformPoint(ActionCastPosition);
                             OutPos.y = GamePortal.Instance.DefaultHeight;
                             OutPos.z = owner.Pos.z;
-                            owner.a3751.transform.position = OutPos;
+                            owner.planeObject.transform.position = OutPos;
                         }
                     }
                 // Self and team statuses are applied once, after fSelfStatusTime seconds.
@@ -1091,14 +1090,14 @@ namespace Game
                     }
                     bool bTeamStatus = false;
                     iIndex = 0;
-                    // Team statuses go to every AttackFighter entry for which a1476() is false.
+                    // Team statuses go to every AttackFighter entry for which IsDead() is false.
                     // Each of them is then processed and its head info refreshed once all statuses
                     // are added.
                     for (; iIndex < Skill.TeamStatus.Count; iIndex++)
                     {
                         for (int j = 0; j < fightMgr.AttackFighter.Count; j++)
                         {
-                            if (fightMgr.AttackFighter[j] != null && !fightMgr.AttackFighter[j].a1476())
+                            if (fightMgr.AttackFighter[j] != null && !fightMgr.AttackFighter[j].IsDead())
                             {
                                 fightMgr.AttackFighter[j].AddStatus(Skill.TeamStatus[iIndex], owner.GetSkillLevel(Skill.SkillID), owner);
                             }
@@ -1109,7 +1108,7 @@ namespace Game
                     {
                         for (int j = 0; j < fightMgr.AttackFighter.Count; j++)
                         {
-                            if (fightMgr.AttackFighter[j] != null && !fightMgr.AttackFighter[j].a1476())
+                            if (fightMgr.AttackFighter[j] != null && !fightMgr.AttackFighter[j].IsDead())
                             {
                                 fightMgr.AttackFighter[j].ProcessStatus(false, false, false);
                                 DlgBase<HeadInfoDialog, CharacterInfo>.singleton.Refresh(fightMgr.AttackFighter[j]);
@@ -1131,7 +1130,7 @@ namespace Game
                             // The roll is reduced modulo 10000, so AddStatusRate is compared on a
                             // 0–9999 scale; a rate of 2500 passes when the reduced roll is below
                             // 2500.
-                            if (fighter != null && !fighter.a1476() && FightManager.Instance.random(10000) % 10000 < Skill.AddStatusRate)
+                            if (fighter != null && !fighter.IsDead() && FightManager.Instance.random(10000) % 10000 < Skill.AddStatusRate)
                             {
                                 bool bStatusEffect = false;
                                 int iIndex = 0;
@@ -1150,7 +1149,7 @@ namespace Game
                     }
                     else if (SelTarget != null)
                     {
-                        if (SelTarget != null && !SelTarget.a1476() && FightManager.Instance.random(10006) % 10000 < Skill.AddStatusRate)
+                        if (SelTarget != null && !SelTarget.IsDead() && FightManager.Instance.random(10006) % 10000 < Skill.AddStatusRate)
                         {
                             bool bStatusEffect = false;
                             int iIndex = 0;
@@ -1177,7 +1176,7 @@ namespace Game
                     {
                         foreach (Fighter fighter in TargetList)
                         {
-                            if (fighter != null && !fighter.a1476())
+                            if (fighter != null && !fighter.IsDead())
                             {
                                 bool bCleanEffect = false;
                                 int iIndex = 0;
@@ -1210,7 +1209,7 @@ namespace Game
                             }
                         }
                     }
-                    else if (SelTarget != null && !SelTarget.a1476())
+                    else if (SelTarget != null && !SelTarget.IsDead())
                     {
                         bool bCleanEffect = false;
                         int iIndex = 0;
@@ -1264,14 +1263,14 @@ namespace Game
                             // Defend animation speeds are reset before the hit is applied.
                             fightMgr.ResetDefendAnimSpeed();
                             // Area skills and AOE awakening triggers hit every TargetList entry
-                            // for which a1477() is false, without building colliders.
+                            // for which IsDeadOrDying() is false, without building colliders.
                             if (Skill.AttackType != (uint)Common.ESkillAttackType.Single
                                 || bAOEDamage
                                 )
                             {
                                 foreach (Fighter fighter in TargetList)
                                 {
-                                    if (fighter != null && !fighter.a1477())
+                                    if (fighter != null && !fighter.IsDeadOrDying())
                                     {
                                         OnAttackHit(owner, fighter, Skill, SkillCollider, HitIndex, 0, vAttackData.fDamageRate);                                       
                                     }
@@ -1391,8 +1390,8 @@ namespace Game
                                             if (bMatch)
                                             {
                                                 // Hit-point and hit counts are kept per skill only
-                                                // for attackers for which a1489() is true.
-                                                if (owner.a1489())
+                                                // for attackers for which IsHero() is true.
+                                                if (owner.IsHero())
                                                 {
                                                     if (FightManager.Instance.m_dicSkillHitPoint.ContainsKey(Skill.SkillID))
                                                     {
@@ -1457,17 +1456,17 @@ namespace Game
                 // leaving the attack pose.
                 if (State == BattleState.End)
                 {
-                    // For attackers for which a1489() is true, only the animation length counts,
+                    // For attackers for which IsHero() is true, only the animation length counts,
                     // so a longer effect does not delay them.
                     float fAnimTime = Mathf.Max(AnimLength, fEffectTime);
-                    if (owner.a1489())
+                    if (owner.IsHero())
                     {
                         fAnimTime = AnimLength;
                     }
                     if (FightManager.Instance.m_fCurrFrameTime >= AttackStartTimeValue + fAnimTime)
                     {
                         // Commits the cast-move position: x follows the animated root, y and z
-                        // stay, and a3751 returns to the fighter's origin.
+                        // stay, and planeObject returns to the fighter's origin.
                         if (SkillCollider.bCastMove)
                         {
                             Vector3 ActionCastPosition = owner.GetSkillCastPosition(strSkillAnim, (FightManager.Instance.m_nCurrFrameTime - nAttackTime) / 33);
@@ -1475,13 +1474,13 @@ namespace Game
                             OutPos.y = owner.Pos.y;
                             OutPos.z = owner.Pos.z;
                             owner.Pos = OutPos;
-                            if (owner.a3751 != null)
-                                owner.a3751.transform.localPosition = Vector3.zero;
+                            if (owner.planeObject != null)
+                                owner.planeObject.transform.localPosition = Vector3.zero;
                             owner.m_bSortLayer = false;
                             owner.Play(Game.Common.CAnimName.idle, 0, false);
-                            owner.a2635.SetBool("movecast", false);
+                            owner.ModelAnimator.SetBool("movecast", false);
                             Vector3 OffsetPos = owner.Pos - owner.InitPos;
-                            AppDebug.XDebug.Log(FightManager.Instance.m_nCurrFrameTime + " " + owner.Id + " AttackEnd: PosOffset:(" + Mathf.Abs(OffsetPos.x).ToString("F4") + "," + Mathf.Abs(OffsetPos.y).ToString("F4") + ") Frame:" + (FightManager.Instance.m_nCurrFrameTime - nAttackTime) / 33);
+                            XDebug.Log(FightManager.Instance.m_nCurrFrameTime + " " + owner.Id + " AttackEnd: PosOffset:(" + Mathf.Abs(OffsetPos.x).ToString("F4") + "," + Mathf.Abs(OffsetPos.y).ToString("F4") + ") Frame:" + (FightManager.Instance.m_nCurrFrameTime - nAttackTime) / 33);
                         }
 
                         // 张飞是单段 没播idle
@@ -1492,9 +1491,9 @@ namespace Game
 
                         // If the fighter is not idle during a fight, the move flag is cleared.
                         if (!this.Owner2.IsPlay(Game.Common.CAnimName.idle) && FightManager.Instance.IsFighting()
-                            && this.Owner2.a2635 != null)
+                            && this.Owner2.ModelAnimator != null)
                         {
-                            this.Owner2.a2635.SetBool("move", false);
+                            this.Owner2.ModelAnimator.SetBool("move", false);
                         }
                         // WaitEnd gives a fixed 0.1 s tail before OnFinish.
                         State = BattleState.WaitEnd;
@@ -1517,7 +1516,7 @@ namespace Game
                                 owner.m_nRenderLayerIndex = -1;
                                 owner.SetRenderLayer(iLayerIndex);
                                 owner.m_bSortLayer = true;
-                                owner.a2546();
+                                owner.UpdateLookAt();
                                 OnFinish();
                             }
                         }
@@ -1545,7 +1544,7 @@ namespace Game
             if (bAwakeTrigger)
                 return;
             bAwakeTrigger = true;
-            switch (awakedata.TriggerType)
+            switch ((uint)awakedata.TriggerType)
             {
                 // Hit_Fly needs the defender to be flying and Hit_GroPallyn needs it on the floor;
                 // other trigger types pass this filter.
@@ -1585,7 +1584,7 @@ namespace Game
             }
             // The private list is reused by every call, so it is cleared first.
             lTargetList.Clear();
-            switch (awakedata.TriggerTarget)
+            switch ((uint)awakedata.TriggerTarget)
             {
                 // Self_A takes the defender just hit, unlike the cast-time path, which uses the
                 // selected target.
@@ -1597,7 +1596,7 @@ namespace Game
                         for (int i = 0; i < FightManager.Instance.DefendFighter.Count; i++)
                         {
                             Fighter fighter = FightManager.Instance.DefendFighter[i];
-                            if (fighter != null && !fighter.a1476())
+                            if (fighter != null && !fighter.IsDead())
                             {
                                 lTargetList.Add(fighter);
                             }
@@ -1612,7 +1611,7 @@ namespace Game
                         for (int i = 0; i < FightManager.Instance.AttackFighter.Count; i++)
                         {
                             Fighter fighter = FightManager.Instance.AttackFighter[i];
-                            if (fighter != null && !fighter.a1476())
+                            if (fighter != null && !fighter.IsDead())
                             {
                                 lTargetList.Add(fighter);
                             }
@@ -1620,7 +1619,7 @@ namespace Game
                     }
                     break;
             }
-            switch (awakedata.TriggerEffect)
+            switch ((uint)awakedata.TriggerEffect)
             {
                 // TriggerParam1 is the status ID and TriggerParam2 is passed as its level.
                 case (uint)ESkillAwakeTriggerEffect.Target_Add_Status:
@@ -1691,7 +1690,7 @@ namespace Game
                         {
                             UInt32 healvalue = (UInt32)((float)fighter.MaxHP * awakedata.TriggerParam1);
                             healvalue = (uint)((float)healvalue*(1f - fighter.HealDec));
-                            fighter.a6032(healvalue);
+                            fighter.ShowRecoverText(healvalue);
                             fighter.Hp = fighter.Hp + healvalue;
 
                             if (fighter.Hp > fighter.MaxHP)
@@ -1712,7 +1711,7 @@ namespace Game
                         {
                             UInt32 healvalue = (UInt32)((float)fighter.RecoverPower * awakedata.TriggerParam1);
                             healvalue = (uint)((float)healvalue * (1f - fighter.HealDec));
-                            fighter.a6032(healvalue);
+                            fighter.ShowRecoverText(healvalue);
                             fighter.Hp = fighter.Hp + healvalue;
 
                             if (fighter.Hp > fighter.MaxHP)
@@ -1749,7 +1748,7 @@ namespace Game
                     {
                         foreach (Fighter fighter in lTargetList)
                         {
-                            if (fighter != null && !fighter.a1476())
+                            if (fighter != null && !fighter.IsDead())
                             {
                                 float awakedamage = awakedata.TriggerParam1 * Math.Min(awakedata.MaxBuffNum, fighter.GetBuffNum());
                                 if (TargetBuffDamageRate.ContainsKey(fighter.Id))
@@ -1768,7 +1767,7 @@ namespace Game
                     {
                         foreach (Fighter fighter in lTargetList)
                         {
-                            if (fighter != null && !fighter.a1476())
+                            if (fighter != null && !fighter.IsDead())
                             {
                                 float awakedamage = awakedata.TriggerParam1 * Math.Min(awakedata.MaxBuffNum, fighter.GetDebuffNum());
                                 if (TargetBuffDamageRate.ContainsKey(fighter.Id))
@@ -1787,7 +1786,7 @@ namespace Game
                     {
                         foreach (Fighter fighter in lTargetList)
                         {
-                            if (fighter != null && !fighter.a1476())
+                            if (fighter != null && !fighter.IsDead())
                             {
                                 float awakedamage = awakedata.TriggerParam1 * Math.Min(awakedata.MaxBuffNum, fighter.GetStatusNum());
                                 if (TargetBuffDamageRate.ContainsKey(fighter.Id))
@@ -1841,7 +1840,7 @@ namespace Game
                 for (int i = 0; i < defender.m_Team.m_FighterList.Count; i++)
                 {
                     Fighter fighter = defender.m_Team.m_FighterList[i];
-                    if (fighter != null && !fighter.a1476() && fighter.m_bLifeLink)
+                    if (fighter != null && !fighter.IsDead() && fighter.m_bLifeLink)
                     {
                         LinkFighterList.Add(fighter);
                     }
@@ -1856,7 +1855,7 @@ namespace Game
             if (defender.uDamageShareID != 0 && defender.fDamageShareRate > 0f)
             {
                 ShareTarget = EntityManager.Instance.FindEntity(defender.uDamageShareID) as Fighter;
-                if (ShareTarget != null && !ShareTarget.a1476())
+                if (ShareTarget != null && !ShareTarget.IsDead())
                 {
                     ShareDamage = (uint)((float)Damage * Mathf.Min(0.99f, defender.fDamageShareRate));
                     Damage -= ShareDamage;
@@ -1864,11 +1863,11 @@ namespace Game
             }
 
 
-            // a2055 gets the final damage and hit flags before HP is changed, and the hit is
-            // recorded under the attacker's a396.
-            defender.a2055(Damage, resulttype, mistype, IsCrit, IsFly, IsKill, IsFloor);
+            // ShowDamageText gets the final damage and hit flags before HP is changed, and the hit is
+            // recorded under the attacker's SessionId.
+            defender.ShowDamageText(Damage, resulttype, mistype, IsCrit, IsFly, IsKill, IsFloor);
             //伤害记录
-            FightManager.Instance.RecordFighterBeDamage(defender, attacker.a396, Damage);
+            FightManager.Instance.RecordFighterBeDamage(defender, attacker.SessionId, Damage);
             // Remembers whether the defender was already at 0 HP, so it is not added to the dead
             // list twice.
             bool alreadyKilled = true;
@@ -1885,8 +1884,8 @@ namespace Game
                 if (defender.Hp > Damage)
                 {
                     defender.Hp -= Damage;
-                    defender.a6120 = Damage;
-                    defender.a6121 = Time.realtimeSinceStartup;
+                    defender.LastDamage = Damage;
+                    defender.LastDamageTime = Time.realtimeSinceStartup;
                     defender.m_CauseDieSkillID = -1;
                 }
                 else
@@ -1940,7 +1939,7 @@ namespace Game
             for (int i = 0; i < LinkFighterList.Count; i++)
             {
                 Fighter fighter = LinkFighterList[i];
-                if (fighter != null && !fighter.a1476() && MissedDamage != 0)
+                if (fighter != null && !fighter.IsDead() && MissedDamage != 0)
                 {
                     if (!fightMgr.IsTestFight() && !fightMgr.m_bFightTest && !fightMgr.m_bTrain)
                     {
@@ -1968,8 +1967,8 @@ namespace Game
                     {
                         fighter.Play(Common.CAnimName.hurt, 0.25f, false);
                     }
-                    fighter.a2055(MissedDamage, resulttype, mistype, false, false, false, false);
-                    FightManager.Instance.RecordFighterBeDamage(fighter, attacker.a396, MissedDamage);
+                    fighter.ShowDamageText(MissedDamage, resulttype, mistype, false, false, false, false);
+                    FightManager.Instance.RecordFighterBeDamage(fighter, attacker.SessionId, MissedDamage);
                     if (fightMgr.bEnableFileLog)
                     {
                         float _time = fightMgr.m_fCurrFrameTime - FightManager.Instance.fRoundStartTryAttackTime;
@@ -1980,7 +1979,7 @@ namespace Game
 
             // The share target loses the shared damage, capped at the HP the defender actually
             // lost this hit.
-            if (ShareTarget != null && !ShareTarget.a1476() && ShareDamage != 0)
+            if (ShareTarget != null && !ShareTarget.IsDead() && ShareDamage != 0)
             {
                 if (!fightMgr.IsTestFight() && !fightMgr.m_bFightTest && !fightMgr.m_bTrain)
                 {
@@ -2017,41 +2016,41 @@ namespace Game
                 {
                     ShareTarget.Play(Common.CAnimName.hurt, 0.25f, false);
                 }
-                ShareTarget.a2055(ShareDamage, resulttype, mistype, false, false, false, false);
-                FightManager.Instance.RecordFighterBeDamage(ShareTarget, attacker.a396, ShareDamage);
+                ShareTarget.ShowDamageText(ShareDamage, resulttype, mistype, false, false, false, false);
+                FightManager.Instance.RecordFighterBeDamage(ShareTarget, attacker.SessionId, ShareDamage);
             }
-            // Every fighter that died this hit is recorded by round under its a396 key. Whether
+            // Every fighter that died this hit is recorded by round under its SessionId key. Whether
             // the enemy or own table is used depends on the defender's team.
             for (int i = 0; i < DeadFighterList.Count; i++)
             {
                 Fighter fighter = DeadFighterList[i];
                 if (fightMgr.m_EnemyTeam == defender.m_Team)
                 {
-                    if (fighter.a1489())
+                    if (fighter.IsHero())
                     {
-                        if (fightMgr.m_dicEnemyHeroDead.ContainsKey(fighter.a396))
+                        if (fightMgr.m_dicEnemyHeroDead.ContainsKey(fighter.SessionId))
                         {
-                            fightMgr.m_dicEnemyHeroDead[fighter.a396].data.Add(fightMgr.m_uRealRoundNum);
+                            fightMgr.m_dicEnemyHeroDead[fighter.SessionId].data.Add(fightMgr.m_uRealRoundNum);
                         }
                         else
                         {
                             SListData _list = new SListData();
                             _list.data.Add(fightMgr.m_uRealRoundNum);
-                            fightMgr.m_dicEnemyHeroDead.Add(fighter.a396, _list);
+                            fightMgr.m_dicEnemyHeroDead.Add(fighter.SessionId, _list);
                         }
                     }
                 }
                 else
                 {
-                    if (fightMgr.m_dicHeroDead.ContainsKey(fighter.a396))
+                    if (fightMgr.m_dicHeroDead.ContainsKey(fighter.SessionId))
                     {
-                        fightMgr.m_dicHeroDead[fighter.a396].data.Add(fightMgr.m_uRealRoundNum);
+                        fightMgr.m_dicHeroDead[fighter.SessionId].data.Add(fightMgr.m_uRealRoundNum);
                     }
                     else
                     {
                         SListData _list = new SListData();
                         _list.data.Add(fightMgr.m_uRealRoundNum);
-                        fightMgr.m_dicHeroDead.Add(fighter.a396, _list);
+                        fightMgr.m_dicHeroDead.Add(fighter.SessionId, _list);
                     }
                 }
                 // Relive roll for each newly dead fighter; on success it will come back with
@@ -2062,12 +2061,12 @@ namespace Game
                     fighter.m_nReliveHP = (uint)((float)fighter.MaxHP * fighter.ReliveHP);
                 }
                 // A newly dead fighter enters DeadBegin, and the DeadAddPower config value goes to
-                // a37 on the attacker's team with the attacker's Id.
+                // AddPower on the attacker's team with the attacker's Id.
                 if (attacker != null && fighter.State != FightFlags.eFight_DeadBegin && fighter.State != FightFlags.eFight_DeadAnim
                             && fighter.State != FightFlags.eFight_DeadFade && fighter.State != FightFlags.eFight_DeadOver)
                 {
                     fighter.State = FightFlags.eFight_DeadBegin;
-                    attacker.m_Team.a37(attacker.Id, GameConfig.Instance.GetFloat("DeadAddPower"));
+                    attacker.m_Team.AddPower(attacker.Id, GameConfig.Instance.GetFloat("DeadAddPower"));
                     FightManager.Instance.RequestRefresh();
                 }
             }
@@ -2088,7 +2087,7 @@ namespace Game
                 {
                     attacker.Hp = attacker.MaxHP;
                 }
-                attacker.a6032(HealValue);
+                attacker.ShowRecoverText(HealValue);
                 if (fightMgr.bEnableFileLog)
                 {
                     float _time = fightMgr.m_fCurrFrameTime - FightManager.Instance.fRoundStartTryAttackTime;
@@ -2111,8 +2110,8 @@ namespace Game
                 
                 if (Returnvalue != 0 )
                 {
-                    attacker.a2055(Returnvalue, 0, 0, false, false, false, false);
-                    FightManager.Instance.RecordFighterBeDamage(attacker, defender.a396, Returnvalue);
+                    attacker.ShowDamageText(Returnvalue, 0, 0, false, false, false, false);
+                    FightManager.Instance.RecordFighterBeDamage(attacker, defender.SessionId, Returnvalue);
                     if (fightMgr.bEnableFileLog)
                     {
                         float _time = fightMgr.m_fCurrFrameTime - FightManager.Instance.fRoundStartTryAttackTime;
@@ -2121,9 +2120,9 @@ namespace Game
                 }
             }
 
-            // The attacker's on-hit statuses are only tried while a1476() is false for the
+            // The attacker's on-hit statuses are only tried while IsDead() is false for the
             // defender.
-            if (!defender.a1476())
+            if (!defender.IsDead())
             {
                 foreach (System.Collections.Generic.KeyValuePair<uint, float> status in attacker.PassiveAttackAddStatus)
                 {
@@ -2206,7 +2205,7 @@ namespace Game
             {
                 // The attacker must have an AttackAction registered as its Attack action; that
                 // action is also where the power drop is attempted.
-                AttackAction _SkillAttackState = attacker.a2606[ActionState.Attack] as AttackAction;
+                AttackAction _SkillAttackState = attacker.Actions[ActionState.Attack] as AttackAction;
                 if (_SkillAttackState == null)
                 {
                     return;
@@ -2235,7 +2234,7 @@ namespace Game
                     if (SkillBlockRate > 0 && fightMgr.CheckOdds(20007, SkillBlockRate))
                     {
                         fightMgr.AddDelayEffect(FightManager.Instance.BlockEffect, defender.Id, "", 0);
-                        defender.a2054(0, 0.5f, 0, (attacker.Object.transform.localScale.x < 0));
+                        defender.PushHit(0, 0.5f, 0, (attacker.Object.transform.localScale.x < 0));
                         //格挡震动幅度
                         defender.ShakePos(BlockShakeNum, 0.1f, FightManager.Instance.BlockShakeTime/BlockShakeNum);
                         // Each block wears down the block rate by BlockReduce spread over the
@@ -2291,7 +2290,7 @@ namespace Game
                     nSkillDamage = 1;
                 }
                 fightMgr.IsHpChanged = true;
-                defender.a3162 = fightMgr.m_fCurrFrameTime;
+                defender.LastHitTime = fightMgr.m_fCurrFrameTime;
                 float fHitFly = 0;
                 // With no knock-up on this entry, an airborne defender is kept in the air: low
                 // defenders get DefaultHitFly and higher ones a token 0.01.
@@ -2312,7 +2311,7 @@ namespace Game
                 }                
                 // Hurt only plays when there is no real knock-up and the defender is idle, hurt or
                 // running; after a guard break it blends over 0.25 s.
-                if (defender.a2635 != null)
+                if (defender.ModelAnimator != null)
                 {
                     if (fHitFly <= 0.01f && (defender.IsPlay(Game.Common.CAnimName.idle) ||
                     defender.IsPlay(Game.Common.CAnimName.hurt) ||
@@ -2389,7 +2388,7 @@ namespace Game
                 fightMgr.CurrTeam.m_uRoundDamage += (int)nSkillDamage;//回合伤害
                 fightMgr.CurrTeam.m_uSpecialComboDamage += nSkillDamage; //记录当前回合连击伤害
                 //发送伤害消息
-                if (defender.a1500())
+                if (defender.IsMonster())
                 {
                     ScriptInstanceState.Instance.CallFunction2("ScriptMain", "OnBeAttack", typeof(Fighter), defender, typeof(System.UInt32), nSkillDamage);
                 }
@@ -2405,16 +2404,16 @@ namespace Game
                     {
                         fightMgr.m_dicSkillDamage.Add(skill.SkillID, nSkillDamage);
                     }
-                    if (fightMgr.m_dicHeroDamage.ContainsKey(attacker.a396))
+                    if (fightMgr.m_dicHeroDamage.ContainsKey(attacker.SessionId))
                     {
-                        fightMgr.m_dicHeroDamage[attacker.a396] += nSkillDamage;
+                        fightMgr.m_dicHeroDamage[attacker.SessionId] += nSkillDamage;
                     }
                     else
                     {
-                        fightMgr.m_dicHeroDamage.Add(attacker.a396, nSkillDamage);
+                        fightMgr.m_dicHeroDamage.Add(attacker.SessionId, nSkillDamage);
                     }
                 }
-                else if (attacker.a1489())
+                else if (attacker.IsHero())
                 {
                     fightMgr.m_nEnemyTotalDamage += nSkillDamage;
                     if (fightMgr.m_dicEnemySkillDamage.ContainsKey(skill.SkillID))
@@ -2425,13 +2424,13 @@ namespace Game
                     {
                         fightMgr.m_dicEnemySkillDamage.Add(skill.SkillID, nSkillDamage);
                     }
-                    if (fightMgr.m_dicEnemyHeroDamage.ContainsKey(attacker.a396))
+                    if (fightMgr.m_dicEnemyHeroDamage.ContainsKey(attacker.SessionId))
                     {
-                        fightMgr.m_dicEnemyHeroDamage[attacker.a396] += nSkillDamage;
+                        fightMgr.m_dicEnemyHeroDamage[attacker.SessionId] += nSkillDamage;
                     }
                     else
                     {
-                        fightMgr.m_dicEnemyHeroDamage.Add(attacker.a396, nSkillDamage);
+                        fightMgr.m_dicEnemyHeroDamage.Add(attacker.SessionId, nSkillDamage);
                     }
                 }
                 // fHitFly is passed in the fDamageRate position of ApplyDamage.
@@ -2473,7 +2472,7 @@ namespace Game
                 if (_child != null)
                 {
                     if (attacker.Object != null)
-                        defender.a2054(fHitFly, _child.hitback, _child.hitflyback, (attacker.Object.transform.localScale.x < 0));
+                        defender.PushHit(fHitFly, _child.hitback, _child.hitflyback, (attacker.Object.transform.localScale.x < 0));
                     if(_child.HitPauseFrame > 0 ||BlockingtimeScale>0)
                         FightManager.Instance.SetBreakPause(Math.Max(_child.HitPauseFrame, BlockingtimeScale));
                 }
@@ -2499,7 +2498,7 @@ namespace Game
             //攻击者和技能合法并且
             if (attacker != null && defender != null && skill != null)
             {
-                AttackAction _SkillAttackState = attacker.a2606[ActionState.Attack] as AttackAction;
+                AttackAction _SkillAttackState = attacker.Actions[ActionState.Attack] as AttackAction;
                 if (_SkillAttackState == null)
                 {
                     return;
@@ -2516,7 +2515,7 @@ namespace Game
                 uint nSkillHeal = FightManager.Instance.CalcSkillHeal(attacker, defender, skill, _SkillCollider,isCrit,nSkillLevel);
                 // HealDec cuts the heal by a fraction; 500 at HealDec 0.2 becomes 400.
                 nSkillHeal = (uint)((float)nSkillHeal * (1f - defender.HealDec));
-                defender.a6032(nSkillHeal);
+                defender.ShowRecoverText(nSkillHeal);
                 defender.Hp = defender.Hp + nSkillHeal;
                 if (defender.Hp > defender.MaxHP)
                 {
@@ -2536,7 +2535,7 @@ namespace Game
         }
 
         /// <summary>
-        /// Revives a target only while a1476() is true for it, by giving back the calculated heal.
+        /// Revives a target only while IsDead() is true for it, by giving back the calculated heal.
         /// OnAttackHit then resets its position, state and animation.
         /// </summary>
         public void ApplySkillRelive(Fighter attacker, Fighter defender, DataSkill skill, SkillColliderData _SkillCollider, int child)
@@ -2547,9 +2546,9 @@ namespace Game
                 return;
             }
             //攻击者和技能合法并且
-            if (attacker != null && defender != null && skill != null&&defender.a1476())
+            if (attacker != null && defender != null && skill != null&&defender.IsDead())
             {
-                AttackAction _SkillAttackState = attacker.a2606[ActionState.Attack] as AttackAction;
+                AttackAction _SkillAttackState = attacker.Actions[ActionState.Attack] as AttackAction;
                 if (_SkillAttackState == null)
                 {
                     return;
@@ -2565,7 +2564,7 @@ namespace Game
                 bool isCrit = false;
                 uint nSkillHeal = FightManager.Instance.CalcSkillHeal(attacker, defender, skill, _SkillCollider, isCrit,nSkillLevel);
                 nSkillHeal = (uint)((float)nSkillHeal * (1f - defender.HealDec));
-                defender.a6032(nSkillHeal);
+                defender.ShowRecoverText(nSkillHeal);
                 defender.ProcessStatus(false, false, false);
                 // At least 1 HP is given back, so the revive still lifts HP above 0 when the heal
                 // rounds to nothing.
@@ -2601,7 +2600,7 @@ namespace Game
                 {
                     if (attacker.CritRateTotal < 1)
                     {
-                        if (FightManager.Instance.CheckOdds(200000000 + (int)attacker.a396, attacker.CritRateTotal))
+                        if (FightManager.Instance.CheckOdds(200000000 + (int)attacker.SessionId, attacker.CritRateTotal))
                         {
                             bCrit.Add(skill.SkillID, true);
                         }
@@ -2644,10 +2643,10 @@ namespace Game
                         defender.State = FightFlags.eFight_Idle;
                         defender.Play(Game.Common.CAnimName.idle, 0, false);
                         defender.SetAnimSpeed(1);
-                        defender.a2546();
+                        defender.UpdateLookAt();
                         defender.m_nAttackNum = defender.SkillCount;
                         DlgBase<HeadInfoDialog, CharacterInfo>.singleton.Refresh(defender);
-                        if (defender.a1490())
+                        if (defender.IsRoleSide())
                         {
                             FightManager.Instance.IsHpChanged = true;
                             FightManager.Instance.RequestSkillCountUpdate();

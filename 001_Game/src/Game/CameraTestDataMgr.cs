@@ -77,9 +77,9 @@ namespace Game
                     if (fighter != null && m_dicMonsterOldPos.ContainsKey(fighter.Id))
                     {
                         fighter.Pos = m_dicMonsterOldPos[fighter.Id];
-                        // Turns each enemy back toward the LastPosition of the player fighter, not
-                        // the enemy's own LastPosition saved in Play.
-                        fighter.LookAt = m_fighter.LastPosition;
+                        // Turns each enemy back to the facing it had, saved in its own
+                        // LastPosition by Play.
+                        fighter.LookAt = fighter.LastPosition;
                         fighter.m_bSortLayer = true;
                     }
                 }

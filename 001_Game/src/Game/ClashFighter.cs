@@ -697,8 +697,8 @@ namespace Game
         public float fLastSummonTime = 0;
 
         /// <summary>
-        /// Advances one fixed step of 0.033 * speed toward vMoveTarget. Any leftover distance
-        /// carries on after the target is reached. Returns false only when speed is zero or less.
+        /// Advances one fixed step of 0.033 * speed toward vMoveTarget, stopping there (the target
+        /// is then cleared). Returns false only when speed is zero or less.
         /// </summary>
         public bool Move()
         {
@@ -746,6 +746,9 @@ namespace Game
                     fTimeSpeed -= dist;
                     pos = vMoveTarget;
                     vMoveTarget = Vector3.zero;
+                    // Stops at the target: without this the leftover walked on towards (0,0,0),
+                    // the "no target" value.
+                    break;
                 }
             }
 

@@ -571,7 +571,7 @@ public class Client
     {
         GamePortal.Instance.ShowInfo = "RefreshLauncherInfo" + AutoPath.Instance.GetCurrentState().ToString();
 
-        switch (AutoPath.Instance.GetCurrentState())
+        switch ((DownloadState)AutoPath.Instance.GetCurrentState())
         {
             case DownloadState.DOWNLOAD_UPDATEINFO:
                 {
@@ -907,7 +907,7 @@ public class Client
                         // launcher screen.
                         if (AutoPath.Instance.m_bFastStart && !AutoPath.Instance.m_bSetup)
                         {
-                            if (AutoPath.Instance.GetCurrentState() == DownloadState.STARTGAME)
+                            if ((DownloadState)AutoPath.Instance.GetCurrentState() == DownloadState.STARTGAME)
                             {
                                 OnStartClient();      //防止发布平台在没有修改H_config 的isFastStart时，直接进入游戏
                             }

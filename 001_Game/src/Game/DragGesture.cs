@@ -67,7 +67,7 @@ namespace Game
                     CurrentPosition = touchInfos[0].Pos;
                     if (InputManager.Instance != null)
                     {
-                        InputManager.Instance.AddStickTrace("");
+                        InputManager.Instance.OnSwipe("");
                     }
                 }
             }

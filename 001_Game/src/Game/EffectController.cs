@@ -1417,7 +1417,7 @@ namespace Game
                     ColGo.GetComponent<Renderer>().material.color = new Color(1, 0, 0);
                     ColGo.name = "TargetCol" + tTargetColliderLen;
 
-                    tXPNetwork.DebugObjects.Add(ColGo);
+                    tXPNetwork.DebugColliderObjects.Add(ColGo);
                     tTargetColliderLen++;
                 }
 
@@ -1433,7 +1433,7 @@ namespace Game
                     ColGo.transform.localScale = new Vector3(listColRaduis[tColliderLen] * 2.0f, listColRaduis[tColliderLen] * 2.0f, listColRaduis[tColliderLen] * 2.0f);
                     ColGo.GetComponent<Renderer>().material.color = new Color(0, 1, 0);
 
-                    tXPNetwork.DebugObjects.Add(ColGo);
+                    tXPNetwork.DebugColliderObjects.Add(ColGo);
                     ColGo.name = "EffectColDat" + tColliderLen + " " + colliderIndex;
                     tColliderLen ++;
                 }
@@ -1448,7 +1448,7 @@ namespace Game
                 TriggerColGo1.renderer.material.color = new Color(0, 0, 1);
                 TriggerColGo1.name = "TriggerCol";
 
-                tXPNetwork.DebugObjects.Add(TriggerColGo1);
+                tXPNetwork.DebugColliderObjects.Add(TriggerColGo1);
 
                 // Time is stopped so the debug spheres can be inspected.
                 TimeSystem.StopTime();

@@ -241,7 +241,7 @@ namespace Game
                 Fighter fighter = RoleFighter[i];
                 if (fighter != null)
                 {
-                    fighter.DrawDebugWindow(fighter.Id.ToString(), x, 5);
+                    fighter.DrawDebugInfo(fighter.Id.ToString(), x, 5);
                     x += 155;
                 }
             }
@@ -257,7 +257,7 @@ namespace Game
                 Fighter fighter = EnemyFighter[i];
                 if (fighter != null)
                 {
-                    fighter.DrawDebugWindow(fighter.Id.ToString(), x, 255);
+                    fighter.DrawDebugInfo(fighter.Id.ToString(), x, 255);
                     x += 155;
                 }
             }
@@ -381,7 +381,7 @@ namespace Game
                     break;
                 case 1:
                 {
-                    List<Fighter> team = caster.IsRole() ? RoleFighter : EnemyFighter;
+                    List<Fighter> team = caster.IsRoleSide() ? RoleFighter : EnemyFighter;
                     // Checks in order: slot 0 if it is alive, else slots 1 and 2 only when both
                     // are alive, else slot 3 with no liveness or null check. This assumes the team
                     // list has at least four entries.
@@ -401,14 +401,14 @@ namespace Game
                     break;
                 }
                 case 2:
-                    targets = caster.IsRole() ? RoleFighter : EnemyFighter;
+                    targets = caster.IsRoleSide() ? RoleFighter : EnemyFighter;
                     break;
                 case 3:
-                    targets = caster.IsRole() ? EnemyFighter : RoleFighter;
+                    targets = caster.IsRoleSide() ? EnemyFighter : RoleFighter;
                     break;
                 case 4:
                 {
-                    List<Fighter> opponents = caster.IsRole() ? EnemyFighter : RoleFighter;
+                    List<Fighter> opponents = caster.IsRoleSide() ? EnemyFighter : RoleFighter;
                     List<Fighter> alive = new List<Fighter>();
                     for (int i = 0; i < opponents.Count; i++)
                     {

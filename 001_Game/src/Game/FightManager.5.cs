@@ -688,7 +688,7 @@ namespace Game
 			
 			if (dataSkill.AttackType == 1)
 			{
-				if (fighterFrom.IsRole())
+				if (fighterFrom.IsRoleSide())
 				{
 					if (dataSkill.CastTarget == 0)
 					{
@@ -781,7 +781,7 @@ namespace Game
 						{
 							// Type 3 aims at the first listed target that is not dying. If every
 							// target is dying, the aim stays at zero.
-							if (fighterXList[i] != null && !fighterXList[i].IsDying())
+							if (fighterXList[i] != null && !fighterXList[i].IsDeadOrDying())
 							{
 								vecAttackPos = fighterXList[i].Pos;
 								break;
@@ -797,7 +797,7 @@ namespace Game
 						
 						for (var i = 0; i < fighterXList.Count; i++)
 						{
-							if (fighterXList[i] != null && !fighterXList[i].IsDying())
+							if (fighterXList[i] != null && !fighterXList[i].IsDeadOrDying())
 							{
 								minx = Mathf.Min(fighterXList[i].Pos.x, minx);
 								maxx = Mathf.Max(fighterXList[i].Pos.x, maxx);

@@ -108,7 +108,7 @@ namespace Game
                     }
                     this.m_ManualSkillHero.Pos = pos;
                     this.m_ManualSkillHero.Target = this.m_Manualselplayer;
-                    this.m_ManualSkillHero.OnTurnToPos();
+                    this.m_ManualSkillHero.UpdateLookAt();
                 }
             }
             // Clears the caster on any active effect, so that effect no longer follows a fighter
@@ -185,7 +185,7 @@ namespace Game
                 if (skillColliderData.strCameraPath != null && skillColliderData.strCameraPath.Length > 0)
                 {
                     Game.UI.DlgBase<DlgFight, DlgFightBehaviour>.singleton.ShowEnemy();
-                    this.m_ManualSkillHero.CastSkill(this.m_Manualskilldata, this.m_Manualselplayer, -1);
+                    this.m_ManualSkillHero.TryAttack(this.m_Manualskilldata, this.m_Manualselplayer, -1);
                     this.RequestRefresh();
                     this.m_fanualSkillCastTime = -1f;
                     this.CameraShaker.NextStep(0f);
@@ -198,7 +198,7 @@ namespace Game
                     }
                     this.m_ManualSkillHero.Play(this.m_Manualskilldata.GetIntonateAction(), 0f, false);
                     this.m_SkillIntonateEffect = EffectManager.Instance.PlayEffectNamedCollider(this.m_ManualSkillHero.XPSkillEffectId, this.m_ManualSkillHero.Id, this.m_ManualSkillHero.Id, this.m_ManualSkillHero.Pos, "");
-                    float actionClipTime = this.m_ManualSkillHero.GetActionClipTime(this.m_Manualskilldata.GetIntonateAction());
+                    float actionClipTime = this.m_ManualSkillHero.GetAnimLength(this.m_Manualskilldata.GetIntonateAction());
                     this.m_fanualSkillCastTime = this.m_fCurrFrameTime + Mathf.Min(actionClipTime, GameConfig.Instance.GetFloat("ManualSkillIntonateTime"));
                     if (this.bEnableFileLog)
                     {
@@ -224,7 +224,7 @@ namespace Game
                     GamePortal.Instance.SetCameraFov(GameConfig.Instance.GetFloat("ManualSkillFovTime"), Camera.main.fieldOfView);
                     EffectManager.Instance.DestroyEffect(this.m_SkillIntonateEffect);
                     Game.UI.DlgBase<DlgFight, DlgFightBehaviour>.singleton.ShowEnemy();
-                    this.m_ManualSkillHero.CastSkill(this.m_Manualskilldata, this.m_Manualselplayer, -1);
+                    this.m_ManualSkillHero.TryAttack(this.m_Manualskilldata, this.m_Manualselplayer, -1);
                     // Marks the skill as cast, so the next frame takes the -1 branch and waits for
                     // IsInAttack.
                     this.m_fanualSkillCastTime = -1f;
@@ -362,7 +362,7 @@ namespace Game
                 // none are in flag 1, and no effect collider is still alive.
                 if (num2 <= 0)
                 {
-                    flag4 = this.CurrTeam.CheckOnly(FightFlags.Idle);
+                    flag4 = this.CurrTeam.CheckOnly(FightFlags.eFight_Idle);
                     bool flag5 = !this.CurrTeam.CheckAllIn(1u);
                     if (flag4 && flag5 && EffectManager.Instance.m_EffectColliders.Count <= 0)
                     {
@@ -455,7 +455,7 @@ namespace Game
                         {
                             break;
                         }
-                        int skillId = fightObject.GetNormalSkillId();
+                        int skillId = fightObject.GetNextSkillId();
                         DataSkill dataBySkillID2 = DataSkillManager.GetInstance().GetDataBySkillID(skillId);
                         if (dataBySkillID2 == null)
                         {
@@ -466,21 +466,21 @@ namespace Game
                             break;
                         }
                         fightObject.ForwardPos = fightObject.InitPos;
-                        // A normal attack is consumed only when CastSkill accepts it. A rejected
+                        // A normal attack is consumed only when TryAttack accepts it. A rejected
                         // cast stays queued and is tried again.
-                        if (fightObject.CastSkill(dataBySkillID2, fightObject2, -1))
+                        if (fightObject.TryAttack(dataBySkillID2, fightObject2, -1))
                         {
                             this.AddFightRecord(cfightAction.uSrcIndex, cfightAction.uDstIndex, cfightAction.bManualSkill);
                             lFightAction.RemoveAt(0);
                             // During a fight break the attack does not use up an attack count and
-                            // is counted in BreakAttackCount instead.
+                            // is counted in BreakSkillIndex instead.
                             if (!instance.IsFightBreak())
                             {
                                 fightObject.m_nAttackNum--;
                             }
                             else
                             {
-                                fightObject.BreakAttackCount++;
+                                fightObject.BreakSkillIndex++;
                             }
                         }
                         break;
@@ -553,7 +553,7 @@ namespace Game
                             {
                                 if (fighter.m_nAttackNum > 0 && !this.IsReplay())
                                 {
-                                    DataSkill dataBySkillID2 = DataSkillManager.GetInstance().GetDataBySkillID(fighter.GetNormalSkillId());
+                                    DataSkill dataBySkillID2 = DataSkillManager.GetInstance().GetDataBySkillID(fighter.GetNextSkillId());
                                     if (dataBySkillID2 == null)
                                     {
                                         // One missing normal-skill record abandons the whole
@@ -706,7 +706,7 @@ namespace Game
                             {
                                 if (fighter.m_nAttackNum > 0 && !this.IsReplay())
                                 {
-                                    DataSkill dataBySkillID2 = DataSkillManager.GetInstance().GetDataBySkillID(fighter.GetNormalSkillId());
+                                    DataSkill dataBySkillID2 = DataSkillManager.GetInstance().GetDataBySkillID(fighter.GetNextSkillId());
                                     if (dataBySkillID2 == null)
                                     {
                                         return;
@@ -832,7 +832,7 @@ namespace Game
                         {
                             if (fighter.m_nAttackNum > 0 && !this.IsReplay())
                             {
-                                DataSkill dataBySkillID2 = DataSkillManager.GetInstance().GetDataBySkillID(fighter.GetNormalSkillId());
+                                DataSkill dataBySkillID2 = DataSkillManager.GetInstance().GetDataBySkillID(fighter.GetNextSkillId());
                                 if (dataBySkillID2 == null)
                                 {
                                     return false;

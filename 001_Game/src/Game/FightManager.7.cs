@@ -629,7 +629,7 @@ namespace Game
 			{
 				if (GetTotalAttackNum() > 0)
 				{
-					CurrTeam.m_uRoundAttackCount = 0;
+					CurrTeam.m_uRoundAttackHit = 0;
 					CurrTeam.m_uRoundDamage = 0;
 				}
 				if (IsCanPlayManualSkill() == false)
@@ -733,9 +733,9 @@ namespace Game
 				if (f != null && f.IsDead() == false)
 				{
 					f.SetAnimSpeed(GameConfig.Instance.GetFloat("BreakModeSpeed"));
-					// Remaining attacks are captured at break start as skill count minus attacks
-					// already made.
-					f.RemainAttackNum = f.SkillCount - f.m_nAttackNum;
+					// Break attacks go on through the skill list from the attacks already made
+					// (skill count minus attacks left).
+					f.BreakSkillIndex = f.SkillCount - f.m_nAttackNum;
 				}
 			}
 			foreach (Fighter f in DefendFighter)

@@ -44,7 +44,7 @@ namespace Game
                 return;
             }
 
-            if (!hero.CanAct())
+            if (!hero.CanAttack())
                 return;
 
             if (hero.m_bDisableXP)
@@ -135,9 +135,9 @@ namespace Game
             AttackAction attack = hero.Actions[ActionState.Attack] as AttackAction;
             if (attack != null)
             {
-                 // CanAct is checked again, right before the hero's forward position and the
+                 // CanAttack is checked again, right before the hero's forward position and the
                  // pending manual-skill fields are written.
-                 if (!hero.CanAct())
+                 if (!hero.CanAttack())
                     return;
 
                 hero.ForwardPos = (Vector3)RolePositions[(int)heroIndex];
@@ -300,14 +300,14 @@ namespace Game
             if (hero == null)
                 return false;
 
-            if (!hero.CanAct())
+            if (!hero.CanAttack())
                 return false;
 
             return true;
         }
 
         /// <summary>
-        /// Returns true once all checks pass, even if StartAttack refused. Only the script hook and
+        /// Returns true once all checks pass, even if TryAttack refused. Only the script hook and
         /// the skill-count refresh depend on whether the attack really started.
         /// </summary>
         public bool TryRoleAttack(int heroIndex, int attackIndex, bool bAutoFight)
@@ -327,7 +327,7 @@ namespace Game
 
             if (hero == null)
                 return false;
-            if (!hero.CanAct())
+            if (!hero.CanAttack())
                 return false;
 
             // In Fight_Break the per-round attack count is ignored, so bonus-phase attacks can go
@@ -335,7 +335,7 @@ namespace Game
             if (hero.m_nAttackNum <= 0 && !IsFightBreak())
                 return false;
 
-            int skillId = hero.GetAttackSkillId();
+            int skillId = hero.GetNextSkillId();
             DataSkill skillData = DataSkillManager.GetInstance().GetDataBySkillID(skillId);
             if (skillData == null)
                 return false;
@@ -396,7 +396,7 @@ namespace Game
             AttackAction attack = hero.Actions[ActionState.Attack] as AttackAction;
             if (attack != null)
             {
-                if (!hero.CanAct())
+                if (!hero.CanAttack())
                     return false;
                 hero.ForwardPos = (Vector3)RolePositions[(int)heroIndex];
                 // Marks the first attack frame of the phase and is set only while it is 0.
@@ -404,19 +404,19 @@ namespace Game
                 {
                     attackStartFrameTime = m_fCurrFrameTime;
                 }
-                if (hero.StartAttack( skillData, target, attackIndex))
+                if (hero.TryAttack( skillData, target, attackIndex))
                 {
                     AddFightRecord((int)hero.Index, (int)target.Index, false);
                     lastAttackTime = Time.time;
                     // Normal rounds use up m_nAttackNum. Bonus-phase attacks are counted in
-                    // BreakAttackCount instead.
+                    // BreakSkillIndex instead.
                     if (!IsFightBreak())
                     {
                         hero.m_nAttackNum -= 1;
                     }
                     else
                     {
-                        hero.BreakAttackCount++;
+                        hero.BreakSkillIndex++;
                     }
                     if (GetState() == FightState.Test_Fight)
                     {

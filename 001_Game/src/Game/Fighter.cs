@@ -94,6 +94,14 @@ namespace Game {
 
         public Fighter LastTarget = null;
         public int SkillCastIndex = -1;
+        /// <summary>
+        /// 0 male, otherwise female (the sex damage rates).
+        /// </summary>
+        public int Faction = 0;
+        /// <summary>
+        /// Skill that dealt the killing hit; -1 while alive.
+        /// </summary>
+        public int m_CauseDieSkillID = -1;
 
         public Vector3 ForwardPos { get; set; }
         public DataSkill CurrentSkill { get; set; }
@@ -2123,8 +2131,7 @@ namespace Game {
             AttackAction action = Actions[ActionState.Attack] as AttackAction;
             if (action != null) {
                 action.SelTarget = null;
-                action.CurrentSkill = skill;
-                action.SkillIndex = 0;
+                action.Skill = skill;
                 action.Start();
             }
         }
@@ -2216,8 +2223,7 @@ namespace Game {
                         }
                     }
                     action.SelTarget = Target;
-                    action.CurrentSkill = CurrentSkill;
-                    action.SkillIndex = SkillCastIndex;
+                    action.Skill = CurrentSkill;
                     action.Start();
                     StateMachine.ChangeState(8);
                     AttackStartTime = FightManager.Instance.m_fCurrFrameTime;
@@ -2240,8 +2246,7 @@ namespace Game {
                 AttackAction action = Actions[ActionState.Attack] as AttackAction;
                 if (action != null) {
                     action.SelTarget = Target;
-                    action.CurrentSkill = CurrentSkill;
-                    action.SkillIndex = SkillCastIndex;
+                    action.Skill = CurrentSkill;
                     action.Start();
                     StateMachine.ChangeState(8);
                     AttackStartTime = FightManager.Instance.m_fCurrFrameTime;
@@ -2768,6 +2773,54 @@ namespace Game {
             if (!IsPvpEnemy) {
                 return this.Type == FighterType.eHero;
             }else return false;
+        }
+
+        /// <summary>
+        /// Dead, or already in one of the death states.
+        /// </summary>
+        public bool IsDeadBegin() {
+            return IsDead() || State == FightFlags.eFight_DeadBegin || State == FightFlags.eFight_DeadAnim
+                || State == FightFlags.eFight_DeadFade || State == FightFlags.eFight_DeadOver;
+        }
+
+        public bool IsDeadOver() {
+            return State == FightFlags.eFight_DeadOver;
+        }
+
+        /// <summary>
+        /// Dead with the death played out (parked in DeadOver).
+        /// </summary>
+        public bool IsDeadFinished() {
+            return IsDead() && State == FightFlags.eFight_DeadOver;
+        }
+
+        /// <summary>
+        /// Neither walking up to, casting nor playing an attack.
+        /// </summary>
+        public bool IsAttackFinished() {
+            if (State == FightFlags.eFight_Go || State == FightFlags.eFight_XPCast || State == FightFlags.eFight_Attack) {
+                return false;
+            }
+            return !Actions.IsWorking(ActionState.Attack);
+        }
+
+        /// <summary>
+        /// A revive can start once the death has played out.
+        /// </summary>
+        public bool ReviveInFight() {
+            return IsDeadOver();
+        }
+
+        /// <summary>
+        /// A fighter back in the fight gets its attacks as at setup: a hero SkillCount, others
+        /// 1, a stunned fighter none.
+        /// </summary>
+        public void OnPlayRoundStart() {
+            if (IsHero())
+                m_nAttackNum = m_bStun ? 0 : SkillCount;
+            else
+                m_nAttackNum = m_bStun ? 0 : 1;
+            AttackStartTime = 0;
         }
 
         /// <summary>

@@ -469,6 +469,18 @@ namespace Game
 		public void OnInit()
 		{
 		}
+
+		/// <summary>
+		/// Tip text from the UI toolkit (XUITool's tip handler): logged, then shown once as a
+		/// system line of the floating text.
+		/// </summary>
+		public void LogAndTips(string text)
+		{
+			if (string.IsNullOrEmpty(text))
+				return;
+			XDebug.Log(text);
+			DlgBase<FlyTextDialog, FlyTextPanel>.singleton.AddUniqueSystemInfo(text);
+		}
 		#endregion
 }
 

@@ -5,6 +5,9 @@ using System.Diagnostics;
 using UnityEngine;
 using log4net;
 
+// The tests reach the path finder (internal to the game) directly.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Game.Tests")]
+
 namespace Game
 {
     /// <summary>
@@ -226,7 +229,7 @@ namespace Game
             if (this.maskLoader.Load(path) && this.maskLoader.Mask != null)
             {
                 this.maskLoaded = true;
-                this.gridHeight = (this.gridWidth = this.maskLoader.Mask.a1638);
+                this.gridHeight = (this.gridWidth = this.maskLoader.Mask.Width);
                 this.halfWidth = this.gridWidth / 2;
                 this.gridOrigin = new Vector2(0f, 0f);
                 this.gridExtent = new Vector2((float)(this.gridWidth / 2), (float)(this.gridHeight / 2));

@@ -15,23 +15,33 @@ namespace Game
 
     protected override void OnExit() { }
 
+    public override ActionState CreateResult()
+    {
+    return GetState();
+    }
+
+    protected override void OnFinish()
+    {
+    OnExit();
+    }
+
     protected override void OnStart()
     {
     lastIdleTime = Time.time;
     // The integer overload of Random.Range excludes the maximum, so the wait is a whole number of
     // seconds from 60 to 599.
     idleInterval = UnityEngine.Random.Range(60, 600);
-    if (this.a278.a2635 != null)
+    if (this.a278.ModelAnimator != null)
     {
-    AnimatorStateInfo asi = this.a278.a2635.GetCurrentAnimatorStateInfo(0);
+    AnimatorStateInfo asi = this.a278.ModelAnimator.GetCurrentAnimatorStateInfo(0);
     if (FightManager.Instance.IsFighting())
     {   //如果正在戰鬥
-        this.a278.a2635.SetBool("move", false);
+        this.a278.ModelAnimator.SetBool("move", false);
     }
     }
     else
     {
-    // The looping idle plays only when a2635 is null; otherwise this method just clears "move"
+    // The looping idle plays only when ModelAnimator is null; otherwise this method just clears "move"
     // during a fight.
     this.a278.AnimationMgr.PlayAnimation(AnimationManager.StateType.Idle, AnimationManager.Priority.Lowest, WrapMode.Loop);
     }
@@ -43,11 +53,11 @@ namespace Game
     // Time.time is scaled game time, so the wait does not advance while timeScale is zero.
     if ((Time.time - lastIdleTime) > idleInterval)
     {
-    if (this.a278.a2635 != null)
+    if (this.a278.ModelAnimator != null)
     {
     if (FightManager.Instance.IsFighting())
     {//如果正在戰鬥
-        this.a278.a2635.SetBool("move", false);
+        this.a278.ModelAnimator.SetBool("move", false);
     }
     }
     else

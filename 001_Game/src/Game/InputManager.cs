@@ -280,6 +280,15 @@ namespace Game
 			}
 		}
 
+		/// <summary>
+		/// Gamepad messages from the native side (Client.OnMessage, "nibiru_" keys) are handled by
+		/// UpdateJoyStick.
+		/// </summary>
+		public void ProcessServerMsg(string message)
+		{
+			UpdateJoyStick(message);
+		}
+
 		public void OnDropEffectPlayed(Vector3 vPos, int dropIndex)
 		{
 			FightManager.Instance.UpdateDropPosition(dropIndex, vPos);
@@ -336,7 +345,7 @@ namespace Game
 							// This cast assumes every monster or hero is a Fighter. Anything else
 							// would throw on the next line and be caught by Update's handler.
 							Fighter fighter = character as Fighter;
-							if (!fighter.a1490())
+							if (!fighter.IsRoleSide())
 							{
 								FightManager.Instance.a2217(fighter.Id);
 							}
@@ -494,6 +503,7 @@ namespace Game
 			{
 				UpdateGestures();
 				UpdateMove();
+				HandlePan();
 			}
 			catch (Exception lException)
 			{
@@ -884,8 +894,34 @@ namespace Game
 				{
 					lGestureRecognizer.Update(m_Touches);
 				}
-				m_Touches.a2540();
+				m_Touches.RemoveUseless();
 			}
+		}
+
+		/// <summary>
+		/// Called each frame by UIManager: true while a touch is on the UI or an input has the
+		/// focus. The touches collected so far are then dropped and every recognizer is reset, so a
+		/// drag that began on a widget never pans or zooms the camera.
+		/// </summary>
+		public void CameraLockControl(bool bLock)
+		{
+			if (bLock && m_Touches.Count > 0)
+			{
+				m_Touches.Clear();
+				foreach (GestureRecognizer lGestureRecognizer in m_Gestures)
+				{
+					lGestureRecognizer.Reset();
+				}
+			}
+		}
+
+		/// <summary>
+		/// The on-screen joystick's offset from its centre (screen pixels, at most 140 long) moves
+		/// the player one step that way each frame.
+		/// </summary>
+		public void OnJoyStickMove(Vector2 offset)
+		{
+			MoveInDirection(offset);
 		}
 
 		/// <summary>
@@ -900,6 +936,9 @@ namespace Game
 
 			if (Input.GetMouseButtonUp(0))
 			{
+				// The script is told whether this press was a drag, so the flag is read before it
+				// is cleared for the next press.
+				bool bDragged = m_bDragged;
 				m_bDragged = false;
 				m_bTouchDown = false;
 				// m_fGroundPressTime is cleared on release, so the next press can record a new
@@ -914,9 +953,7 @@ namespace Game
 				{
 					ScriptInstanceState.Instance.CallFunction("DlgMoney_Script", "a6962");
 				}
-				// m_bDragged was already reset to false above, so the script always receives false
-				// here.
-				ScriptInstanceState.Instance.CallFunction("ScriptMain", "a6962", typeof(bool), m_bDragged);
+				ScriptInstanceState.Instance.CallFunction("ScriptMain", "a6962", typeof(bool), bDragged);
 			}
 			else if (Input.GetMouseButtonDown(0))
 			{

@@ -53,7 +53,7 @@ namespace Game
         protected override bool MatchesStart(TouchInfoList touchInfos)
         {
             // one touch should have started
-            return touchInfos.Count == GetRequiredTouchCount() && touchInfos[0].a1478;
+            return touchInfos.Count == GetRequiredTouchCount() && touchInfos[0].IsValid;
         }
 
         /// <summary>
@@ -74,7 +74,7 @@ namespace Game
         {
             // Ends a recognized press when the single held finger is gone or a new touch begins on
             // it; outside the Recognized state this never resets.
-            return State == GestureRecognizer.GestureState.Recognized && (!(touchInfos.Count == GetRequiredTouchCount() && touchInfos[0].a1478) || touchInfos[0].a1991 == TouchPhase.Began);
+            return State == GestureRecognizer.GestureState.Recognized && (!(touchInfos.Count == GetRequiredTouchCount() && touchInfos[0].IsValid) || touchInfos[0].Phase == TouchPhase.Began);
         }
 
         /// <summary>
@@ -99,7 +99,7 @@ namespace Game
         {
             // A second finger, a lifted finger, or drifting more than 1000 screen units from the
             // start fails the gesture.
-            if (touchInfos.Count != GetRequiredTouchCount() || !touchInfos[0].a1478 ||
+            if (touchInfos.Count != GetRequiredTouchCount() || !touchInfos[0].IsValid ||
                   Vector2.Distance(StartPosition, touchInfos[0].Pos) > MaxMoveDistance)
             {
                 // wrong finger count or moved too far => wait for touch_end

@@ -32,7 +32,7 @@ namespace Game
                 // wins and its id is tracked.
                 if (IsInTopLeftQuarter(touchInfo.Pos) && touchInfo.Phase == TouchPhase.Began)
                 {
-                    TouchId = touchInfo.FingerId;
+                    TouchId = touchInfo.FingerID;
                     return true;
                 }
             }
@@ -58,7 +58,7 @@ namespace Game
             // Outside Recognized this never asks for a reset.
             if (!(State == GestureState.Recognized)) return false;
 
-            TouchInfo touchInfo = touchInfos.FindById(TouchId);
+            TouchInfo touchInfo = touchInfos.FindTouchInof(TouchId);
             if (touchInfo.IsValid)
             {
                 float distance = Vector2.Distance(touchInfo.Pos, StartPosition);
@@ -71,13 +71,13 @@ namespace Game
 
         protected override void OnBegin(TouchInfoList touchInfos)
         {
-            StartPosition = touchInfos.FindById(TouchId).Pos;
+            StartPosition = touchInfos.FindTouchInof(TouchId).Pos;
             StartTime = Time.time;
         }
 
         protected override void OnProcess(TouchInfoList touchInfos)
         {
-            TouchInfo touchInfo = touchInfos.FindById(TouchId);
+            TouchInfo touchInfo = touchInfos.FindTouchInof(TouchId);
 
             // Any phase other than Stationary, including Moved or Ended, fails the press before
             // the hold time elapses.
@@ -112,7 +112,7 @@ namespace Game
             }
             else
             {
-                TouchInfo touchInfo = touchInfos.FindById(TouchId);
+                TouchInfo touchInfo = touchInfos.FindTouchInof(TouchId);
                 LastPosition = touchInfo.Pos;
                 // Removes the tracked touch from the shared list so recognizers updated later in
                 // the frame do not see it.

@@ -99,7 +99,7 @@ namespace Game
         {
             // Both touches must report the a1478 flag. That same condition is what ends the
             // gesture in ShouldReset and OnProcess.
-            return touchInfos.Count == this.GetRequiredTouchCount() && touchInfos[0].a1478 && touchInfos[1].a1478;
+            return touchInfos.Count == this.GetRequiredTouchCount() && touchInfos[0].IsValid && touchInfos[1].IsValid;
         }
 
         protected override int GetRequiredTouchCount()
@@ -109,7 +109,7 @@ namespace Game
 
         protected override bool ShouldReset(TouchInfoList touchInfos)
         {
-            return this.State == GestureRecognizer.GestureState.Recognized && (touchInfos.Count != this.GetRequiredTouchCount() || !touchInfos[0].a1478 || !touchInfos[1].a1478);
+            return this.State == GestureRecognizer.GestureState.Recognized && (touchInfos.Count != this.GetRequiredTouchCount() || !touchInfos[0].IsValid || !touchInfos[1].IsValid);
         }
 
         /// <summary>
@@ -125,7 +125,7 @@ namespace Game
 
         protected override void OnProcess(TouchInfoList touchInfos)
         {
-            if (touchInfos.Count != this.GetRequiredTouchCount() || !touchInfos[0].a1478 || !touchInfos[1].a1478)
+            if (touchInfos.Count != this.GetRequiredTouchCount() || !touchInfos[0].IsValid || !touchInfos[1].IsValid)
             {
                 this.State = GestureRecognizer.GestureState.Failed;
                 return;
@@ -155,7 +155,7 @@ namespace Game
             this.PreviousSecondPos = touchInfos[1].Pos;
             if (InputManager.Instance != null)
             {
-                InputManager.Instance.a1855(this.ScaleDelta);
+                InputManager.Instance.OnPinch(this.ScaleDelta);
             }
         }
     }

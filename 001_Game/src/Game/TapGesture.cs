@@ -19,7 +19,7 @@ namespace Game
             State = GestureState.Recognized;
             if (InputManager.Instance != null)
             {
-                InputManager.Instance.OnLongTouch(StartPosition);
+                InputManager.Instance.OnTap(StartPosition);
             }
         }
         public Vector2 StartPosition {

@@ -69,7 +69,7 @@ namespace Game
         public void OnUIObjectOpen(IXUIObject uiObject)
         {
             // Open events go to the two logic managers directly, not through the script layer.
-            Logic.NewHandMgr.GetInstance().a1899(uiObject);
+            Logic.NewHandMgr.GetInstance().HideOnControlClicked(uiObject);
             Logic.ActHelperMgr.GetInstance().HideOnControlClicked(uiObject);
         }
 

@@ -777,7 +777,6 @@ namespace Game
             DlgBase<DlgBase78, XUIPanel>.singleton.InitDataUi();
             DlgBase<DlgBase79, XUIPanel>.singleton.InitDataUi();
             DlgBase<DlgBase80, XUIPanel>.singleton.InitDataUi();
-            DlgBase<DlgBase80, XUIPanel>.singleton.InitDataUi();
             DlgBase<DlgBase81, XUIPanel>.singleton.InitDataUi();
             DlgBase<DlgBase82, XUIPanel>.singleton.InitDataUi();
             DlgBase<DlgBase83, XUIPanel>.singleton.InitDataUi();
@@ -1138,9 +1137,18 @@ namespace Game
             if (null == (UnityEngine.Object)anim)
                 return;
             AnimDirection dir = AnimDirection.Forward;
-            if (forward)
-                dir = AnimDirection.Forward;
+            if (!forward)
+                dir = AnimDirection.Reverse;
             uiTool.Play(anim, stateName, dir, script, onFinish);
+        }
+        /// <summary>
+        /// Plays a clip with no finish callback of its own (the widgets' open and close clips).
+        /// </summary>
+        public void Play(Animation anim, string stateName, AnimDirection direction)
+        {
+            if (null == (UnityEngine.Object)anim)
+                return;
+            uiTool.Play(anim, stateName, direction, null, null);
         }
 
         public void RemoveLoadTask(uint nHandle, Action<UnityEngine.Object> onLoadUIFinish)
@@ -1319,6 +1327,10 @@ namespace Game
             {
                 iXUIDlg.SetDelayVisible(flag, eventOnOver);
             }
+        }
+        public void SetVisible(string fileName, bool flag)
+        {
+            SetVisible(fileName, flag, "");
         }
         public void SetVisible(string fileName, bool flag, string eventOnOver)
         {

@@ -54,14 +54,13 @@ public class IAP_Binding
     }
 
     /// <summary>
-    /// Clears the slot at the current index and then steps the index back by one. The index never
-    /// goes below 0.
+    /// Takes back the record SaveTranscation wrote last: steps the index back by one (from 0 back
+    /// to 19, the slot written before the wrap) and clears that slot, which the next save reuses.
     /// </summary>
     public static void PopTranscationKey()
     {
+        nCurrentIndex = (nCurrentIndex + 19) % 20;
         RemoveStoreIAPTransaction(GetPendingTranscationKey(nCurrentIndex));
-        if (nCurrentIndex > 0)
-            nCurrentIndex--;
     }
 
     public static string GetPendingTranscationKey(int index)

@@ -52,6 +52,19 @@ namespace Game.Platform
 		private int mTickCount;
 		private bool bSetuped = false;
 		private static readonly AutoPath mInstance = new AutoPath();
+
+		// The states the launcher dialog tests GetCurrentState() against (same numbers as Client.DownloadState).
+		public static class PathState
+		{
+			public const int PathState_FirstPackConfim = 3;           // DOWNLOAD_FirstPack_Wait
+			public const int PathState_CheckVersion = 11;             // DOWNLOAD_UPDATEINFO
+			public const int PathState_DownloadCheckFileFailed = 13;  // DOWNLOAD_UPDATEINFO_FAILED
+			public const int PathState_DownloadServerList = 14;       // DOWNLOAD_SERVERLIST
+			public const int PathState_DownloadFailed = 16;           // DOWNLOAD_SERVERLIST_FAILED
+			public const int PathState_Finish = 17;                   // DOWNLOAD_PATCH_WAIT
+			public const int PathState_AllReady = 24;                 // STARTGAME
+			public const int PathState_Error = 25;                    // DOWNLOAD_FAILED_RESET
+		}
 		public static AutoPath Instance
 		{
 			get
@@ -258,12 +271,15 @@ namespace Game.Platform
 			// try get update file cnt
 			string filecntpath = Interface.Instance.GetNativePath("filecnt.txt");
 			// read native local info
-			var myfilecnt = System.IO.File.OpenText(filecntpath);
-			string nativercinfo = myfilecnt.ReadToEnd();
-			if (nativercinfo.Length != 0)
+			if (System.IO.File.Exists(filecntpath))
 			{
-				XDebug.Log("FileCnt " + nativercinfo);
-				Instance.nUpdateFileCnt = int.Parse(nativercinfo);
+				var myfilecnt = System.IO.File.OpenText(filecntpath);
+				string nativercinfo = myfilecnt.ReadToEnd();
+				if (nativercinfo.Length != 0)
+				{
+					XDebug.Log("FileCnt " + nativercinfo);
+					Instance.nUpdateFileCnt = int.Parse(nativercinfo);
+				}
 			}
 		}
 		
@@ -429,9 +445,23 @@ namespace Game.Platform
 			{
 				if ( _CheckDownloadFinish() == 1)
 				{
-					m_DownLoadFailedCnt = 0;
-					
 					DownloadServerListFinish();
+					
+					// A bad list keeps its failed state 16: tried again like a timeout, then given up (25).
+					if (UpdateState == 16)
+					{
+						m_DownLoadFailedCnt++;
+						if (m_DownLoadFailedCnt>2)
+						{
+							UpdateState = 25;
+						}
+						else
+						{
+							DownloadServerList();
+						}
+						return;
+					}
+					m_DownLoadFailedCnt = 0;
 					
 					if( !m_bFastStart )
 					{

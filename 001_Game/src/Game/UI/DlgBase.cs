@@ -756,6 +756,14 @@ namespace Game.UI
         }
 
         /// <summary>
+        /// Short form with no parent dialog.
+        /// </summary>
+        public void SetVisible(bool bVisible)
+        {
+            this.SetVisible(bVisible, "");
+        }
+
+        /// <summary>
         /// Sets the old visibility to the opposite state, so the panel sees a change and can
         /// animate the transition.
         /// </summary>

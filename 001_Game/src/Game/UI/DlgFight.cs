@@ -1128,7 +1128,7 @@ namespace Game.UI
             Fighter target = FightMgr.GetTargetFighter();
             if (target != null)
             {
-                target.ModelIndex = 0;
+                target.LastDamage = 0;
                 Panel.m_Label_HP.SetText(target.GetHPAndHPMaxStr());
                 // Both bars are set equal, so no trailing animation follows a plain refresh.
                 Panel.m_Progress_HP2.value = target.GetHPAndHPMaxPer();
@@ -1152,7 +1152,7 @@ namespace Game.UI
 
             if (FightMgr.IsYouRound())
             {
-                if (FightMgr.GetState() != Game.Logic.FightState.Fight_Go)
+                if (FightMgr.GetState() != Game.FightState.Fight_Go)
                 {
                     // 特殊奖励技能
                     Fighter target = FightMgr.GetTargetFighter();
@@ -1356,7 +1356,7 @@ namespace Game.UI
                 if (target != null)
                 {
 
-                    if (target.ModelIndex != 0)
+                    if (target.LastDamage != 0)
                     {
                         bHpBarAnimating = true;
                     }
@@ -1367,15 +1367,15 @@ namespace Game.UI
 
                     // The HP2 top-up applies only when the bar has hit zero within 2 units between
                     // these two fields.
-                    if ((target.ModelScale - target.InitRealtime) < 2.0f)
+                    if ((target.LastDamageTime - target.LastDamageCheckTime) < 2.0f)
                     {
                         if (Panel.m_Progress_HP.value <= 0.0f)
-                            Panel.m_Progress_HP2.value += (float)target.ModelIndex / target.MaxHP;
+                            Panel.m_Progress_HP2.value += (float)target.LastDamage / target.MaxHP;
                     }
 
 
                     // LastHpCheckTime restarts the 1 s hold of the trailing bar in Update.
-                    target.InitRealtime = LastHpCheckTime;
+                    target.LastDamageCheckTime = LastHpCheckTime;
                     LastHpCheckTime = Time.realtimeSinceStartup;
 
 
@@ -1432,7 +1432,12 @@ namespace Game.UI
             Vector3 wpos = Vector3.zero;
             for (int i = 0; i < Panel.m_List_Fighter.Count; i++)
             {
-                IXUISprite button = Panel.m_List_Fighter.GetUIObject("Sprite_Press") as IXUISprite;
+                IXUIListItem item = Panel.m_List_Fighter.GetItemByIndex(i);
+                IXUISprite button = (item != null) ? item.GetUIObject("Sprite_Press") as IXUISprite : null;
+                if (button == null)
+                {
+                    continue;
+                }
                 wpos = button.GetPos();
                 if (wpos.x < FightMgr.fFightButtonX)
                 {
@@ -1618,7 +1623,7 @@ namespace Game.UI
             if (bAllMonsterDie)
                 return;
 
-            if (FightMgr.GetState() == Game.Logic.FightState.Round_SelectTarget)
+            if (FightMgr.GetState() == Game.FightState.Round_SelectTarget)
             {
                 List<int> selectVec = new List<int>();
                 for (int i = 0; i < FightMgr.RoleFighter.Count; ++i)
@@ -1724,7 +1729,7 @@ namespace Game.UI
                             // 当前使用的技能可用
                             bool skillFly = false;
                             bool skillDown = false;
-                            Game.Data.DataSkill data = DataSkillManager.GetInstance().GetDataBySkillID(current.ManualSkillList[i]);
+                            Game.DataSkill data = DataSkillManager.GetInstance().GetDataBySkillID(current.ManualSkillList[i]);
                             SkillColliderData colliderData = SkillColliderManager.Instance.GetSkillColliderData(data.ColliderID);
                             if (colliderData != null)
                             {
@@ -2112,7 +2117,7 @@ namespace Game.UI
             }
 
             // In target selection a tap chooses the target instead of attacking.
-            if (FightMgr.GetState() == Game.Logic.FightState.Round_SelectTarget)
+            if (FightMgr.GetState() == Game.FightState.Round_SelectTarget)
             {
                 FightMgr.SelectCastTarget(pItem.Index);
                 return false;
@@ -2308,7 +2313,7 @@ namespace Game.UI
             IXUIObject obj = sprite;
             IXUIListItem pListItem1 = obj.parent.gameObject.GetComponent("XUIListItem") as IXUIListItem;
 
-            if (FightMgr.GetState() == Game.Logic.FightState.Round_SelectTarget)
+            if (FightMgr.GetState() == Game.FightState.Round_SelectTarget)
             {
                 FightMgr.SelectCastTarget(pListItem1.Index);
             }

@@ -33,11 +33,11 @@ namespace Game.UI
             string nInfo = String.Empty;
             nInfo = @"<p align=left><font size=16>";
 
-            // Once the list passes 50 entries, the newest entry is removed before the next one is
-            // added, so the oldest lines stay.
+            // Once the list passes 50 entries, the oldest entry is removed before the next one is
+            // added, so the overlay shows the latest lines.
             if (Infos.Count > 50)
             {
-                Infos.RemoveAt(Infos.Count-1);
+                Infos.RemoveAt(0);
             }
 
             Infos.Add(Msg);

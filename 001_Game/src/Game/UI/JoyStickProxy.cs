@@ -32,7 +32,7 @@ namespace Game.UI
             DlgBase<JoyStickDialog, JoyStickPanel>.singleton.Refresh();
         }
 
-        public void SetEnable(bool enable)
+        public void SetEnabled(bool enable)
         {
             Panel.SetEnabled(enable);
         }

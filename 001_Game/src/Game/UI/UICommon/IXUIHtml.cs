@@ -18,6 +18,8 @@ namespace Game.UI.UICommon
 		/// updateTime controls whether setting the text also updates its time.
 		/// </summary>
 		void SetHtmlText(string text, bool updateTime);
+		// 不刷新时间
+		void SetHtmlText(string text);
 		// 注册回调
 		void RegisterHtmlClickEventHandler(HtmlClickEventHandler handler);
 		// 注册回调

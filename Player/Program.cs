@@ -1,0 +1,147 @@
+// The start: builds what the start scene holds (a main camera, the NGUI root with the UI camera
+// and XUITool, the GamePortal object) and runs the engine stand-in's frame loop.
+// Typed lines on stdin stand in for the touch screen and keyboard:
+//   click <object path>        an NGUI click on that widget
+//   type <object path> <text>  an NGUI input's text, then submit
+//   key <KeyCode>              a key pressed for one frame
+//   dump                       each active UI object's path with its label text or sprite name
+//   frames <n>                 wait n frames before the next line
+//   quit
+// Options: --frames <n> stops after n frames (default: none), --fps <n> frames a second.
+using System;
+using System.Collections.Concurrent;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+
+static class Program
+{
+    static readonly ConcurrentQueue<string> s_lines = new ConcurrentQueue<string>();
+    static int s_wait;
+    static KeyCode? s_release;
+
+    static int Main(string[] args)
+    {
+        int maxFrames = 0;
+        for (int i = 0; i + 1 < args.Length; i++)
+        {
+            if (args[i] == "--frames") maxFrames = int.Parse(args[i + 1]);
+            if (args[i] == "--fps") EngineLoop.TargetFrameRate = int.Parse(args[i + 1]);
+        }
+        var reader = new Thread(() =>
+        {
+            string line;
+            while ((line = Console.ReadLine()) != null) s_lines.Enqueue(line);
+        });
+        reader.IsBackground = true;
+        reader.Start();
+
+        BuildStartScene();
+        EngineLoop.AfterFrame += OnFrame;
+        EngineLoop.Run(maxFrames);
+        Console.WriteLine("Player: stopped after {0} frames", Time.frameCount);
+        return 0;
+    }
+
+    static Component Add(GameObject go, string typeName)
+    {
+        Type t = EngineLoop.FindType(typeName);
+        if (t == null) { Debug.LogError("Player: no component " + typeName); return null; }
+        return go.AddComponent(t);
+    }
+
+    static void BuildStartScene()
+    {
+        var main = new GameObject("Main Camera");
+        main.tag = "MainCamera";
+        main.AddComponent<Camera>();
+        main.AddComponent<AudioSource>();
+        Add(main, "XCameraMovement");
+
+        var root = new GameObject("UI Root");
+        root.AddComponent<UIRoot>();
+        var uiCam = new GameObject("Camera");
+        uiCam.transform.parent = root.transform;
+        Camera cam = uiCam.AddComponent<Camera>();
+        cam.orthographic = true;
+        cam.orthographicSize = 1f;
+        uiCam.AddComponent<UICamera>();
+        Add(uiCam, "XUITool");
+
+        // The portal starts once its scene field is set, as a scene object does.
+        var portal = new GameObject("GamePortal");
+        portal.SetActive(false);
+        Component gp = Add(portal, "Game.GamePortal");
+        if (gp != null) gp.GetType().GetField("uiRoot").SetValue(gp, uiCam.transform);
+        portal.SetActive(true);
+    }
+
+    static void OnFrame()
+    {
+        if (s_release.HasValue) { Input.ReleaseKey(s_release.Value); s_release = null; }
+        if (s_wait > 0) { s_wait--; return; }
+        if (!s_lines.TryDequeue(out string line)) return;
+        string[] words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0) return;
+        try
+        {
+            Run(words);
+        }
+        catch (Exception e)
+        {
+            Console.WriteLine("Player: " + line + ": " + e.Message);
+        }
+    }
+
+    static void Run(string[] w)
+    {
+        switch (w[0])
+        {
+            case "quit":
+                Application.Quit();
+                break;
+            case "frames":
+                s_wait = int.Parse(w[1]);
+                break;
+            case "key":
+                KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), w[1], true);
+                Input.PressKey(key);
+                s_release = key;
+                break;
+            case "click":
+                Console.WriteLine("Player: click {0}: {1}", w[1], UICamera.Click(Find(w[1])));
+                break;
+            case "type":
+                UIInput input = Find(w[1]).GetComponent<UIInput>();
+                input.value = w.Length > 2 ? w[2] : "";
+                input.Submit();
+                break;
+            case "dump":
+                GameObject ui = GameObject.Find("UI Root");
+                if (ui != null) Dump(ui.transform, "UI Root");
+                break;
+            default:
+                Console.WriteLine("Player: unknown command " + w[0]);
+                break;
+        }
+    }
+
+    static GameObject Find(string path)
+    {
+        GameObject go = GameObject.Find(path);
+        if (go == null) throw new ArgumentException("no active object " + path);
+        return go;
+    }
+
+    static void Dump(Transform t, string path)
+    {
+        if (!t.gameObject.activeInHierarchy) return;
+        string text = "";
+        UILabel label = t.GetComponent<UILabel>();
+        UISprite sprite = t.GetComponent<UISprite>();
+        if (label != null) text = " label=\"" + label.text + "\"";
+        else if (sprite != null) text = " sprite=" + sprite.spriteName;
+        Console.WriteLine("dump: " + path + text);
+        foreach (Transform c in t) Dump(c, path + "/" + c.name);
+    }
+}

@@ -1,0 +1,83 @@
+using System;
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+using Game;
+using Game.Network;
+using Game.Startup;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class NetworkTests
+    {
+        class Ping : SentPacket
+        {
+            public Ping(ushort type) { SetType(type); }
+        }
+
+        static int FreePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        static MessageSource WaitMessage(NetworkManager net)
+        {
+            var clock = Stopwatch.StartNew();
+            while (clock.ElapsedMilliseconds < 5000)
+            {
+                MessageSource msg = net.GetMessage();
+                if (msg != null) return msg;
+                System.Threading.Thread.Sleep(10);
+            }
+            return null;
+        }
+
+        [Fact]
+        public void SentFrameComesBackAndIsDispatchedToTheHandlerOfItsType()
+        {
+            int port = FreePort();
+            TcpListener server = GameServer.Start(port);
+            NetworkManager net = NetworkManager.Instance;
+            try
+            {
+                net.Connect("127.0.0.1", port);
+                Assert.True(net.IsConnected);
+                Assert.True(net.Send(new Ping(4321)));
+                Assert.Equal(4321, net.SendWaitMsgId);
+
+                MessageSource msg = WaitMessage(net);
+                Assert.NotNull(msg);
+                Assert.Equal(4321, msg.GetPacketType());
+                Assert.Equal(PacketHeader.HeaderSize(), msg.GetLength());
+
+                int handled = -1;
+                NetMessageDispatcher.Instance.RegisterHandler(4321, m => handled = m.GetLength());
+                NetMessageDispatcher.Instance.Dispatch(msg);
+                Assert.Equal(0, handled);
+            }
+            finally
+            {
+                net.Reset();
+                server.Stop();
+            }
+            Assert.Equal(0, net.SendWaitMsgId);
+        }
+
+        [Fact]
+        public void PayloadHeaderCarriesTotalLengthAndType()
+        {
+            PacketPayload payload = PacketPayload.Instance;
+            payload.Init(513, false);
+            byte[] frame = payload.ToArray();
+            Assert.Equal(14, frame.Length);
+            Assert.Equal(14, BitConverter.ToInt32(frame, 0));
+            Assert.Equal(513, BitConverter.ToUInt16(frame, 4));
+            Assert.Equal(0, payload.LastRoleId);
+        }
+    }
+}

@@ -1,0 +1,267 @@
+using System;
+using System.Collections;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using BestHTTP;
+using Game;
+using Game.Data;
+using Game.Logic;
+using Game.Platform;
+using Game.UI;
+using Prime31;
+using UnityEngine;
+using Xunit;
+using YunvaIM;
+
+namespace Game.Tests
+{
+    // These tests switch the platform, the data folder and the saved preferences: they run alone.
+    [CollectionDefinition("Platform", DisableParallelization = true)]
+    public class PlatformCollection { }
+
+    [Collection("Platform")]
+    public class PlatformTests : IDisposable
+    {
+        readonly string m_dataPath = Application.dataPath;
+        readonly RuntimePlatform m_platform = Application.platform;
+        readonly string m_root = Path.Combine(Path.GetTempPath(), "platformtests-" + Guid.NewGuid().ToString("N"));
+
+        // Each test gets its own data folder (<root>/Data) and preferences.
+        public PlatformTests()
+        {
+            Directory.CreateDirectory(Path.Combine(m_root, "Data", "config"));
+            Application.dataPath = Path.Combine(m_root, "Game_Data");
+            PlayerPrefs.Reload();
+            Interface.Create();
+        }
+
+        public void Dispose()
+        {
+            Application.platform = m_platform;
+            Application.dataPath = m_dataPath;
+            PlayerPrefs.Reload();
+            Interface.Create();
+            Directory.Delete(m_root, true);
+        }
+
+        [Fact]
+        public void SdkPayResultsShowTheirTexts()
+        {
+            Application.dataPath = m_dataPath; // the game's own texts (Data/config/local.ini)
+            Interface.Create();
+            TextManager.Instance.Init();
+            DlgBase<FlyTextDialog, FlyTextPanel>.singleton.SetVisible(true);
+            EngineLoop.RunFrame();
+
+            Client.Instance.OnMessage("payCancel");
+            Client.Instance.OnMessage("payInvalidOrder");
+            EngineLoop.RunFrame();
+
+            Assert.True(Shows("Payment canceled."));
+            Assert.True(Shows("Invalid order."));
+        }
+
+        [Fact]
+        public void PurchaseThroughIAPBindingEndsUnpaid()
+        {
+            string failure = null;
+            Action<string, int> onFailed = (error, response) => failure = error;
+            GoogleIABManager.purchaseFailedEvent += onFailed;
+            try
+            {
+                GoogleIAB.init("YOUR_GOOGLE_PLAY_PUBLIC_KEY_TAIWAN");
+                IAP_Binding.HasTranscationProcessing = false;
+                IAP_Binding.PurchaseProduct("gem_60", "order-1");
+                EngineLoop.RunFrame();
+            }
+            finally { GoogleIABManager.purchaseFailedEvent -= onFailed; }
+
+            Assert.Contains("gem_60", failure);
+            for (int i = 0; i < 20; i++)
+                Assert.False(PlayerPrefs.HasKey(IAP_Binding.GetPendingTranscationKey(i)));
+        }
+
+        [Fact]
+        public void PopTranscationKeyRemovesTheRecordJustSaved()
+        {
+            IAP_Binding.currentServerID = "s1";
+            IAP_Binding.nCurrentIndex = 0;
+            string first = IAP_Binding.SaveTranscation("{\"orderId\":\"A\"}");
+            string second = IAP_Binding.SaveTranscation("{\"orderId\":\"B\"}");
+
+            IAP_Binding.PopTranscationKey();
+
+            Assert.False(PlayerPrefs.HasKey(second));
+            Assert.Equal("{\"orderId\":\"A\"}", PlayerPrefs.GetString(first));
+            Assert.Equal(second, IAP_Binding.SaveTranscation("{\"orderId\":\"C\"}"));
+
+            // After the wrap from slot 19 to 0, the record just saved is in slot 19.
+            IAP_Binding.nCurrentIndex = 19;
+            string last = IAP_Binding.SaveTranscation("{\"orderId\":\"D\"}");
+            IAP_Binding.PopTranscationKey();
+            Assert.Equal("Keys119", last);
+            Assert.False(PlayerPrefs.HasKey(last));
+            Assert.Equal("{\"orderId\":\"A\"}", PlayerPrefs.GetString(first));
+        }
+
+        [Fact]
+        public void AppStoreReceiptsAreSavedAndReadBack()
+        {
+            Application.platform = RuntimePlatform.IPhonePlayer;
+            Interface.Create();
+            PaymentManager payment = PaymentManager.Instance;
+            payment.Reset();
+
+            payment.HandleTransactionMessage("com.game.gem60|||UmVjZWlwdA==|||1000000123");
+            payment.HandleTransactionMessage("only|||two parts");
+            payment.Reset();
+            payment.ReadReceiptFromDisk();
+
+            Assert.True(File.Exists(Path.Combine(m_root, "Data", "config", "user", "userreceipt.xml")));
+            PaymentReceipt receipt = Assert.Single(payment.PendingReceipts);
+            Assert.Equal("com.game.gem60", receipt.ProductId);
+            Assert.Equal("UmVjZWlwdA==", receipt.Receipt);
+            Assert.Equal("1000000123", receipt.TransactionIdentifier);
+            payment.Reset();
+        }
+
+        [Fact]
+        public void HeadImageWrittenIsReadBackAsThePortrait()
+        {
+            // A PNG's signature and header: 64 x 48.
+            byte[] png = { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0, 0, 0, 13, 0x49, 0x48, 0x44, 0x52, 0, 0, 0, 64, 0, 0, 0, 48, 8, 6, 0, 0, 0 };
+            string path = Path.Combine(m_root, "Data", "head.png");
+            File.WriteAllBytes(path, png);
+
+            IEnumerator load = PlayerHeadManager.Instance.LoadTextureWin(path);
+            while (load.MoveNext()) { }
+
+            Texture head = PlayerHeadManager.Instance.GetRoleHead(1u);
+            Assert.Equal(64, head.width);
+            Assert.Equal(48, head.height);
+            Assert.Equal(png, PlayerHeadManager.Instance.m_Texture2Ds.ToArray());
+            Assert.Null(PlayerHeadManager.Instance.GetRoleHead(0u));
+        }
+
+        [Fact]
+        public void OrderRequestGoesToTheApitwAddressAndItsAnswerHidesTheLoadingDialog()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var server = new HttpListener();
+            server.Prefixes.Add("http://127.0.0.1:" + port + "/api/");
+            server.Start();
+            string seen = null;
+            Task serving = Task.Run(async () =>
+            {
+                HttpListenerContext ctx = await server.GetContextAsync();
+                seen = ctx.Request.HttpMethod + " " + ctx.Request.Url.PathAndQuery;
+                byte[] body = Encoding.UTF8.GetBytes("{\"OrderNo\":\"A100\",\"StatusCode\":\"0000\",\"Message\":\"\"}");
+                ctx.Response.ContentType = "application/json";
+                ctx.Response.OutputStream.Write(body, 0, body.Length);
+                ctx.Response.Close();
+            });
+            try
+            {
+                File.WriteAllText(Path.Combine(m_root, "Data", "config", "serverlist.xml"),
+                    "<table><area name=\"Local\"><server id=\"1\" name=\"Local Test\" host=\"127.0.0.1\" port=\"30000\"/></area>" +
+                    "<apitw name=\"http://127.0.0.1:" + port + "/api/\" gameid=\"7\" gamekey=\"key\" gameiv=\"iv\" apkid=\"3\"/></table>");
+                ServerListManager.Instance.Init();
+                LoadingDialog loading = DlgBase<LoadingDialog, LoadingDialogData>.singleton;
+
+                APIScriptHelper.Instance.SendRequestCreateOrder("gem_60");
+                Assert.True(loading.IsVisible());
+                var clock = Stopwatch.StartNew();
+                while (loading.IsVisible() && clock.Elapsed < TimeSpan.FromSeconds(10))
+                {
+                    HTTPManager.OnUpdate();
+                    Thread.Sleep(10);
+                }
+
+                Assert.False(loading.IsVisible());
+                Assert.StartsWith("POST /api/CreateOrder?Account=", seen);
+                Assert.Contains("&Product=gem_60&GameID=7&", seen);
+                Assert.EndsWith("&APKID=3", seen);
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void RequestWithoutApitwAddressLeavesNoLoadingDialog()
+        {
+            File.WriteAllText(Path.Combine(m_root, "Data", "config", "serverlist.xml"),
+                "<table><area name=\"Local\"><server id=\"1\" name=\"Local Test\" host=\"127.0.0.1\" port=\"30000\"/></area><apitw name=\"\" gameid=\"7\"/></table>");
+            ServerListManager.Instance.Init();
+
+            APIScriptHelper.Instance.SendRequest(eAPIRequestType.eRequestType_Random, "?GameID=7");
+
+            Assert.False(DlgBase<LoadingDialog, LoadingDialogData>.singleton.IsVisible());
+        }
+
+        [Fact]
+        public void AudioAndNativeExtrasRunOnTheDesktop()
+        {
+            Application.platform = RuntimePlatform.WindowsPlayer;
+            string wav = Path.Combine(m_root, "Data", "voice.wav");
+            File.WriteAllBytes(wav, new byte[] { 0x52, 0x49, 0x46, 0x46 });
+            int scheduled = NotificationServices.scheduledLocalNotifications.Length;
+
+            DataTalkingAdTrackingManager.Init("YOUR_TALKINGDATA_AD_APP_ID", "GooglePlay");
+            DataTalkingAdTrackingManager.OnLogin("u1");
+            DataTalkingAdTrackingManager.onCustEvent(3);
+            iOSLocalNotification.NotificationMessage("energy full", DateTime.Now.AddHours(1), true);
+            AudioRecorderAndroid.startRecording(wav);
+            AudioRecorderAndroid.stopRecording();
+            Assert.Equal(0, AudioRecorderAndroid.getMaxAmplitude());
+            Assert.Equal("", AudioPlayerBinding.prepareToPlayFile(wav));
+            Assert.False(AudioPlayerBinding.play());
+            Assert.Equal(scheduled, NotificationServices.scheduledLocalNotifications.Length);
+
+            // A finished recording reaches the voice input through the recorder's listener.
+            var listener = new GameObject("AudioRecorderAndroidEventListener").AddComponent<AudioRecorderAndroidEventListener>();
+            var recorder = (AudioRecorderAndroidManager)AbstractManager.initialize(typeof(AudioRecorderAndroidManager));
+            recorder.stopRecordingFinished(wav);
+            UnityEngine.Object.Destroy(listener.gameObject);
+
+            MicroPhoneInput voice = MicroPhoneInput.getInstance();
+            Assert.Equal("file://" + wav, voice.LastFileUrl);
+            Assert.NotNull(voice.LastClip);
+            Assert.Null(voice.LastError);
+        }
+
+        [Fact]
+        public void YunvaLoginReplyReachesTheLoginData()
+        {
+            uint parser = YunVaImInterface.parser_new();
+            YunVaImInterface.parser_set_integer(parser, 1, 0);
+            YunVaImInterface.parser_set_integer(parser, 3, 4242);
+            YunVaImInterface.parser_set_string(parser, 4, "Hero");
+            ImThirdLoginResp got = null;
+            YunvaLoginDataManager.Instance.OnLoginResp = r => got = r;
+
+            new ImPlayPercentNotify((object)parser);
+            new ImThirdLoginResp((object)parser);
+            YunVaImInterface.parser_free(parser);
+            YunvaLoginDataManager.Instance.Update();
+
+            Assert.Equal(4242, got.userId);
+            Assert.Equal("Hero", got.nickName);
+            Assert.True(YunvaLoginDataManager.Instance.IsLoggedIn);
+            YunvaLoginDataManager.Instance.Logout();
+        }
+
+        static bool Shows(string text)
+        {
+            return UnityEngine.Object.FindObjectsOfType<UILabel>().Any(l => l.text.Contains(text))
+                || UnityEngine.Object.FindObjectsOfType<NGUIHTML>().Any(h => h.html.Contains(text));
+        }
+    }
+}

@@ -1,0 +1,150 @@
+using System.Collections.Generic;
+using System.Linq;
+using Game.Platform;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The camera rig, the path finder and the input manager are process-wide singletons.
+    [Collection("Static data")]
+    public class SceneTests
+    {
+        static readonly Camera s_camera;
+
+        // The scene's main camera; InputManager.Init builds the gesture set once per process, as
+        // Client does at start.
+        static SceneTests()
+        {
+            var go = new GameObject("SceneTests Camera");
+            go.tag = "MainCamera";
+            s_camera = go.AddComponent<Camera>();
+            InputManager.Instance.Init();
+        }
+
+        static void Frame(params Touch[] touches)
+        {
+            Input.SetTouches(touches);
+            EngineLoop.RunFrame();
+            InputManager.Instance.Update();
+        }
+
+        static Touch Finger(int id, float x, float y, TouchPhase phase)
+        {
+            return new Touch { fingerId = id, position = new Vector2(x, y), phase = phase };
+        }
+
+        [Fact]
+        public void MapDescriptionSetsTheCameraRig()
+        {
+            CameraManager rig = CameraManager.Instance;
+            rig.MainCamera = s_camera;
+            rig.SavedDistance = 0f;
+            rig.ApplySettings("Mode=1;AngleX=35;AngleY=90;Height=2;DistanceMin=3;DistanceMax=12;Distance=8;Fov=50;Far=120;Background=FF8000;PosX=1;PosZ=-2;CanRoam=1");
+
+            Assert.Equal((1, 35f, 90f, 2f), (rig.Mode, rig.TargetAngleX, rig.AngleY, rig.Height));
+            Assert.Equal((3f, 12f, 8f), (rig.MinDistance, rig.MaxDistance, rig.Distance));
+            Assert.Equal((50f, 120f, 0xFF8000u, true), (rig.FieldOfView, rig.FarClipPlane, rig.BackgroundColor, rig.CanRoam));
+            Assert.Equal(new Vector3(1f, 0f, -2f), rig.CameraPosition);
+            // The rebuilt rig puts the main camera behind the controller with the map's lens.
+            Assert.Equal(new Vector3(0f, 2f, -8f), s_camera.transform.localPosition);
+            Assert.Equal((50f, 120f), (s_camera.fieldOfView, s_camera.farClipPlane));
+            Assert.Equal(new Color(1f, 128 / 255f, 0f, 1f), s_camera.backgroundColor);
+
+            // The player's own zoom is kept when it fits the new map's range, and dropped when not.
+            rig.SavedDistance = 5f;
+            rig.ApplySettings("distancemin=3;distancemax=12;distance=8");
+            Assert.Equal(5f, rig.Distance);
+            rig.ApplySettings("distancemin=6;distancemax=12;distance=8");
+            Assert.Equal(8f, rig.Distance);
+        }
+
+        [Fact]
+        public void WalkRequestOnTheCityMaskGoesAroundItsWall()
+        {
+            Interface.Create();
+            GridPathfinder finder = GridPathfinder.Instance;
+            // The shipped mask of the start's city: 64 cells a side, a wall across x = 16 from
+            // z = 8 to z = 24.
+            finder.LoadMask("city_01");
+            Assert.Equal(64, finder.GetWidth());
+            Assert.False(finder.IsWalkable(16.25f, 16f));
+
+            List<Vector3> path = null;
+            finder.FindPath(new Vector3(12f, 0f, 16f), new Vector3(20f, 0f, 16f), p => path = p);
+
+            Assert.Equal(new Vector3(20.25f, 0f, 16.25f), path.Last());
+            Assert.All(path, p => Assert.True(finder.IsAreaWalkable(p.x, p.z)));
+            Assert.Contains(path, p => p.z < 8f || p.z > 24f);
+
+            // A start off the mask gives an empty path rather than none.
+            path = null;
+            finder.FindPath(new Vector3(-3f, 0f, 16f), new Vector3(20f, 0f, 16f), p => path = p);
+            Assert.Empty(path);
+        }
+
+        [Fact]
+        public void TapReachesTheScreenClickUnlessTheFingerWandered()
+        {
+            float oldStep = EngineLoop.FixedFrameTime;
+            EngineLoop.FixedFrameTime = 0.02f;
+            FightManager fight = FightManager.Instance;
+            try
+            {
+                // A click lifts the miss pause; the tap is how a click reaches it on a touch screen.
+                fight.bMISSPause = true;
+                Frame(Finger(0, 100f, 100f, TouchPhase.Began));
+                Frame(Finger(0, 140f, 100f, TouchPhase.Ended));
+                Frame();
+                Assert.True(fight.bMISSPause);
+
+                Frame(Finger(0, 100f, 100f, TouchPhase.Began));
+                Frame(Finger(0, 110f, 100f, TouchPhase.Ended));
+                Assert.False(fight.bMISSPause);
+            }
+            finally
+            {
+                fight.bMISSPause = false;
+                EngineLoop.FixedFrameTime = oldStep;
+                Frame();
+            }
+        }
+
+        [Fact]
+        public void PinchZoomsTheCameraOncePastTheJitterLimit()
+        {
+            float oldStep = EngineLoop.FixedFrameTime;
+            EngineLoop.FixedFrameTime = 0.02f;
+            if (DataConfigManager.GetInstance().GetDataByIndex("Input_OnPinchCameraSpeed") == null)
+            {
+                var rows = new ByteBuffer();
+                rows.Write(1u);
+                rows.Write("Input_OnPinchCameraSpeed");
+                rows.Write("1");
+                DataConfigManager.GetInstance().Deserialize(new ByteBuffer(rows.ReadBytes()));
+            }
+            CameraManager rig = CameraManager.Instance;
+            rig.MainCamera = s_camera;
+            rig.SavedDistance = 0f;
+            rig.ApplySettings("canroam=1;distancemin=2;distancemax=20;distance=10");
+            try
+            {
+                Frame(Finger(0, 100f, 300f, TouchPhase.Began), Finger(1, 200f, 300f, TouchPhase.Began));
+                Frame(Finger(0, 90f, 300f, TouchPhase.Moved), Finger(1, 210f, 300f, TouchPhase.Moved));
+                // Spreading by 4 pixels is taken as jitter.
+                Frame(Finger(0, 88f, 300f, TouchPhase.Moved), Finger(1, 212f, 300f, TouchPhase.Moved));
+                Assert.Equal(10f, rig.Distance);
+                // Spreading by 40 pulls the camera in by 40 × 0.01 × speed.
+                Frame(Finger(0, 68f, 300f, TouchPhase.Moved), Finger(1, 232f, 300f, TouchPhase.Moved));
+                Assert.Equal(9.6f, rig.Distance, 4);
+                Assert.Equal(rig.Distance, rig.SavedDistance);
+            }
+            finally
+            {
+                EngineLoop.FixedFrameTime = oldStep;
+                Frame(Finger(0, 68f, 300f, TouchPhase.Ended), Finger(1, 232f, 300f, TouchPhase.Ended));
+                Frame();
+            }
+        }
+    }
+}
