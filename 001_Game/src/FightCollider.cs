@@ -75,9 +75,9 @@ public class FightCollider : MonoBehaviour {
         Fighter srcObj = EntityManager.Instance.FindEntity(src) as Fighter;
 
         DataSkill skilldata = DataSkillManager.GetInstance().GetDataBySkillID(skillID);
-        // skilldata is dereferenced here before the null check below, so an unknown skill id
-        // throws at this line.
-        SkillColliderData skillcollider = SkillColliderManager.Instance.GetSkillColliderData(skilldata.ColliderID);
+        // An unknown skill id has no collider data either, so the volume switches itself off
+        // below.
+        SkillColliderData skillcollider = skilldata != null ? SkillColliderManager.Instance.GetSkillColliderData(skilldata.ColliderID) : null;
         ColliderData coldata = null;
         
         if (null == skillcollider)

@@ -43,7 +43,7 @@ public class AnimatorColliderClut : MonoBehaviour {
             {
                 // 如果文件夹的名称是build，将会略过该文件夹的文件和文件夹的查找，不循环遍历，提速
                 if (d.Name.IndexOf("build") == -1)
-                    FindFile(d + @"\", strPattern, lFile);
+                    FindFile(d.FullName, strPattern, lFile);
             }
             foreach (FileInfo f in dir.GetFiles(strPattern))
             {
@@ -310,7 +310,7 @@ public class AnimatorColliderClut : MonoBehaviour {
             // Closing a second time is ignored by StreamWriter.
             textWriter.Close();
 
-            String path = Application.dataPath + "/animcollider.dat";
+            String path = Application.dataPath + "/AnimCollider.dat";
             FileStream memoryStream = new FileStream(path, FileMode.Create, FileAccess.ReadWrite);
             MemoryStream ms = new MemoryStream();
             BinaryWriter writer = new BinaryWriter(ms);
@@ -507,11 +507,9 @@ public class AnimatorColliderClut : MonoBehaviour {
         {
             UnityEngine.Object pref = Resources.LoadAssetAtPath(strArray, typeof(GameObject));
             if (pref == null) continue;
-            // The effect key is the lower-cased file name without ".prefab", taken after the last
-            // backslash. Two prefabs with the same name in different folders make Add throw.
-            int k = strArray.LastIndexOf("\\")+1;
-            int j = strArray.LastIndexOf(".prefab");
-            String strSfxPrefab = strArray.Substring(k, j - k).ToLower();
+            // The effect key is the lower-cased file name without ".prefab". Two prefabs with the
+            // same name in different folders make Add throw.
+            String strSfxPrefab = Path.GetFileNameWithoutExtension(strArray).ToLower();
             
             GameObject gameObject = (GameObject)Instantiate(pref);
             gameObject.transform.parent = transform;
@@ -580,9 +578,10 @@ public class AnimatorColliderClut : MonoBehaviour {
 
             textWriter.Write(root.ToString());
             textWriter.Close();
-            String path = Application.dataPath + "/effectcollider.dat";
-            String path1 = Application.dataPath + "/../../GameWindows/Data/config/effectcollider.dat";
-            String path2 = Application.dataPath + "/../config/effectcollider.dat";
+            // The .dat names are those the game reads (Client: config/EffectCollider.dat).
+            String path = Application.dataPath + "/EffectCollider.dat";
+            String path1 = Application.dataPath + "/../../GameWindows/Data/config/EffectCollider.dat";
+            String path2 = Application.dataPath + "/../config/EffectCollider.dat";
             FileStream memoryStream = new FileStream(path, FileMode.Create, FileAccess.ReadWrite);
             MemoryStream ms = new MemoryStream();
             BinaryWriter writer = new BinaryWriter(ms);
@@ -616,15 +615,22 @@ public class AnimatorColliderClut : MonoBehaviour {
             w.Write(ms.GetBuffer());
             w.Close();
             //文件同步迭代
-            File.Copy(xmlPath, xmlPath1, true);
-            File.Copy(xmlPath, xmlPath2, true);
-            File.Copy(path, path1, true);
-            File.Copy(path, path2, true);
+            // Only into the data folders that exist beside this project.
+            CopyIfFolderExists(xmlPath, xmlPath1);
+            CopyIfFolderExists(xmlPath, xmlPath2);
+            CopyIfFolderExists(path, path1);
+            CopyIfFolderExists(path, path2);
         }
         catch (System.Exception)
         {
             Debug.Log("EffectCollider Write Exception");
         }
+    }
+
+    static void CopyIfFolderExists(String from, String to)
+    {
+        if (Directory.Exists(Path.GetDirectoryName(to)))
+            File.Copy(from, to, true);
     }
 
     public List<List<Vector3>> ClutEffect(Animator[] _animators ,  Animation[] _animations , SphereCollider[] spherecol )

@@ -48,7 +48,7 @@ namespace UnityEngine
             return o;
         }
         public static ResourceRequest LoadAsync(string path, Type type) { return new ResourceRequest { asset = Load(path, type), isDone = true }; }
-        public static Object LoadAssetAtPath(string assetPath, Type type) { return null; }
+        public static Object LoadAssetAtPath(string assetPath, Type type) { return LoadFile(Path.Combine(Path.GetDirectoryName(Application.dataPath), assetPath), Path.GetFileNameWithoutExtension(assetPath), type); } // editor: "Assets/..." beside dataPath
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
         public static void UnloadAsset(Object asset) { }
 
@@ -66,7 +66,7 @@ namespace UnityEngine
         {
             Object o;
             if (typeof(Texture).IsAssignableFrom(type)) { var t = new Texture2D(2, 2); t.LoadImage(bytes); o = t; }
-            else if (typeof(AudioClip).IsAssignableFrom(type)) o = AudioClip.Create(name, 1, 1, 44100, false);
+            else if (typeof(AudioClip).IsAssignableFrom(type)) o = AudioClip.Create(name, 44100, 1, 44100, false);
             else if (typeof(TextAsset) == type || !(isView || ViewLoader.LooksLikeView(bytes))) o = new TextAsset(bytes);
             else
             {
@@ -167,6 +167,7 @@ namespace UnityEngine
             var inv = CultureInfo.InvariantCulture;
             float[] nums() => v.Split(',').Select(x => float.Parse(x, inv)).ToArray();
             if (type == typeof(string)) return v;
+            if (type == typeof(RuntimeAnimatorController)) return new RuntimeAnimatorController { name = v };
             if (type == typeof(Vector3)) { float[] n = nums(); return new Vector3(n[0], n[1], n.Length > 2 ? n[2] : 0f); }
             if (type == typeof(Vector2)) { float[] n = nums(); return new Vector2(n[0], n[1]); }
             if (type == typeof(Vector4)) { float[] n = nums(); return new Vector4(n[0], n[1], n[2], n[3]); }
@@ -280,7 +281,7 @@ namespace UnityEngine
         public string text { get { return Encoding.UTF8.GetString(bytes); } }
         public Texture2D texture { get { var t = new Texture2D(2, 2); if (m_bytes != null) t.LoadImage(m_bytes); return t; } }
         public AudioClip audioClip { get { return GetAudioClip(false); } }
-        public AudioClip GetAudioClip(bool threeD) { return m_bytes == null ? null : AudioClip.Create(Path.GetFileNameWithoutExtension(url), 1, 1, 44100, false); }
+        public AudioClip GetAudioClip(bool threeD) { return m_bytes == null ? null : AudioClip.Create(Path.GetFileNameWithoutExtension(url), 44100, 1, 44100, false); }
         public AudioClip GetAudioClip(bool threeD, bool stream) { return GetAudioClip(threeD); }
         public AssetBundle assetBundle
         {

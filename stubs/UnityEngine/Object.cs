@@ -81,6 +81,8 @@ namespace UnityEngine
         public static Object[] FindObjectsOfType(Type type)
         {
             var list = new List<Object>();
+            // The array is of the type asked for, so callers may cast it (as Light[]).
+            Array typed(List<Object> l) { Array a = Array.CreateInstance(type, l.Count); for (int i = 0; i < l.Count; i++) a.SetValue(l[i], i); return a; }
             foreach (GameObject go in GameObject.AllObjects())
             {
                 if (!go.activeInHierarchy) continue;
@@ -88,7 +90,7 @@ namespace UnityEngine
                 foreach (Component c in go.m_components)
                     if (type.IsInstanceOfType(c)) list.Add(c);
             }
-            return list.ToArray();
+            return (Object[])typed(list);
         }
         public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
     }
@@ -313,7 +315,7 @@ namespace UnityEngine
         {
             var go = new GameObject(type.ToString());
             go.AddComponent<MeshFilter>();
-            go.AddComponent<MeshRenderer>();
+            go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse"));
             return go;
         }
 

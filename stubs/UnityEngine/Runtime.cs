@@ -111,6 +111,8 @@ namespace UnityEngine
 
         public static void Quit() { EngineLoop.QuitRequested = true; }
         public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
+        // Nothing is rendered, so there is no picture to save.
+        public static void CaptureScreenshot(string filename) { Debug.Log("CaptureScreenshot " + filename); }
 
         // Scenes: the stand-in has no scene files; loading a level drops the objects not kept by
         // DontDestroyOnLoad and names the new level. Engine scenes are not written.

@@ -193,7 +193,7 @@ public class Client
 
     public void Thread_LoadOtherXML()
     {
-        EffectManager.Instance.LoadConvertEffectDat(AssetBundleManager.GetLocalPath("config/effect.dat"));
+        EffectManager.Instance.LoadDat(AssetBundleManager.GetLocalPath("config/effect.dat"));
         CameraMovement.Instance.LoadBinary(AssetBundleManager.GetLocalPath("config/camera.dat"));
         EffectManager.Instance.ParseEffectObjectName();
         CameraTestDataMgr.Instance.LoadXml(AssetBundleManager.GetLocalPath("config/cameratest.xml"));

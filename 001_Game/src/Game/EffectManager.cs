@@ -936,7 +936,7 @@ namespace Game
 		/// <summary>
 		/// First plays any queued test effect. Then it walks all effects, loading at most one
 		/// delayed effect per frame to spread the load cost, and updating the loaded ones that have
-		/// not finished.
+		/// not finished. Last, the finished ones are destroyed and dropped (TimeTick).
 		/// </summary>
 		public void Update()
 		{
@@ -1005,6 +1005,9 @@ namespace Game
 					
 				}
 			}
+			// Finished effects are released here, so their ids go back to the ring; no other C#
+			// code calls TimeTick, and without it the ring fills and every Play returns -1.
+			this.TimeTick();
 		}
 		/// <summary>
 		/// None blocks every Play method. The shown code never checks Normal and NotSkill

@@ -417,9 +417,9 @@ namespace Game
                             alive.Add(opponents[i]);
                         }
                     }
-                    // Picks one living opponent at random. If every opponent is null or dead,
-                    // alive is empty and the modulo by zero throws.
-                    targets.Add(alive[(int)random(222222) % alive.Count]);
+                    // Picks one living opponent at random; none when every opponent is dead.
+                    if (alive.Count > 0)
+                        targets.Add(alive[(int)random(222222) % alive.Count]);
                     break;
                 }
             }

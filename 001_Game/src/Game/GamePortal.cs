@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using Game.Common;
 using Game.UI.UICommon;
 using log4net;
 
@@ -41,6 +42,10 @@ namespace Game
         public bool bSkipXPCast;
         public bool m_bEditHero;
         public bool m_bCameraFovFixed;
+        // The field of view blend that FightCamera applies (SetCameraFov).
+        public float m_fCameraFov;
+        public float m_fCameraFovStartTime;
+        public float m_fCameraFovTime;
         public string strGMCmd = "";
         public string ShowInfo = "";
         public int nInitGCNum;
@@ -90,29 +95,54 @@ namespace Game
             log.InfoFormat("TestSkill {0} {1}", skillId, bAll);
         }
 
-        // Eases the main camera's field of view to fov over time seconds (at once for 0).
+        // FightCamera sets the field of view at once (time 0) or blends it from fov back to the
+        // fight's own over time seconds.
         public void SetCameraFov(float time, float fov)
         {
-            StopCoroutine("EaseCameraFov");
-            if (time <= 0f)
-            {
-                if (Camera.main != null) Camera.main.fieldOfView = fov;
-                return;
-            }
-            StartCoroutine(EaseCameraFov(time, fov));
+            m_fCameraFov = fov;
+            m_fCameraFovTime = time;
+            m_fCameraFovStartTime = Time.time;
         }
 
-        IEnumerator EaseCameraFov(float time, float fov)
+        public bool IsCameraFovFixed() { return m_bCameraFovFixed; }
+        public bool IsCameraFovAlphaIn() { return m_bCameraFovFixed && m_fCameraFovTime <= 0f && m_fCameraFovStartTime > 0f; }
+        public bool IsCameraFovAlphaOut() { return m_bCameraFovFixed && m_fCameraFovTime > 0f; }
+
+        // The fight's state as the battle camera follows it.
+        public bool IsFighting() { return FightManager.Instance.IsFighting(); }
+        public bool IsCameraPlaying() { return CameraTestDataMgr.Instance.IsPlay(); }
+        public FightState GetState() { return FightManager.Instance.GetState(); }
+        public bool IsMonsterJump() { return FightManager.Instance.IsMonsterJump(); }
+        public bool IsJumpTime() { return FightManager.Instance.IsFightJump(); }
+        public bool IsAllIdle() { return FightManager.Instance.IsAttackFinished(); }
+        public bool IsYouRound() { return FightManager.Instance.IsYouRound(); }
+        public bool IsPVP() { return FightManager.Instance.IsPVP(); }
+        public bool IsAttackState() { return FightManager.Instance.IsAttackState(); }
+        public bool IsManualSkillCastOver() { return FightManager.Instance.m_fanualSkillCastTime == -1f; }
+        public void TransCamera(Vector3 pos) { CameraManager.Instance.TransCamera(pos); }
+
+        // The position of enemy i while it attacks, else zero.
+        public Vector3 GetMonsterTargetPos(uint i)
         {
-            Camera cam = Camera.main;
-            if (cam == null) yield break;
-            float from = cam.fieldOfView;
-            for (float t = 0f; t < time; t += Time.deltaTime)
-            {
-                cam.fieldOfView = Mathf.Lerp(from, fov, t / time);
-                yield return null;
-            }
-            cam.fieldOfView = fov;
+            List<Fighter> enemies = FightManager.Instance.EnemyFighter;
+            if (i >= enemies.Count || enemies[(int)i] == null || enemies[(int)i].IsDead() || !enemies[(int)i].IsInAttack()) return Vector3.zero;
+            return enemies[(int)i].Pos;
+        }
+
+        public Vector3 GetPVPEnemyTargetPos(uint i) { return GetMonsterTargetPos(i); }
+
+        // The hero casting the manual skill; bResult is false while it has not started its attack.
+        public Vector3 GetManualFighterPos(out bool bResult)
+        {
+            Fighter hero = FightManager.Instance.m_ManualSkillHero;
+            bResult = hero == null || hero.IsInAttack();
+            return hero != null ? hero.Pos : Vector3.zero;
+        }
+
+        public Vector3 GetSelectCharacterPos()
+        {
+            Fighter target = FightManager.Instance.GetSelectedTarget();
+            return target != null ? target.Pos : Vector3.zero;
         }
 
         // The collider that a scene object of the editor stands for.

@@ -115,8 +115,8 @@ namespace Game
         {
             try
             {
-                // Only the anim and cast tables are cleared; effect tables are not, and their
-                // loader uses Add, so loading twice throws on duplicate names.
+                // Each loader clears only its own tables (the effect tables are cleared by
+                // LoadEffectColliderDat).
                 m_dicSkillCastPosition.Clear();
                 m_dicAnimCollider.Clear();
 
@@ -198,6 +198,11 @@ namespace Game
         {
             try
             {
+                // Cleared first, so a second load replaces the tables instead of throwing on
+                // names already added.
+                m_dicEffectCollider.Clear();
+                m_dicEffectColliderSize.Clear();
+
                 Stream fstrmRead = new FileStream(strPath, FileMode.Open, FileAccess.Read);
                 BinaryReader br = new BinaryReader(fstrmRead);
 
@@ -431,8 +436,11 @@ namespace Game
             }
             int nColCount = listColRaduis.Count;
             DataSkill datar = DataSkillManager.GetInstance().GetDataBySkillID(nSkillID);
-            // datar is dereferenced here before its null check below, so a skill ID with no skill
-            // data throws here.
+            // A skill ID with no skill data has no collider data either: no hit.
+            if (null == datar)
+            {
+                return;
+            }
             SkillColliderData data = SkillColliderManager.Instance.GetSkillColliderData(datar.ColliderID);
             if (null == data)
             {

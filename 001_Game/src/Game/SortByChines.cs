@@ -74,8 +74,9 @@ namespace Game
                     return this._SortNumber;
             }
 
-            // On a common prefix the shorter name comes first. Equal names never return 0, so a
-            // sort may leave them in any order.
+            // On a common prefix the shorter name comes first; equal names are equal.
+            if (_sortByString.Name.Length == this.Name.Length)
+                return 0;
             if (_sortByString.Name.Length > this.Name.Length)
                 return -this._SortNumber;
             else

@@ -209,6 +209,13 @@ namespace Game
             {
                 strDlgName = dlg.fileName;
             }
+            // Dialogs loaded from Resources are named by folder and file ("DlgLog/DlgLog"); they
+            // are keyed by the folder, as GetDlgByFullName cuts names, so "DlgLog" finds them.
+            nPos = strDlgName.IndexOf("/");
+            if (nPos > 0)
+            {
+                strDlgName = strDlgName.Substring(0, nPos);
+            }
 
             // Dialogs are keyed by the file name cut at the first dot, so "DlgLogin.UI" is stored
             // as "DlgLogin". The duplicate check above tests the full file name instead. Two files

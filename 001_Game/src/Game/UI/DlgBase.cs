@@ -374,7 +374,9 @@ namespace Game.UI
                 if (this.UseAsyncLoad)
                 {
                     // The task id is kept so that UnLoad can cancel a load that is still pending.
-                    this.m_LoadTaskId = Singleton<UIManager>.singleton.AddLoadTaskEx("ui/" + this.fileName, new Action<UnityEngine.Object>(this.OnDlgLoad));
+                    // Bundle files carry the lowercase name the loader keys them by
+                    // ("ui/dlg_messagebox.ui"), so the request uses it on case-sensitive disks too.
+                    this.m_LoadTaskId = Singleton<UIManager>.singleton.AddLoadTaskEx("ui/" + this.fileName.ToLower(), new Action<UnityEngine.Object>(this.OnDlgLoad));
                 }
                 else
                 {
