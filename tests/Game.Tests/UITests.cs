@@ -9,8 +9,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // The dialogs as the start scene joins them: the UI root with the UI camera and XUITool, and
-    // GamePortal, whose Awake runs UIManager.Init. The portal is then switched off, so Client does
+    // The dialogs as the start scene joins them: the main camera, the UI root with the UI camera and
+    // XUITool, and GamePortal, whose Awake runs UIManager.Init. The portal is then switched off, so Client does
     // not start the launcher; the tests run the frames and UIManager.Update as Client.Update does.
     // Views come from Data/ui and Data/Resources.
     [Collection("Static data")]
@@ -20,6 +20,11 @@ namespace Game.Tests
         {
             if (GamePortal.Instance != null && XUITool.Instance != null)
                 return;
+            var main = new GameObject("Main Camera");
+            main.tag = "MainCamera";
+            main.AddComponent<Camera>();
+            main.AddComponent<AudioSource>();
+            main.AddComponent<XCameraMovement>();
             var root = new GameObject("UI Root");
             root.AddComponent<UIRoot>();
             var cam = new GameObject("Camera");

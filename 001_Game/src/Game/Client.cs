@@ -279,6 +279,11 @@ public class Client
                 }
             }
 
+            // The guides step in every state (a start dialog can carry one); each returns at once
+            // while it has no current step.
+            NewHandMgr.GetInstance().FixedUpdate();
+            ActHelperMgr.GetInstance().FixedUpdate();
+
             // The script FixedUpdate runs in every state once scripts are loaded, not only during
             // the game.
             if (global::ScriptBridge.Instance.IsLoaded)
@@ -951,6 +956,9 @@ public class Client
                 default:
                     break;
             }
+
+            // Timers (SetTimer, SetTimerAction) run on unscaled time in every state.
+            CustomTimerMgr.GetInstance().Update();
         }
         catch (Exception e)
         {
