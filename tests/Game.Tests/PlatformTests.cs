@@ -231,6 +231,7 @@ namespace Game.Tests
             var recorder = (AudioRecorderAndroidManager)AbstractManager.initialize(typeof(AudioRecorderAndroidManager));
             recorder.stopRecordingFinished(wav);
             UnityEngine.Object.Destroy(listener.gameObject);
+            EngineLoop.RunFrame();
 
             MicroPhoneInput voice = MicroPhoneInput.getInstance();
             Assert.Equal("file://" + wav, voice.LastFileUrl);
