@@ -81,11 +81,11 @@ static class Program
         if (s_release.HasValue) { Input.ReleaseKey(s_release.Value); s_release = null; }
         if (s_wait > 0) { s_wait--; return; }
         if (!s_lines.TryDequeue(out string line)) return;
-        string[] words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+        string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0) return;
         try
         {
-            Run(words);
+            Run(words[0], words.Length > 1 ? words[1] : "");
         }
         catch (Exception e)
         {
@@ -93,27 +93,28 @@ static class Program
         }
     }
 
-    static void Run(string[] w)
+    static void Run(string command, string rest)
     {
-        switch (w[0])
+        string text;
+        switch (command)
         {
             case "quit":
                 Application.Quit();
                 break;
             case "frames":
-                s_wait = int.Parse(w[1]);
+                s_wait = int.Parse(rest);
                 break;
             case "key":
-                KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), w[1], true);
+                KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), rest, true);
                 Input.PressKey(key);
                 s_release = key;
                 break;
             case "click":
-                Console.WriteLine("Player: click {0}: {1}", w[1], UICamera.Click(Find(w[1])));
+                Console.WriteLine("Player: click {0}: {1}", rest, UICamera.Click(Find(rest, out text)));
                 break;
             case "type":
-                UIInput input = Find(w[1]).GetComponent<UIInput>();
-                input.value = w.Length > 2 ? w[2] : "";
+                UIInput input = Find(rest, out text).GetComponent<UIInput>();
+                input.value = text;
                 input.Submit();
                 break;
             case "dump":
@@ -121,16 +122,29 @@ static class Program
                 if (ui != null) Dump(ui.transform, "UI Root");
                 break;
             default:
-                Console.WriteLine("Player: unknown command " + w[0]);
+                Console.WriteLine("Player: unknown command " + command);
                 break;
         }
     }
 
-    static GameObject Find(string path)
+    // The active object at the longest start of the line that is a path as dump prints it (names
+    // may hold spaces and '/'); the rest of the line is returned as text.
+    static GameObject Find(string line, out string rest)
     {
-        GameObject go = GameObject.Find(path);
-        if (go == null) throw new ArgumentException("no active object " + path);
-        return go;
+        GameObject found = null;
+        int end = 0;
+        foreach (GameObject root in GameObject.FindObjectsOfType<GameObject>())
+            if (root.transform.parent == null) Match(root.transform, root.name, line, ref found, ref end);
+        if (found == null) throw new ArgumentException("no active object " + line);
+        rest = line.Substring(end).Trim();
+        return found;
+    }
+
+    static void Match(Transform t, string path, string line, ref GameObject found, ref int end)
+    {
+        if (!line.StartsWith(path) || (line.Length > path.Length && line[path.Length] != '/' && line[path.Length] != ' ')) return;
+        if (path.Length > end) { found = t.gameObject; end = path.Length; }
+        foreach (Transform c in t) if (c.gameObject.activeSelf) Match(c, path + "/" + c.name, line, ref found, ref end);
     }
 
     static void Dump(Transform t, string path)

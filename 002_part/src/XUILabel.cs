@@ -124,7 +124,7 @@ public class XUILabel : XUIObject, IXUILabel
     {
         if (null != m_uiLabel)
         {
-return 0;
+            return m_uiLabel.fontSize;
         }
         return 0;
     }
@@ -191,7 +191,7 @@ return 0;
     {
         if (null != m_uiLabel && pivot >= 0 && pivot <= 8)
         {
-//            m_uiLabel.pivot = (UIWidget.Pivot)pivot;
+            m_uiLabel.pivot = (UIWidget.Pivot)pivot;
         }
     }
 

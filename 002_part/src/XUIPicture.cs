@@ -85,7 +85,7 @@ public class XUIPicture : XUIObject, IXUIPicture
         {
             if (null != m_uiTexture)
             {
-return default(Rect);
+                return m_uiTexture.uvRect;
             }
             return new Rect(0f, 0f, 1f, 1f);
         }
@@ -93,7 +93,7 @@ return default(Rect);
         {
             if (null != m_uiTexture)
             {
-;
+                m_uiTexture.uvRect = value;
             }
         }
     }
@@ -249,7 +249,7 @@ return default(Rect);
     {
         if (null != m_uiTexture)
         {
-//            m_uiTexture.material = material;
+            m_uiTexture.material = material;
         }
     }
 

@@ -128,6 +128,8 @@ public class UIWidget : MonoBehaviour
     int m_width = 100, m_height = 100;
     Color m_color = Color.white;
     public int depth;
+    public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
+    public Pivot pivot = Pivot.Center;
 
     public int width { get { return m_width; } set { m_width = Mathf.Max(2, value); } }
     public int height { get { return m_height; } set { m_height = Mathf.Max(2, value); } }
@@ -140,11 +142,14 @@ public class UILabel : UIWidget
 {
     string m_text = "";
     public string text { get { return m_text; } set { m_text = value ?? ""; } }
+    public int fontSize = 20;
 }
 
 public class UITexture : UIWidget
 {
     public Texture mainTexture { get; set; }
+    public Material material { get; set; }
+    public Rect uvRect = new Rect(0f, 0f, 1f, 1f);
 }
 
 public class UISpriteData

@@ -52,11 +52,26 @@ namespace UnityEngine
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
         public static void UnloadAsset(Object asset) { }
 
+        // The player's file system (Windows) ignores case: a path that is not found as written is
+        // looked up folder by folder without regard to case.
+        internal static string ResolvePath(string path)
+        {
+            if (File.Exists(path) || Directory.Exists(path)) return path;
+            string full = Path.GetFullPath(path);
+            string dir = Path.GetDirectoryName(full);
+            if (dir == null || dir == full) return path;
+            dir = ResolvePath(dir);
+            if (!Directory.Exists(dir)) return path;
+            string name = Path.GetFileName(full);
+            string match = Directory.EnumerateFileSystemEntries(dir).FirstOrDefault(e => string.Equals(Path.GetFileName(e), name, StringComparison.OrdinalIgnoreCase));
+            return match ?? path;
+        }
+
         internal static Object LoadFile(string fullNoExt, string name, Type type)
         {
             string file = null;
             foreach (string ext in new[] { ".view", ".txt", ".xml", ".bytes", ".json", ".ini", ".png", ".jpg", "" })
-                if (File.Exists(fullNoExt + ext)) { file = fullNoExt + ext; break; }
+                if (File.Exists(ResolvePath(fullNoExt + ext))) { file = ResolvePath(fullNoExt + ext); break; }
             if (file == null) return null;
             byte[] bytes = File.ReadAllBytes(file);
             return FromBytes(bytes, Path.GetFileNameWithoutExtension(name), type, file.EndsWith(".view"));
@@ -223,7 +238,7 @@ namespace UnityEngine
         internal AssetBundle(byte[] bytes, string name) { m_bytes = bytes; this.name = name; }
         public Object mainAsset { get { return m_main ?? (m_main = Resources.FromBytes(m_bytes, name, typeof(Object), false)); } }
         public static AssetBundle CreateFromMemoryImmediate(byte[] binary) { return new AssetBundle(binary, "bundle"); }
-        public static AssetBundle CreateFromFile(string path) { return File.Exists(path) ? new AssetBundle(File.ReadAllBytes(path), Path.GetFileNameWithoutExtension(path)) : null; }
+        public static AssetBundle CreateFromFile(string path) { path = Resources.ResolvePath(path); return File.Exists(path) ? new AssetBundle(File.ReadAllBytes(path), Path.GetFileNameWithoutExtension(path)) : null; }
         public Object Load(string name) { return mainAsset; }
         public Object Load(string name, Type type) { return type.IsInstanceOfType(mainAsset) ? mainAsset : Resources.FromBytes(m_bytes, name, type, false); }
         public AssetBundleRequest LoadAsync(string name, Type type) { return new AssetBundleRequest { asset = Load(name, type), isDone = true }; }
@@ -266,7 +281,7 @@ namespace UnityEngine
                 });
                 return;
             }
-            string path = url.StartsWith("file://") ? url.Substring(7) : url;
+            string path = Resources.ResolvePath(url.StartsWith("file://") ? url.Substring(7) : url);
             if (File.Exists(path)) m_bytes = File.ReadAllBytes(path);
             else m_error = "Couldn't open file " + path;
             m_done = true;

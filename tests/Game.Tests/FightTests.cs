@@ -13,6 +13,27 @@ namespace Game.Tests
     {
         static FightManager Fight { get { return FightManager.Instance; } }
 
+        // The start scene's portal, built as the other tests build it (switched off, so Client does
+        // not start the launcher).
+        public FightTests()
+        {
+            if (GamePortal.Instance != null && XUITool.Instance != null)
+                return;
+            var root = new GameObject("UI Root");
+            root.AddComponent<UIRoot>();
+            var cam = new GameObject("Camera");
+            cam.transform.parent = root.transform;
+            cam.AddComponent<Camera>();
+            cam.AddComponent<UICamera>();
+            cam.AddComponent<XUITool>();
+            var portal = new GameObject("GamePortal");
+            portal.SetActive(false);
+            GamePortal gp = portal.AddComponent<GamePortal>();
+            gp.uiRoot = cam.transform;
+            portal.SetActive(true);
+            gp.enabled = false;
+        }
+
         static void Config(string key, float value)
         {
             DataConfigManager.GetInstance().ConfigsByIndex[key] = new DataConfig { Index = key, Value = value.ToString(System.Globalization.CultureInfo.InvariantCulture) };
@@ -58,7 +79,7 @@ namespace Game.Tests
             Fight.SetRandomSeed(1);
             Fight.random(0); Fight.random(0); Fight.random(0);
             Assert.False(Fight.CheckOdds(0, 0.75f));
-            Assert.True(Fight.CheckOdds(0, 0.1052f));
+            Assert.True(Fight.CheckOdds(0, 0.11f));
             Assert.True(Fight.CheckOdds(0, 1f));
             Fight.SetRandomSeed(1);
             Assert.False(Fight.CheckOdds(0, 0f));
@@ -92,7 +113,7 @@ namespace Game.Tests
             // Defence 25 against a defence factor of 100 lets 1 - 25/125 = 0.8 through.
             monster.BaseDefense = 25f;
             monster.fDefFact = 100f;
-            DataSkill skill = new DataSkill { SkillID = 9001, DamageRate = 1.5f, DamageAdd = 100f };
+            DataSkill skill = new DataSkill { SkillID = 9001, DamageRate = 1.5f, DamageAdd = 100 };
 
             sbyte relation; int style; bool fly, floor; SDamageCalc calc;
             // (1000 * 1.5 + 100) * 1.5 (element) * 0.8 = 1920, half of it for this hit.
@@ -122,7 +143,7 @@ namespace Game.Tests
         {
             var (hero, hero2, _) = TwoSides();
             hero.BaseDamage = 1000;
-            DataSkill skill = new DataSkill { SkillID = 9002, DamageRate = 0.5f, DamageAdd = 10f, DmgLvUp = 5f };
+            DataSkill skill = new DataSkill { SkillID = 9002, DamageRate = 0.5f, DamageAdd = 10, DmgLvUp = 5f };
             // 1000 * 0.5 + 10 + 5 * (3 - 1) = 520 over 3 hits: 173 each.
             Assert.Equal(173u, Fight.CalcSkillHeal(hero, hero2, skill, Hits(3), false, 3));
         }

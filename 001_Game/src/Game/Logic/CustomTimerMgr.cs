@@ -185,17 +185,18 @@ namespace Game.Logic
                     timer.time -= UnityEngine.Time.unscaledDeltaTime;
                     if (timer.time < 0)
                     {
+                        // Pushes the timer far out so it cannot fire again before its deletion is
+                        // applied on the next Update. Both are done before the call, so a callback
+                        // that sets its own ID again keeps it (SetTimer cancels the delete).
+                        timer.time = 1000000;//锁死防止回调删除问题延时
+                        DeleteId.Add(kvPair.Key);
+
                         if (timer.ExeClass.Length > 0)
                             ScriptInstanceState.Instance.CallFunction(timer.ExeClass, timer.ExeFunction);
                         else if (timer.Callback != null)
                         {
                             timer.Callback();
                         }
-
-                        // Pushes the timer far out so it cannot fire again before its deletion is
-                        // applied on the next Update.
-                        timer.time = 1000000;//锁死防止回调删除问题延时
-                        DeleteId.Add(kvPair.Key);
                     }
                 }
             }

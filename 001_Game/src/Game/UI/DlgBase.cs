@@ -374,9 +374,7 @@ namespace Game.UI
                 if (this.UseAsyncLoad)
                 {
                     // The task id is kept so that UnLoad can cancel a load that is still pending.
-                    // Bundle files carry the lowercase name the loader keys them by
-                    // ("ui/dlg_messagebox.ui"), so the request uses it on case-sensitive disks too.
-                    this.m_LoadTaskId = Singleton<UIManager>.singleton.AddLoadTaskEx("ui/" + this.fileName.ToLower(), new Action<UnityEngine.Object>(this.OnDlgLoad));
+                    this.m_LoadTaskId = Singleton<UIManager>.singleton.AddLoadTaskEx("ui/" + this.fileName, new Action<UnityEngine.Object>(this.OnDlgLoad));
                 }
                 else
                 {
