@@ -41,7 +41,7 @@ namespace Game.Tests
             }
         }
 
-        static void CopyDir(string from, string to)
+        internal static void CopyDir(string from, string to)
         {
             Directory.CreateDirectory(to);
             foreach (string f in Directory.GetFiles(from)) File.Copy(f, Path.Combine(to, Path.GetFileName(f)));

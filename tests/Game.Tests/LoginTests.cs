@@ -1,0 +1,63 @@
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using Game.Common;
+using Game.Data;
+using Game.Logic;
+using Game.Network;
+using Game.UI;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    [Collection("Static data")]
+    public class LoginTests
+    {
+        [Fact]
+        public void LoginConnectsToTheListedServerAndAnEmptyNameShowsItsText()
+        {
+            new UITests();
+            string saved = Application.dataPath;
+            string root = Path.Combine(Path.GetTempPath(), "logintest" + System.Guid.NewGuid().ToString("N"));
+            int port = 0;
+            TcpListener server = null;
+            try
+            {
+                StartTests.CopyDir(Path.GetFullPath(Path.Combine(saved, "../Data")), Path.Combine(root, "Data"));
+                var probe = new TcpListener(System.Net.IPAddress.Loopback, 0);
+                probe.Start(); port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port; probe.Stop();
+                string list = Path.Combine(root, "Data/config/serverlist.xml");
+                File.WriteAllText(list, File.ReadAllText(list).Replace("port=\"30000\"", "port=\"" + port + "\""));
+                Application.dataPath = root + "/Game_Data";
+                Game.Platform.Interface.Instance.Init();
+                server = GameServer.Start(port);
+                TextManager.Instance.Init();
+                ServerListManager.Instance.Init();
+                FlyTextDialog fly = DlgBase<FlyTextDialog, FlyTextPanel>.singleton;
+                fly.SetVisible(true, "");
+                for (int i = 0; i < 100 && !fly.Prepared; i++) { EngineLoop.RunFrame(); Singleton<UIManager>.singleton.Update(); }
+
+                Assert.False(Login.Instance.ConnectAndLogin("Local Test", ""));
+                EngineLoop.RunFrame();
+                Assert.Contains(fly.Panel.GetComponentsInChildren<UILabel>(), l => l.text == TextManager.Instance.GetLocalString("Login_NotUserName"));
+
+                UserHistory.Instance.AddUserLogin("tester", "", 0);
+                Assert.True(Login.Instance.TryAutoLogin("Local Test", "tester", true));
+                Assert.True(NetworkManager.Instance.IsConnected);
+                Assert.Equal("127.0.0.1", Login.Instance.Host);
+                Assert.Equal(port, Login.Instance.Port);
+            }
+            finally
+            {
+                NetworkManager.Instance.Reset();
+                DlgBase<LoadingDialog, LoadingDialogData>.singleton.SetVisible(false, "");
+                server?.Stop();
+                Application.dataPath = saved;
+                Game.Platform.Interface.Instance.Init();
+                ServerListManager.Instance.Init();
+                Directory.Delete(root, true);
+            }
+        }
+    }
+}
