@@ -8,7 +8,7 @@ namespace Game.Tests
     public class StartTests
     {
         // Runs the start program as a person does, on a copy of the data folder.
-        internal static string RunPlayer(string input, Action<string> prepareRoot = null)
+        internal static string RunPlayer(string input, Action<string> prepareRoot = null, Action<string> inspectRoot = null)
         {
             string repo = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../.."));
             string player = Path.Combine(repo, "Player", Path.GetRelativePath(Path.Combine(repo, "tests", "Game.Tests"), AppContext.BaseDirectory), "Player.dll");
@@ -32,6 +32,7 @@ namespace Game.Tests
                     var err = p.StandardError.ReadToEndAsync();
                     string output = p.StandardOutput.ReadToEnd();
                     Assert.True(p.WaitForExit(120000));
+                    inspectRoot?.Invoke(root);
                     return output + err.Result;
                 }
             }
@@ -51,13 +52,19 @@ namespace Game.Tests
         [Fact]
         public void StartRunsFromTheLauncherThroughTheResourcesToTheLoginScene()
         {
-            string output = RunPlayer("frames 300\ndump\nquit\n");
+            string settings = null;
+            string output = RunPlayer("frames 300\ndump\nquit\n", null,
+                root => settings = File.ReadAllText(Path.Combine(root, "Data/config/user/userconfig.xml")));
 
             Assert.Contains("dump: UI Root/Camera/DlgInstall/DlgInstall", output);
             Assert.Contains("Init Settings End.", output);
             Assert.Contains("Init Data End!", output);
+            Assert.Contains("MapId 999", output); // the login scene (map 999) is asked for
             Assert.Contains("Player: stopped", output);
             Assert.DoesNotContain("Exception", output);
+            // The settings saved at quit take their default texts from the loaded text table.
+            Assert.Contains("value=\"Hello!\"", settings);
+            Assert.DoesNotContain("null=CustomString", settings);
         }
     }
 }

@@ -773,9 +773,10 @@ public class Client
         ScriptInstanceState.Instance.Init();
         // The main script must be initialised before InitSettings, and the second script after it.
         ScriptInstanceState.Instance.OnInit("ScriptMain");
+        // The texts load first: the settings take their defaults from them.
+        TextManager.Instance.Init();
         InitSettings();
         ScriptInstanceState.Instance.OnInit("YunvaManger");
-        TextManager.Instance.Init();
         AssetBundleManager.Instance.Init();
 		
         string mapPath = AssetBundleManager.GetLocalPath("config/nav.txt");
