@@ -46,6 +46,7 @@ public static class GameServer
             }
             catch (SocketException) { }
             catch (ObjectDisposedException) { }
+            catch (InvalidOperationException) { } // stopped
         }) { IsBackground = true }.Start();
         return listener;
     }
