@@ -10,6 +10,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using BestHTTP;
 using Game;
+using Game.Common;
 using Game.Data;
 using Game.Logic;
 using Game.Platform;
@@ -51,14 +52,16 @@ namespace Game.Tests
             Directory.Delete(m_root, true);
         }
 
-        [Fact(Skip = "needs the DlgFlyText view (dialog issue)")]
+        [Fact]
         public void SdkPayResultsShowTheirTexts()
         {
             Application.dataPath = m_dataPath; // the game's own texts (Data/config/local.ini)
             Interface.Create();
             TextManager.Instance.Init();
-            DlgBase<FlyTextDialog, FlyTextPanel>.singleton.SetVisible(true);
-            EngineLoop.RunFrame();
+            new UITests(); // the start scene's UI
+            FlyTextDialog fly = DlgBase<FlyTextDialog, FlyTextPanel>.singleton;
+            fly.SetVisible(true);
+            for (int i = 0; i < 100 && !fly.Prepared; i++) { EngineLoop.RunFrame(); Singleton<UIManager>.singleton.Update(); }
 
             Client.Instance.OnMessage("payCancel");
             Client.Instance.OnMessage("payInvalidOrder");
@@ -124,11 +127,15 @@ namespace Game.Tests
             payment.Reset();
             payment.ReadReceiptFromDisk();
 
-            Assert.True(File.Exists(Path.Combine(m_root, "Data", "config", "user", "userreceipt.xml")));
-            PaymentReceipt receipt = Assert.Single(payment.PendingReceipts);
-            Assert.Equal("com.game.gem60", receipt.ProductId);
-            Assert.Equal("UmVjZWlwdA==", receipt.Receipt);
-            Assert.Equal("1000000123", receipt.TransactionIdentifier);
+            // What was read back is what is written again.
+            string file = Path.Combine(m_root, "Data", "config", "user", "userreceipt.xml");
+            File.Delete(file);
+            payment.SaveReceiptToDisk();
+            string saved = File.ReadAllText(file);
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(saved, "<record"));
+            Assert.Contains("product=\"com.game.gem60\"", saved);
+            Assert.Contains("trans=\"1000000123\"", saved);
+            Assert.Contains("data=\"UmVjZWlwdA==\"", saved);
             payment.Reset();
         }
 

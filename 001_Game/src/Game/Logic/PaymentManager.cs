@@ -14,7 +14,7 @@ namespace Game.Logic
     /// Singleton that routes charges to the app store or the SDK, reports outcomes as fly text, and
     /// keeps app-store receipts in memory and on disk so they can be resent.
     /// </summary>
-    public class PaymentManager
+    internal class PaymentManager
     {
         private const string _receiptsFileName = "config/user/userreceipt.xml";
         private static readonly PaymentManager _instance = new PaymentManager();
@@ -35,12 +35,6 @@ namespace Game.Logic
         }
 
         private List<PaymentReceipt> m_lEntersGameDatas = new List<PaymentReceipt>();
-
-        // The receipts waiting to be sent back, in the order they came.
-        public IList<PaymentReceipt> PendingReceipts
-        {
-            get { return m_lEntersGameDatas.AsReadOnly(); }
-        }
 
         private PaymentManager()
         {
