@@ -65,7 +65,13 @@ namespace Game.Tests
 
             Client.Instance.OnMessage("payCancel");
             Client.Instance.OnMessage("payInvalidOrder");
-            EngineLoop.RunFrame();
+            var clock = Stopwatch.StartNew();
+            while (!(Shows("Payment canceled.") && Shows("Invalid order.")) && clock.ElapsedMilliseconds < 8000)
+            {
+                EngineLoop.RunFrame();
+                Singleton<UIManager>.singleton.Update();
+                Thread.Sleep(10);
+            }
 
             Assert.True(Shows("Payment canceled."));
             Assert.True(Shows("Invalid order."));
