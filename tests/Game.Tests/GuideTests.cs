@@ -36,6 +36,7 @@ class ScriptMain
 
         public GuideTests()
         {
+            Time.timeScale = 1f; // a fight run before may have left the clock scaled
             if (GamePortal.Instance != null && XUITool.Instance != null)
                 return;
             var root = new GameObject("UI Root");

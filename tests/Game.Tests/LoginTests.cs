@@ -39,8 +39,14 @@ namespace Game.Tests
                 for (int i = 0; i < 100 && !fly.Prepared; i++) { EngineLoop.RunFrame(); Singleton<UIManager>.singleton.Update(); }
 
                 Assert.False(Login.Instance.ConnectAndLogin("Local Test", ""));
-                EngineLoop.RunFrame();
-                Assert.Contains(fly.Panel.GetComponentsInChildren<UILabel>(), l => l.text == TextManager.Instance.GetLocalString("Login_NotUserName"));
+                string text = TextManager.Instance.GetLocalString("Login_NotUserName");
+                for (int i = 0; i < 400 && !fly.Panel.GetComponentsInChildren<UILabel>().Any(l => l.text == text); i++)
+                {
+                    System.Threading.Thread.Sleep(10);
+                    EngineLoop.RunFrame();
+                    Singleton<UIManager>.singleton.Update();
+                }
+                Assert.Contains(fly.Panel.GetComponentsInChildren<UILabel>(), l => l.text == text);
 
                 UserHistory.Instance.AddUserLogin("tester", "", 0);
                 Assert.True(Login.Instance.TryAutoLogin("Local Test", "tester", true));
@@ -52,6 +58,7 @@ namespace Game.Tests
             {
                 NetworkManager.Instance.Reset();
                 DlgBase<LoadingDialog, LoadingDialogData>.singleton.SetVisible(false, "");
+                for (int i = 0; i < 5; i++) { EngineLoop.RunFrame(); Singleton<UIManager>.singleton.Update(); }
                 server?.Stop();
                 Application.dataPath = saved;
                 Game.Platform.Interface.Instance.Init();

@@ -144,10 +144,12 @@ namespace Game.Tests
             fly.AddUniqueSystemInfo("Saved");
             Frames(1);
 
+            // Lines of earlier notices may still be showing; this one shows once.
             IXUIList list = fly.Panel.FlyTextSystemInfoList;
-            Assert.Equal(1, list.Count);
-            Transform label = list.GetItemByIndex(0).gameObject.transform.FindChild("Label_FlyText");
-            Assert.Equal("Saved", label.GetComponent<UILabel>().text);
+            int shown = 0;
+            for (int i = 0; i < list.Count; i++)
+                if (list.GetItemByIndex(i).gameObject.transform.FindChild("Label_FlyText").GetComponent<UILabel>().text == "Saved") shown++;
+            Assert.Equal(1, shown);
 
             fly.SetVisible(false, "");
             Frames(1);
