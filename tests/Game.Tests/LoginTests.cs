@@ -57,7 +57,10 @@ namespace Game.Tests
             finally
             {
                 NetworkManager.Instance.Reset();
-                DlgBase<LoadingDialog, LoadingDialogData>.singleton.SetVisible(false, "");
+                // The loading dialog shown by the connect is let finish loading, then closed.
+                LoadingDialog connect = DlgBase<LoadingDialog, LoadingDialogData>.singleton;
+                for (int i = 0; i < 200 && connect.IsVisible() && !connect.Prepared; i++) { EngineLoop.RunFrame(); Singleton<UIManager>.singleton.Update(); }
+                connect.SetVisible(false, "");
                 for (int i = 0; i < 5; i++) { EngineLoop.RunFrame(); Singleton<UIManager>.singleton.Update(); }
                 server?.Stop();
                 Application.dataPath = saved;

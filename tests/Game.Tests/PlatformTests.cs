@@ -38,6 +38,8 @@ namespace Game.Tests
         {
             Directory.CreateDirectory(Path.Combine(m_root, "Data", "config"));
             Directory.CreateDirectory(Path.Combine(m_root, "Game_Data"));
+            // The dialogs' views, so a dialog shown here loads as it does in the game.
+            StartTests.CopyDir(Path.GetFullPath(Path.Combine(m_dataPath, "../Data/ui")), Path.Combine(m_root, "Data", "ui"));
             Application.dataPath = Path.Combine(m_root, "Game_Data");
             PlayerPrefs.Reload();
             Interface.Create();
