@@ -14,21 +14,7 @@ namespace Game.Tests
     {
         public EffectTests()
         {
-            if (GamePortal.Instance != null && XUITool.Instance != null)
-                return;
-            var root = new GameObject("UI Root");
-            root.AddComponent<UIRoot>();
-            var cam = new GameObject("Camera");
-            cam.transform.parent = root.transform;
-            cam.AddComponent<Camera>();
-            cam.AddComponent<UICamera>();
-            cam.AddComponent<XUITool>();
-            var portal = new GameObject("GamePortal");
-            portal.SetActive(false);
-            GamePortal gp = portal.AddComponent<GamePortal>();
-            gp.uiRoot = cam.transform;
-            portal.SetActive(true);
-            gp.enabled = false;
+            UITests.EnsureStartScene();
         }
 
         static string Config(string name) { return AssetBundleManager.GetLocalPath("config/" + name); }

@@ -37,21 +37,7 @@ class ScriptMain
         public GuideTests()
         {
             Time.timeScale = 1f; // a fight run before may have left the clock scaled
-            if (GamePortal.Instance != null && XUITool.Instance != null)
-                return;
-            var root = new GameObject("UI Root");
-            root.AddComponent<UIRoot>();
-            var cam = new GameObject("Camera");
-            cam.transform.parent = root.transform;
-            cam.AddComponent<Camera>();
-            cam.AddComponent<UICamera>();
-            cam.AddComponent<XUITool>();
-            var portal = new GameObject("GamePortal");
-            portal.SetActive(false);
-            GamePortal gp = portal.AddComponent<GamePortal>();
-            gp.uiRoot = cam.transform;
-            portal.SetActive(true);
-            gp.enabled = false;
+            UITests.EnsureStartScene();
         }
 
         static void Frame()

@@ -17,7 +17,7 @@ namespace Game.Tests
         [Fact]
         public void LoginConnectsToTheListedServerAndAnEmptyNameShowsItsText()
         {
-            new UITests();
+            UITests.EnsureStartScene();
             string saved = Application.dataPath;
             string root = Path.Combine(Path.GetTempPath(), "logintest" + System.Guid.NewGuid().ToString("N"));
             int port = 0;

@@ -60,7 +60,7 @@ namespace Game.Tests
             Application.dataPath = m_dataPath; // the game's own texts (Data/config/local.ini)
             Interface.Create();
             TextManager.Instance.Init();
-            new UITests(); // the start scene's UI
+            UITests.EnsureStartScene(); // the start scene's UI
             FlyTextDialog fly = DlgBase<FlyTextDialog, FlyTextPanel>.singleton;
             fly.SetVisible(true);
             for (int i = 0; i < 100 && !fly.Prepared; i++) { EngineLoop.RunFrame(); Singleton<UIManager>.singleton.Update(); }

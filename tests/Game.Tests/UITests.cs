@@ -18,6 +18,11 @@ namespace Game.Tests
     {
         public UITests()
         {
+            EnsureStartScene();
+        }
+
+        internal static void EnsureStartScene()
+        {
             if (GamePortal.Instance != null && XUITool.Instance != null)
                 return;
             var main = new GameObject("Main Camera");
