@@ -57,8 +57,7 @@ namespace Game.Tests
             unit.ModelPath = "clash_unit;clash_unit_b";
             unit.Scale = 1f;
             CrashManager.Instance.AddUnit(id, csvId, 100, 0, mirrored ? 2u : 1u, x, z, mirrored, CrashManager.Instance.GetTimeTick(), startTick);
-            unit.modelObject = unit.Object;
-            unit.Object.SetActive(true);
+            unit.Object = unit.modelObject = new GameObject("clash_" + id);
             return unit;
         }
 

@@ -1,42 +1,53 @@
 using System.Collections.Generic;
+using System.Linq;
 using Game;
+using Game.Common;
+using Game.UI;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
     // The turn-based fight: its rules (damage and heal, element relation, the seeded generator and
-    // odds, fighter ids, SP and power) on fighters made as the script makes them (FightTeam.SetHero
-    // and SetMonster, then the table values the script's card refresh would copy in).
+    // odds, fighter ids, SP and power, score and rank) on fighters made as the script makes them
+    // (FightTeam.SetHero and SetMonster), and a whole fight set up as the script sets it, played
+    // through the fight dialog's commands from its start to its end.
     [Collection("Static data")]
-    public class FightTests
+    public class FightTests : System.IDisposable
     {
         static FightManager Fight { get { return FightManager.Instance; } }
 
-        // The start scene's portal, built as the other tests build it (switched off, so Client does
-        // not start the launcher).
+        // The start scene as the other tests build it: the main camera, the UI root with XUITool,
+        // and GamePortal (switched off, so Client does not start the launcher).
         public FightTests()
         {
-            if (GamePortal.Instance != null && XUITool.Instance != null)
-                return;
-            var root = new GameObject("UI Root");
-            root.AddComponent<UIRoot>();
-            var cam = new GameObject("Camera");
-            cam.transform.parent = root.transform;
-            cam.AddComponent<Camera>();
-            cam.AddComponent<UICamera>();
-            cam.AddComponent<XUITool>();
-            var portal = new GameObject("GamePortal");
-            portal.SetActive(false);
-            GamePortal gp = portal.AddComponent<GamePortal>();
-            gp.uiRoot = cam.transform;
-            portal.SetActive(true);
-            gp.enabled = false;
+            UITests.EnsureStartScene();
         }
 
-        static void Config(string key, float value)
+        // Each test's fighters leave with it, the fight dialog closes and the config is as before.
+        public void Dispose()
         {
-            DataConfigManager.GetInstance().ConfigsByIndex[key] = new DataConfig { Index = key, Value = value.ToString(System.Globalization.CultureInfo.InvariantCulture) };
+            EntityManager.Instance.ReleaseAllEntities();
+            DlgBase<DlgFight, DlgFightBehaviour>.singleton.SetVisible(false, "");
+            Dictionary<string, DataConfig> config = DataConfigManager.GetInstance().ConfigsByIndex;
+            foreach (var kv in m_oldConfig)
+            {
+                if (kv.Value == null)
+                    config.Remove(kv.Key);
+                else
+                    config[kv.Key] = kv.Value;
+            }
+        }
+
+        readonly Dictionary<string, DataConfig> m_oldConfig = new Dictionary<string, DataConfig>();
+
+        // A GameConfig key (the config table's row).
+        void Config(string key, float value)
+        {
+            Dictionary<string, DataConfig> config = DataConfigManager.GetInstance().ConfigsByIndex;
+            if (!m_oldConfig.ContainsKey(key))
+                m_oldConfig[key] = config.TryGetValue(key, out DataConfig old) ? old : null;
+            config[key] = new DataConfig { Index = key, Value = value.ToString(System.Globalization.CultureInfo.InvariantCulture) };
         }
 
         // Two sides as the script sets them: heroes 101 and 102 for the player, monster 201 against
@@ -203,5 +214,303 @@ namespace Game.Tests
             Assert.Equal((30f, 0f), (team.GetPower(hero.Id), team.GetPower(hero2.Id)));
             Assert.False(team.AddPower(monster.Id, 30f));
         }
+
+        [Fact]
+        public void AnEffectOnOneRandomFoeWithNoneAliveHitsNobodyAndATickWithItsCasterGoneStillHurts()
+        {
+            var (hero, _, monster) = TwoSides();
+            monster.Hp = 0;
+            Assert.Empty(Fight.GetAddStatusFighter(4, hero));
+
+            // A damage-over-time tick whose caster has left the fight.
+            monster.Hp = 500;
+            AttackAction action = (AttackAction)monster.Actions[ActionState.Attack];
+            action.ApplyDamage(null, monster, null, 120, 0, 0, false, false, false, false, true, 1, 0f, null);
+            Assert.Equal(380u, monster.Hp);
+        }
+
+        [Fact]
+        public void TheScoreRanksCombosAndSpecialHitsAndFewAttacksCapTheRank()
+        {
+            TwoSides();
+            foreach (var kv in new Dictionary<string, float> { { "ComboHitBaseScore", 100f }, { "SpecialHitBaseScore", 50f },
+                { "ScoreB", 100f }, { "ScoreA", 200f }, { "ScoreS", 300f }, { "ScoreSS", 400f }, { "ScoreSSS", 500f } })
+                Config(kv.Key, kv.Value);
+            DlgFight dialog = DlgBase<DlgFight, DlgFightBehaviour>.singleton;
+            dialog.SetVisible(true, "");
+            for (int i = 0; i < 100 && !dialog.IsDlgVisible(); i++)
+                UiFrame();
+            DlgFightBehaviour panel = dialog.Panel;
+            var ranks = new[] { panel.m_Sprite_scoreC, panel.m_Sprite_scoreB, panel.m_Sprite_scoreA, panel.m_Sprite_scoreS, panel.m_Sprite_scoreSS, panel.m_Sprite_scoreSSS };
+            // (Widgets change their visibility on the next frame.)
+            System.Func<int> shown = () => { UiFrame(); return System.Array.FindIndex(ranks, r => r.gameObject.activeSelf); };
+
+            // 12 combo hits over 4 attack hits: 300; 3 air and floor hits over the 3 others: 50.
+            FightTeam team = Fight.m_RoleTeam;
+            team.m_uCalcComboNum = 12;
+            team.m_uRoundAttackHit = 4;
+            team.m_uRoundAirHitNum = 2;
+            team.m_uRoundFloorHitNum = 1;
+            team.MaxAttackNum = 10;
+            Fight.CalcFightScore();
+            Assert.Equal((int)EFightRank.S, shown());
+            // Fewer than three attacks in the team reach an A at best.
+            team.MaxAttackNum = 2;
+            Fight.CalcFightScore();
+            Assert.Equal((int)EFightRank.A, shown());
+            // 100 is just a B.
+            team.m_uCalcComboNum = 4;
+            team.m_uRoundAirHitNum = 0;
+            team.m_uRoundFloorHitNum = 0;
+            Fight.CalcFightScore();
+            Assert.Equal((int)EFightRank.B, shown());
+        }
+
+        // Skills of the fight run (the skill table's rows). 9101: the heroes' one-target attack
+        // that walks up to its target; 9102: the heroes' special skill on the whole other side,
+        // costing 50 power; 9201: the monster's attack. Their names, actions and the model path of
+        // the fighter rows are indexes into the string tables (language, base).
+        static readonly string[] Language = { "", "Slash", "Storm", "Bite" };
+        static readonly string[] Base = { "", "attack1", "skill", "run", "character/c_fighter.bundle" };
+
+        static void SkillRows()
+        {
+            Dictionary<int, DataSkill> skills = DataSkillManager.GetInstance().Entries;
+            skills[9101] = new DataSkill { SkillID = 9101, ColliderID = 9101, NameIndex = 1, SkillActionIndex = 1, MoveActionIndex = 3, IntonateActionIndex = 1, DamageRate = 1f, SelectRange = 5 };
+            skills[9102] = new DataSkill { SkillID = 9102, ColliderID = 9102, NameIndex = 2, SkillActionIndex = 2, MoveActionIndex = 3, IntonateActionIndex = 2, DamageRate = 2f, AttackType = 1, MaxLevel = 50, SelectRange = 5 };
+            skills[9201] = new DataSkill { SkillID = 9201, ColliderID = 9201, NameIndex = 3, SkillActionIndex = 1, MoveActionIndex = 3, IntonateActionIndex = 1, DamageRate = 1f, SelectRange = 5 };
+            foreach (int id in new[] { 9101, 9102, 9201 })
+            {
+                // No statuses.
+                skills[id].SkillValues = new List<float>();
+                skills[id].AddStatus = new List<uint>();
+                skills[id].SelfStatus = new List<uint>();
+                skills[id].TeamStatus = new List<uint>();
+            }
+            // Their hits (collider.xml rows): one hit half-way through the attack, two for the
+            // special skill.
+            SkillColliderManager.Instance.LoadDataFromXml(
+                "<ColliderPool>" +
+                "<Collider><SkillID>9101</SkillID><CastPosition>2</CastPosition><SkillTime>1</SkillTime><CastMove>False</CastMove><CastAline>True</CastAline>" +
+                "<Hit><Time>0.5</Time><Offest>Offset_Target</Offest><Sphere><Center><X>0</X><Y>1</Y><Z>0</Z></Center><Radius>0.5</Radius></Sphere></Hit></Collider>" +
+                "<Collider><SkillID>9102</SkillID><CastPosition>0</CastPosition><SkillTime>1</SkillTime><CastMove>False</CastMove><CastAline>False</CastAline>" +
+                "<Hit><Time>0.3</Time><Offest>Offset_Target</Offest><Sphere><Center><X>0</X><Y>1</Y><Z>0</Z></Center><Radius>1</Radius></Sphere></Hit>" +
+                "<Hit><Time>0.6</Time><Offest>Offset_Target</Offest><Sphere><Center><X>0</X><Y>1</Y><Z>0</Z></Center><Radius>1</Radius></Sphere></Hit></Collider>" +
+                "<Collider><SkillID>9201</SkillID><CastPosition>2</CastPosition><SkillTime>1</SkillTime><CastMove>False</CastMove><CastAline>True</CastAline>" +
+                "<Hit><Time>0.5</Time><Offest>Offset_Target</Offest><Sphere><Center><X>0</X><Y>1</Y><Z>0</Z></Center><Radius>0.5</Radius></Sphere></Hit></Collider>" +
+                "</ColliderPool>");
+        }
+
+        // The part of the game's main script a fight asks for: the cards, which copy a hero's
+        // character row and a monster's unit row into the fighter, and the special-monster check
+        // (no monster of these fights runs away at the start of its round).
+        const string MainScript = @"
+class ScriptMain
+{
+    void Hero_RefreshLogicCard1(uint id, bool ui)
+    {
+        a773 f = a279.Instance.FindEntity(id) as a773;
+        CharacterData row = CharacterDataManager.GetInstance().GetById(f.SessionId);
+        f.ModelPath = row.GetModelPath();
+        f.bodyType = row.Element;
+        f.BaseHPMax = (uint)row.HP;
+        f.Hp = f.BaseHPMax;
+        f.BaseDamage = (uint)row.Attack;
+        f.BaseDefense = row.Defence;
+        f.fDefFact = 100f;
+        // The last skill of the row is the special one, the others are the attacks in order.
+        f.SkillCount = row.SkillList.Count - 1;
+        f.ManualSkillList.Clear();
+        for (int i = 0; i < f.SkillCount; i++)
+            f.ManualSkillList.Add(row.SkillList[i]);
+        f.ManualSkillId = row.SkillList[f.SkillCount];
     }
+
+    void a6376(uint id, bool ui)
+    {
+        a773 f = a279.Instance.FindEntity(id) as a773;
+        UnitData row = UnitDataManager.GetInstance().GetById(f.SessionId);
+        f.ModelPath = row.GetModelPath();
+        f.BaseHPMax = (uint)row.DataVar[0];
+        f.Hp = f.BaseHPMax;
+        f.BaseDamage = (uint)row.DataVar[1];
+        f.fDefFact = 100f;
+        f.m_SkillID.AddRange(row.Skill);
+    }
+
+    bool CheckSpecialMonsterLive(a773 fighter) { return true; }
+}";
+
+        // The heroes' character rows and the monsters' unit rows.
+        static void FighterRows()
+        {
+            foreach (uint id in new uint[] { 101, 102 })
+                CharacterDataManager.GetInstance().Entries[id] = new CharacterData { ID = id, ModelPathIndex = 4, HP = 3000f, Attack = 900f, SkillList = new List<int> { 9101, 9101, 9102 } };
+            foreach (uint id in new uint[] { 201, 202 })
+                UnitDataManager.GetInstance().Entries[id] = new UnitData { ID = id, ModelPathIndex = 4, DataVar = new List<float> { 5000f, 300f }, Skill = new List<int> { 9201 } };
+        }
+
+        // The arena markers the scene's position bundle holds.
+        const string Arena =
+            "location\n" +
+            "location/hero0 pos=-2,0,0\nlocation/hero1 pos=-3,0,1\nlocation/hero2 pos=-3,0,-1\nlocation/hero3 pos=-4,0,0\n" +
+            "location/PVP0 pos=2,0,0\nlocation/PVP1 pos=3,0,1\nlocation/PVP2 pos=3,0,-1\nlocation/PVP3 pos=4,0,0\n" +
+            "location/monster0 pos=2,0,0\nlocation/monster1 pos=2,0,1.5\nlocation/monster2 pos=2,0,-1.5\n" +
+            "location/monster3 pos=3.5,0,0\nlocation/monster4 pos=3.5,0,1.5\nlocation/monster5 pos=3.5,0,-1.5\n" +
+            "location/monster6 pos=5,0,0\nlocation/monster7 pos=5,0,1.5\nlocation/monster8 pos=5,0,-1.5\n";
+
+        static void UiFrame()
+        {
+            EngineLoop.RunFrame();
+            Singleton<UIManager>.singleton.Update();
+        }
+
+        // One frame as Client runs it: the fixed step (fight, entities) and the update.
+        static void Frame()
+        {
+            UiFrame();
+            Fight.PerFixedUpdate();
+            EffectManager.Instance.FixedUpdate();
+            EntityManager.Instance.FixedUpdate();
+            if (!CrashManager.Instance.Update())
+                Fight.FixedUpdate();
+            EntityManager.Instance.Update();
+            AssetBundleManager.Instance.Update();
+            Fight.Update();
+            EffectManager.Instance.Update();
+        }
+
+        static void Tap(DlgFight dialog)
+        {
+            for (int i = 0; i < Fight.RoleFighter.Count; i++)
+            {
+                if (Fight.RoleFighter[i] != null && Fight.RoleFighter[i].m_nAttackNum > 0 && Fight.GetState() == FightState.Round_Fight)
+                    dialog.OnSprite_PressClick(i);
+            }
+        }
+
+        // The fight states in the order they came.
+        static List<string> States = new List<string>();
+
+        static int RunUntil(System.Func<bool> done, int maxFrames)
+        {
+            int frames = 0;
+            if (States.Count > 0 && States[States.Count - 1] != Fight.GetState().ToString())
+                States.Add(Fight.GetState().ToString());
+            while (!done() && frames < maxFrames)
+            {
+                FightState before = Fight.GetState();
+                Frame();
+                frames++;
+                if (Fight.GetState() != before) States.Add(Fight.GetState().ToString());
+            }
+            Assert.True(done(), "still " + Fight.GetState() + " after " + frames + " frames; states " + string.Join(",", States));
+            return frames;
+        }
+
+        [Fact]
+        public void AFightSetUpAsTheScriptSetsItRunsItsRoundsToTheEnd()
+        {
+            Game.Platform.Interface.Create();
+            foreach (var kv in new Dictionary<string, float> {
+                { "AttackMoveSpeed", 10f }, { "FightMoveSpeed", 5f }, { "PowerMax", 100f }, { "PowerCost", 100f },
+                { "TimeScale1", 1f }, { "TimeScale2", 1f }, { "TimeScale3", 1f }, { "MonsterAttackInterval", 0.3f },
+                { "RoleRoundEndWaitTime", 0.3f }, { "EnemyRoundEndWaitTime", 0.3f }, { "FightOverWaitTime", 0.3f },
+                { "DeadWaitTime", 0.2f }, { "HitBackLimit", 6f }, { "BackJumpDistance", 1f }, { "PVEAttackAddPower1", 60f }, { "SkillNumDamageRate2", 1.5f } })
+                Config(kv.Key, kv.Value);
+            SkillRows();
+            FighterRows();
+            Game.Data.StringDataStore strings = Game.Data.StringDataStore.GetInstance();
+            string[] oldLanguage = strings.LanguageString, oldBase = strings.BaseString;
+            strings.LanguageString = Language;
+            strings.BaseString = Base;
+            global::ScriptBridge.Instance.Reset(null);
+            global::ScriptBridge.Instance.Engine.AddScript("ScriptMain", global::ScriptBridge.Instance.Engine.Parser.Parse(MainScript));
+            ScriptInstanceState.Instance.Init();
+            ScriptInstanceState.Instance.OnInit("ScriptMain");
+            Fight.OnInit();
+            float oldStep = EngineLoop.FixedFrameTime;
+            EngineLoop.FixedFrameTime = 0.033f;
+            try
+            {
+                // The script's part: no clash fight left running (it would hold the turn fight),
+                // the mode, the seed, both teams (whose cards the script fills from their rows),
+                // the arena.
+                CrashManager.Instance.End(2);
+                Fight.m_SceneType = FightSceneType.PVE;
+                Fight.SetRandomSeed(7);
+                Fight.m_uCurrentBattleSeed = 7;
+                Fight.m_RoleTeam.SetHero(new uint[] { 101, 102 }, false);
+                Fight.m_EnemyTeam.SetMonster(new uint[] { 201, 202 });
+                // The fight scene: the arena markers, and the fight dialog open.
+                SceneManager.Instance.LoadFighterPos(ViewLoader.Parse(Arena, "location"));
+                DlgFight dialog = DlgBase<DlgFight, DlgFightBehaviour>.singleton;
+                dialog.SetVisible(true, "");
+                RunUntil(() => dialog.IsDlgVisible(), 100);
+
+                // (The clock has run a while before a fight: a state entered at time 0 reads as
+                // not yet timed.)
+                Frame();
+                States.Clear();
+                Fight.SetFightState(4);
+                // The models load, every fighter is set up, and the first round starts.
+                RunUntil(() => Fight.GetState() == FightState.Round_Fight, 300);
+                // The controller's clip lengths (the animator floats "<clip>Length").
+                foreach (Fighter f in Fight.RoleFighter.Concat(Fight.EnemyFighter))
+                    foreach (var clip in new Dictionary<string, float> { { "idle", 1f }, { "run", 0.6f }, { "attack1", 0.9f }, { "skill", 1.2f }, { "hurt", 0.4f } })
+                        f.ModelAnimator.SetFloat(clip.Key + "Length", clip.Value);
+                Assert.True(Fight.m_bRoleRound);
+                Assert.All(Fight.RoleFighter, f => Assert.Equal(2, f.m_nAttackNum));
+                Fighter hero0 = Fight.RoleFighter[0], hero1 = Fight.RoleFighter[1];
+                Fighter monster0 = Fight.EnemyFighter[0], monster1 = Fight.EnemyFighter[1];
+                // The opening power of slot 1.
+                Assert.Equal(60f, Fight.m_RoleTeam.GetPower(hero1.Id), 3);
+
+                // A drag on hero 1's button casts its special skill: 50 power, both monsters hit.
+                dialog.__OnSprite_Back_Drag(new Vector2(150f, 0f));
+                dialog.OnPressProcess(1);
+                Assert.Equal(FightState.Round_ManualSkill, Fight.GetState());
+                Assert.Equal(10f, Fight.m_RoleTeam.GetPower(hero1.Id), 3);
+                RunUntil(() => Fight.GetState() != FightState.Round_ManualSkill, 600);
+                // 900 * 2 * 0.99 (defence) * 1.5 (two-attack heroes) in two halves of 1337.
+                Assert.Equal((FightState.Round_Fight, 5000u - 2674, 5000u - 2674), (Fight.GetState(), monster0.Hp, monster1.Hp));
+
+                // Taps on the two buttons until both heroes have made their two attacks (891 each,
+                // on the front monster) and the round passes to the monsters.
+                RunUntil(() => { Tap(dialog); return Fight.RoleFighter.All(f => f.m_nAttackNum == 0); }, 900);
+                RunUntil(() => !Fight.m_bRoleRound, 900);
+                Assert.True(monster0.IsDead());
+                Assert.False(monster1.IsDead());
+
+                // The monsters' round: the one left walks up and hits a hero for 300 * 0.99.
+                RunUntil(() => Fight.m_bRoleRound && Fight.GetState() == FightState.Round_Fight, 900);
+                Assert.Equal(6000u - 297, hero0.Hp + hero1.Hp);
+                Assert.All(Fight.RoleFighter, f => Assert.Equal(2, f.m_nAttackNum));
+
+                // The next round finishes it; the fight is over, then ended.
+                RunUntil(() => { Tap(dialog); return Fight.GetState() == FightState.Fight_Over; }, 900);
+                Assert.True(Fight.m_EnemyTeam.CheckAllDead());
+                RunUntil(() => Fight.GetState() == FightState.Fight_End, 300);
+                // The player's round ends as its attacks run out, the monsters' through the jump
+                // state.
+                Assert.Equal(new[] { "Round_Start", "Round_Fight", "Round_ManualSkill", "Round_Fight", "Round_End",
+                                     "Round_Start", "Round_Fight", "Fight_Jump", "Round_End",
+                                     "Round_Start", "Round_Fight", "Fight_Over", "Fight_End" }, States);
+            }
+            finally
+            {
+                EngineLoop.FixedFrameTime = oldStep;
+                strings.LanguageString = oldLanguage;
+                strings.BaseString = oldBase;
+                foreach (int id in new[] { 9101, 9102, 9201 })
+                    DataSkillManager.GetInstance().Entries.Remove(id);
+                foreach (uint id in new uint[] { 101, 102 })
+                    CharacterDataManager.GetInstance().Entries.Remove(id);
+                foreach (uint id in new uint[] { 201, 202 })
+                    UnitDataManager.GetInstance().Entries.Remove(id);
+                ScriptInstanceState.Instance.OnExit("ScriptMain");
+                global::ScriptBridge.Instance.Reset(null);
+            }
+        }
+}
 }

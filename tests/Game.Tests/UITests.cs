@@ -23,13 +23,16 @@ namespace Game.Tests
 
         internal static void EnsureStartScene()
         {
+            if (Camera.main == null)
+            {
+                var main = new GameObject("Main Camera");
+                main.tag = "MainCamera";
+                main.AddComponent<Camera>();
+                main.AddComponent<AudioSource>();
+                main.AddComponent<XCameraMovement>();
+            }
             if (GamePortal.Instance != null && XUITool.Instance != null)
                 return;
-            var main = new GameObject("Main Camera");
-            main.tag = "MainCamera";
-            main.AddComponent<Camera>();
-            main.AddComponent<AudioSource>();
-            main.AddComponent<XCameraMovement>();
             var root = new GameObject("UI Root");
             root.AddComponent<UIRoot>();
             var cam = new GameObject("Camera");

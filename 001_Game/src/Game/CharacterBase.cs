@@ -2,13 +2,12 @@
  * Base of every character in a scene: fighters, walkers, buildings and clash units. It keeps the
  * identity and head-info flags, the position, the action slots (idle, move, attack) and the event
  * queue. Once ModelPath is set, Update loads the model through AssetBundleManager; the model
- * instance then becomes Object (it replaces the empty stand-in object made by Deactivate), the
- * animation manager attaches, OnModelReady runs and the arrival callback fires. Actions tick once
- * per FixedUpdate, which is one 33 ms fight frame; events run in Update.
+ * instance then becomes Object (null until then, while Pos is kept aside), the animation manager
+ * attaches, OnModelReady runs and the arrival callback fires. Actions tick once per FixedUpdate,
+ * which is one 33 ms fight frame; events run in Update.
  */
 global using ActorUnit = Game.CharacterBase;
 
-using System.Collections.Generic;
 using Game.Common;
 using Game.UI;
 using log4net;
@@ -198,19 +197,12 @@ namespace Game
         }
 
         /// <summary>
-        /// Makes the empty stand-in object that holds the place (and position) until the model is
-        /// loaded. It stays hidden until then.
+        /// Hides the character until its (next) model is in place.
         /// </summary>
         public virtual void Deactivate()
         {
-            if (Object == null)
-            {
-                Object = new GameObject(Type + "_" + Id);
-                if (ParentTransform != null)
-                    Object.transform.parent = ParentTransform;
-                Object.transform.position = m_Pos;
+            if (Object != null)
                 Object.SetActive(false);
-            }
         }
 
         /// <summary>
@@ -252,10 +244,7 @@ namespace Game
 
         void DestroyModel()
         {
-            if (m_bLoading)
-            {
-                m_bLoading = false;
-            }
+            m_bLoading = false;
             if (Object != null)
                 UnityEngine.Object.Destroy(Object);
             if (modelObject != null && modelObject != Object)
@@ -315,18 +304,13 @@ namespace Game
             m_LoadingPath = null;
 
             Vector3 pos = Pos;
-            GameObject old = Object;
-            model.name = old != null ? old.name : Type + "_" + Id;
+            if (Object != null)
+                UnityEngine.Object.Destroy(Object);
+            if (modelObject != null && modelObject != Object)
+                UnityEngine.Object.Destroy(modelObject);
+            model.name = Type + "_" + Id;
             if (ParentTransform != null)
                 model.transform.parent = ParentTransform;
-            if (old != null)
-            {
-                model.transform.localScale = old.transform.localScale;
-                model.transform.rotation = old.transform.rotation;
-                UnityEngine.Object.Destroy(old);
-            }
-            if (modelObject != null && modelObject != old)
-                UnityEngine.Object.Destroy(modelObject);
             Object = model;
             modelObject = model;
             Object.transform.position = pos;
@@ -430,7 +414,7 @@ namespace Game
         #region 显示
         public void SetActive(bool active)
         {
-            if (Object != null && modelObject != null && Object.activeSelf != active)
+            if (Object != null && Object.activeSelf != active)
                 Object.SetActive(active);
         }
 
