@@ -4,12 +4,15 @@
 //   click <object path>        an NGUI click on that widget
 //   type <object path> <text>  an NGUI input's text, then submit
 //   key <KeyCode>              a key pressed for one frame
+//   tap <x> <y>                a finger down and up at that screen point
+//   pinch <x> <y> <from> <to>  two fingers around (x, y) moving from one spread to another
 //   dump                       each active UI object's path with its label text or sprite name
 //   frames <n>                 wait n frames before the next line
 //   quit
 // Options: --frames <n> stops after n frames (default: none), --fps <n> frames a second.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
@@ -19,6 +22,7 @@ static class Program
     static readonly ConcurrentQueue<string> s_lines = new ConcurrentQueue<string>();
     static int s_wait;
     static KeyCode? s_release;
+    static readonly Queue<Touch[]> s_touches = new Queue<Touch[]>();
 
     static int Main(string[] args)
     {
@@ -79,6 +83,7 @@ static class Program
     static void OnFrame()
     {
         if (s_release.HasValue) { Input.ReleaseKey(s_release.Value); s_release = null; }
+        if (s_touches.Count > 0) { Input.SetTouches(s_touches.Dequeue()); return; }
         if (s_wait > 0) { s_wait--; return; }
         if (!s_lines.TryDequeue(out string line)) return;
         string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
@@ -109,6 +114,20 @@ static class Program
                 Input.PressKey(key);
                 s_release = key;
                 break;
+            case "tap":
+                float[] t = Numbers(rest);
+                s_touches.Enqueue(new[] { Finger(0, t[0], t[1], TouchPhase.Began) });
+                s_touches.Enqueue(new[] { Finger(0, t[0], t[1], TouchPhase.Ended) });
+                break;
+            case "pinch":
+                float[] p = Numbers(rest);
+                for (int i = 0; i <= 6; i++)
+                {
+                    float half = (p[2] + (p[3] - p[2]) * i / 6f) / 2f;
+                    TouchPhase phase = i == 0 ? TouchPhase.Began : i == 6 ? TouchPhase.Ended : TouchPhase.Moved;
+                    s_touches.Enqueue(new[] { Finger(0, p[0] - half, p[1], phase), Finger(1, p[0] + half, p[1], phase) });
+                }
+                break;
             case "click":
                 Console.WriteLine("Player: click {0}: {1}", rest, UICamera.Click(Find(rest, out text)));
                 break;
@@ -129,6 +148,16 @@ static class Program
 
     // The active object at the longest start of the line that is a path as dump prints it (names
     // may hold spaces and '/'); the rest of the line is returned as text.
+    static float[] Numbers(string text)
+    {
+        return Array.ConvertAll(text.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries), s => float.Parse(s, System.Globalization.CultureInfo.InvariantCulture));
+    }
+
+    static Touch Finger(int id, float x, float y, TouchPhase phase)
+    {
+        return new Touch { fingerId = id, position = new Vector2(x, y), phase = phase, tapCount = 1 };
+    }
+
     static GameObject Find(string line, out string rest)
     {
         GameObject found = null;
