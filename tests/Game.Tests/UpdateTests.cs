@@ -108,6 +108,13 @@ namespace Game.Tests
             Assert.Equal(3, AutoPath.Instance.m_DownLoadFailedCnt);
         }
 
+        [Fact]
+        public void MissingUpdateInfoIsTriedThreeTimesThenTheLauncherOffersTheRetry()
+        {
+            Assert.Equal(AutoPath.PathState.PathState_Error, RunUpdate("missing/")); // 404
+            Assert.Equal(3, AutoPath.Instance.m_DownLoadFailedCnt);
+        }
+
         static string RepoRoot()
         {
             for (var d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)

@@ -537,20 +537,27 @@ namespace Game.Platform
 
 		public void ProcessDownLoadUpdateInfo()
 		{
-			if (!IsTimeOut())
+			// A finished download that cannot be read (a 404 leaves no file) fails as a timeout does.
+			bool failed = IsTimeOut();
+			if (!failed)
 			{
 				if ( _CheckDownloadFinish() == 1)
 				{
-					m_DownLoadFailedCnt = 0;
-					
-					DownloadUpdateInfoFinish();
-					UpdateState = 12;
-					
-					XDebug.Log("DOWNLOAD_UPDATEINFO_FINISH");
-					UpdateInfoFinish();
+					if (!DownloadUpdateInfoFinish())
+					{
+						failed = true;
+					}
+					else
+					{
+						m_DownLoadFailedCnt = 0;
+						UpdateState = 12;
+
+						XDebug.Log("DOWNLOAD_UPDATEINFO_FINISH");
+						UpdateInfoFinish();
+					}
 				}
 			}
-			else
+			if (failed)
 			{
 				UpdateState = 13;
 				
