@@ -21,9 +21,9 @@ namespace Game
             for (int type = 0; type < 3; type++)
             {
                 var tendency = CreateAction((ActionState)type);
-                tendency.a278 = owner;
+                tendency.Owner2 = owner;
                 tendency.Finished = true;
-                tendency.a813 = false;
+                tendency.NeedsStart = false;
                 actions[type] = tendency;
             }
         }

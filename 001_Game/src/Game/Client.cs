@@ -472,7 +472,7 @@ public class Client
                 // event switch.
                 if (message.IndexOf("nibiru_") == 0)
                 {
-                    InputManager.Instance.ProcessServerMsg(message);
+                    InputManager.Instance.UpdateJoyStick(message);
                 }
                 else
                 {

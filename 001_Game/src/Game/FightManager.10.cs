@@ -12,13 +12,6 @@ namespace Game
     public partial class FightManager
     {
         #region 状态
-        /// <summary>
-        /// The fight state machine under the name the round-end code uses.
-        /// </summary>
-        public GStateMachine FightSession
-        {
-            get { return CameraShaker; }
-        }
 
         public FightState GetState()
         {

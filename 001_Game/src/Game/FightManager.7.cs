@@ -90,7 +90,7 @@ namespace Game
 
         public void OnProcessRoundEnd(int nStep)
 		{
-			float timeEnd = FightSession.StateStartTime;
+			float timeEnd = CameraShaker.StateStartTime;
             if (m_bRoleRound == true)
             {
                 // Enemy wave is wiped with nobody left to revive, so the flow moves to the next
@@ -565,7 +565,7 @@ namespace Game
 		{
             // The result is sent only once the wait time has passed, a battle seed exists and this
             // is not a replay.
-            if (Time.time >= (FightSession.StateStartTime + GameConfig.Instance.GetFloat("FightOverWaitTime")) && m_uCurrentBattleSeed != 0 && m_bReplay == false)
+            if (Time.time >= (CameraShaker.StateStartTime + GameConfig.Instance.GetFloat("FightOverWaitTime")) && m_uCurrentBattleSeed != 0 && m_bReplay == false)
 			{
                 if (m_RoleTeam.m_uSpecialComboNum > 0 || m_RoleTeam.m_uSpecialComboDamage != 0)
                 {
@@ -662,7 +662,7 @@ namespace Game
 			bAllIn &= m_EnemyTeam.CheckAllIn(4097u) || m_EnemyTeam.CheckAllDead();
 			// After 10 seconds stuck waiting, each team's member state is logged in binary every
 			// step to show which bits are unset.
-			if (Time.time > FightSession.StateStartTime + 10f)
+			if (Time.time > CameraShaker.StateStartTime + 10f)
 			{
 				XDebug.Log("RoleTeam:State:" + Convert.ToString((long)m_RoleTeam.m_MemberState, 2));
 				XDebug.Log("EnemyTeam:State:" + Convert.ToString((long)m_EnemyTeam.m_MemberState, 2));
@@ -670,7 +670,7 @@ namespace Game
 			if (bAllIn == true)
 			{
 				DlgFight.singleton.ShowFightScore("", 0, false);
-				if (FightSession.GetState() == 14)
+				if (CameraShaker.GetState() == 14)
 				{
 					SetFightState(14);
 				}

@@ -31,19 +31,19 @@ namespace Game
     // The integer overload of Random.Range excludes the maximum, so the wait is a whole number of
     // seconds from 60 to 599.
     idleInterval = UnityEngine.Random.Range(60, 600);
-    if (this.a278.ModelAnimator != null)
+    if (this.Owner2.ModelAnimator != null)
     {
-    AnimatorStateInfo asi = this.a278.ModelAnimator.GetCurrentAnimatorStateInfo(0);
+    AnimatorStateInfo asi = this.Owner2.ModelAnimator.GetCurrentAnimatorStateInfo(0);
     if (FightManager.Instance.IsFighting())
     {   //如果正在戰鬥
-        this.a278.ModelAnimator.SetBool("move", false);
+        this.Owner2.ModelAnimator.SetBool("move", false);
     }
     }
     else
     {
     // The looping idle plays only when ModelAnimator is null; otherwise this method just clears "move"
     // during a fight.
-    this.a278.AnimationMgr.PlayAnimation(AnimationManager.StateType.Idle, AnimationManager.Priority.Lowest, WrapMode.Loop);
+    this.Owner2.AnimationMgr.PlayAnimation(AnimationManager.StateType.Idle, AnimationManager.Priority.Lowest, WrapMode.Loop);
     }
     
     }
@@ -53,16 +53,16 @@ namespace Game
     // Time.time is scaled game time, so the wait does not advance while timeScale is zero.
     if ((Time.time - lastIdleTime) > idleInterval)
     {
-    if (this.a278.ModelAnimator != null)
+    if (this.Owner2.ModelAnimator != null)
     {
     if (FightManager.Instance.IsFighting())
     {//如果正在戰鬥
-        this.a278.ModelAnimator.SetBool("move", false);
+        this.Owner2.ModelAnimator.SetBool("move", false);
     }
     }
     else
     {
-    this.a278.AnimationMgr.PlayAnimation(AnimationManager.StateType.SpecialIdle, AnimationManager.Priority.Low, WrapMode.Once);
+    this.Owner2.AnimationMgr.PlayAnimation(AnimationManager.StateType.SpecialIdle, AnimationManager.Priority.Low, WrapMode.Once);
     }
    
         // This reset runs after either branch, so each new wait ends in at most one special idle.

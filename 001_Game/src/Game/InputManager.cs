@@ -284,11 +284,6 @@ namespace Game
 		/// Gamepad messages from the native side (Client.OnMessage, "nibiru_" keys) are handled by
 		/// UpdateJoyStick.
 		/// </summary>
-		public void ProcessServerMsg(string message)
-		{
-			UpdateJoyStick(message);
-		}
-
 		public void OnDropEffectPlayed(Vector3 vPos, int dropIndex)
 		{
 			FightManager.Instance.UpdateDropPosition(dropIndex, vPos);

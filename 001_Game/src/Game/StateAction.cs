@@ -52,24 +52,6 @@ namespace Game
         }
 
         /// <summary>
-        /// The same owner as Owner2, under the name ActionStates and IdleState use.
-        /// </summary>
-        public CharacterBase a278
-        {
-            get => owner;
-            set => owner = value;
-        }
-
-        /// <summary>
-        /// The same flag as NeedsStart, under the name ActionStates uses.
-        /// </summary>
-        public bool a813
-        {
-            get => needsStart;
-            set => needsStart = value;
-        }
-
-        /// <summary>
         /// The slot kind of this action; the same answer as CreateResult unless overridden.
         /// </summary>
         public virtual ActionState GetState()
