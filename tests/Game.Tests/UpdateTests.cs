@@ -24,7 +24,7 @@ namespace Game.Tests
         public UpdateTests()
         {
             string www = Path.Combine(root, "www");
-            CopyDir(Path.Combine(RepoRoot(), "stubs", "www"), www);
+            StartTests.CopyDir(Path.Combine(RepoRoot(), "stubs", "www"), www);
             port = FreePort();
             using (Process make = Python(Path.Combine(www, "make_patch.py") + " --port " + port))
                 Assert.True(make.WaitForExit(20000) && make.ExitCode == 0, "make_patch.py failed");
@@ -122,14 +122,6 @@ namespace Game.Tests
             throw new DirectoryNotFoundException("stubs/www");
         }
 
-        static void CopyDir(string from, string to)
-        {
-            foreach (string dir in Directory.GetDirectories(from, "*", SearchOption.AllDirectories))
-                Directory.CreateDirectory(dir.Replace(from, to));
-            Directory.CreateDirectory(to);
-            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-                File.Copy(file, file.Replace(from, to));
-        }
 
         static int FreePort()
         {
