@@ -10,7 +10,7 @@ using Game.UI.UICommon;
 [AddComponentMenu("XUI/XUIProgress")]
 public class XUIProgress : XUIObject, IXUIProgress
 {
-    private UISprite m_uiSpriteFill = null;
+    protected UISprite m_uiSpriteFill = null;
 
     public float value
     {
