@@ -60,6 +60,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AMapWithoutAMapInfoRowFinishesLoadingAsTheDefaultMapAndTheNextChangeToo()
+        {
+            UITests.EnsureStartScene();
+            SceneManager scenes = SceneManager.Instance;
+            var loading = Game.UI.DlgBase<Game.UI.MapLoadingDialog, LoadingPanel>.singleton;
+            // Neither map has a row: each loads the default scene and closes its loading dialog.
+            foreach (ushort map in new ushort[] { 4242, 4243 })
+            {
+                scenes.ChangeMap(map);
+                for (int i = 0; i < 300 && (scenes.ChangeMapCnt > 0 || scenes.m_bDelayProcessLoadUI || loading.IsVisible() || Application.targetFrameRate != 30); i++)
+                {
+                    EngineLoop.RunFrame();
+                    scenes.Update();
+                    Game.Common.Singleton<UIManager>.singleton.Update();
+                }
+                Assert.Equal((map, "city_01", 0, false, false, 30), ((ushort)scenes.CurrentMapId, scenes.CurrentSceneName, (int)scenes.ChangeMapCnt, scenes.m_bDelayProcessLoadUI, loading.IsVisible(), Application.targetFrameRate));
+            }
+        }
+
+        [Fact]
         public void WalkRequestOnTheCityMaskGoesAroundItsWall()
         {
             Interface.Create();

@@ -56,7 +56,9 @@ namespace Game.Tests
             string output = RunPlayer("frames 300\ndump\nquit\n", null,
                 root => settings = File.ReadAllText(Path.Combine(root, "Data/config/user/userconfig.xml")));
 
-            Assert.Contains("dump: UI Root/Camera/DlgInstall/DlgInstall", output);
+            // The login scene finishes loading, and the launcher closes with it.
+            Assert.Contains("m_fBeginLoadTime", output);
+            Assert.DoesNotContain("dump: UI Root/Camera/DlgInstall/DlgInstall", output);
             Assert.Contains("Init Settings End.", output);
             Assert.Contains("Init Data End!", output);
             Assert.Contains("MapId 999", output); // the login scene (map 999) is asked for

@@ -890,6 +890,13 @@ namespace Game
                 UnityEngine.Resources.UnloadUnusedAssets();
                 AssetBundleManager.Instance.ResetCleanupTimer();
                 ScriptInstanceState.Instance.CallFunction("ScriptMain", "ChangeMapEd");
+                this.ChangeMapCnt = (ushort) (this.ChangeMapCnt - 1);
+                // The loading UI is finished later only when changeMapFrames is still 0,
+                // meaning no newer map change has begun counting.
+                if (this.changeMapFrames == 0)
+                {
+                    this.m_bDelayProcessLoadUI = true;
+                }
                 MapInfo entry = MapInfoManager.GetInstance().GetMapInfo(this.CurrentMapId);
                 if (entry != null)
                 {
@@ -899,13 +906,6 @@ namespace Game
                     if (CrashManager.Instance.IsFighting())
                     {
                         CrashManager.Instance.OnSceneLoaded();
-                    }
-                    this.ChangeMapCnt = (ushort) (this.ChangeMapCnt - 1);
-                    // The loading UI is finished later only when changeMapFrames is still 0,
-                    // meaning no newer map change has begun counting.
-                    if (this.changeMapFrames == 0)
-                    {
-                        this.m_bDelayProcessLoadUI = true;
                     }
                     GridPathfinder.Instance.LoadMask(entry.Scene);
                     if (this.IsMainCityInteractive())
