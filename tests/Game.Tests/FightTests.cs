@@ -365,10 +365,11 @@ class ScriptMain
             Singleton<UIManager>.singleton.Update();
         }
 
-        // One frame as Client runs it: the fixed step (fight, entities) and the update.
+        // One frame as Client runs it: the fixed step (fight, entities), the update and the timers.
         static void Frame()
         {
             UiFrame();
+            Game.Logic.CustomTimerMgr.GetInstance().Update();
             Fight.PerFixedUpdate();
             EffectManager.Instance.FixedUpdate();
             EntityManager.Instance.FixedUpdate();
@@ -461,6 +462,11 @@ class ScriptMain
                         f.ModelAnimator.SetFloat(clip.Key + "Length", clip.Value);
                 Assert.True(Fight.m_bRoleRound);
                 Assert.All(Fight.RoleFighter, f => Assert.Equal(2, f.m_nAttackNum));
+                // Both attacks show on hero 0's button, packed 0.3 s later from the first one's
+                // place (0,80): two skills land at +17 and +51.
+                Game.UI.UICommon.IXUIListItem button0 = dialog.Panel.m_List_Fighter.GetItemByIndex(0);
+                RunUntil(() => button0.GetUIObject("Sprite_Attack2").GetLocalPos().x == 51f, 30);
+                Assert.Equal(new Vector3(17f, 80f, 0f), button0.GetUIObject("Sprite_Attack1").GetLocalPos());
                 Fighter hero0 = Fight.RoleFighter[0], hero1 = Fight.RoleFighter[1];
                 Fighter monster0 = Fight.EnemyFighter[0], monster1 = Fight.EnemyFighter[1];
                 // The opening power of slot 1.
