@@ -288,12 +288,12 @@ namespace Game.Tests
                 skills[id].TeamStatus = new List<uint>();
             }
             // Their hits (collider.xml rows): one hit half-way through the attack, two for the
-            // special skill.
+            // special skill, which also names a camera path.
             SkillColliderManager.Instance.LoadDataFromXml(
                 "<ColliderPool>" +
                 "<Collider><SkillID>9101</SkillID><CastPosition>2</CastPosition><SkillTime>1</SkillTime><CastMove>False</CastMove><CastAline>True</CastAline>" +
                 "<Hit><Time>0.5</Time><Offest>Offset_Target</Offest><Sphere><Center><X>0</X><Y>1</Y><Z>0</Z></Center><Radius>0.5</Radius></Sphere></Hit></Collider>" +
-                "<Collider><SkillID>9102</SkillID><CastPosition>0</CastPosition><SkillTime>1</SkillTime><CastMove>False</CastMove><CastAline>False</CastAline>" +
+                "<Collider><SkillID>9102</SkillID><CastPosition>0</CastPosition><SkillTime>1</SkillTime><CastMove>False</CastMove><CastAline>False</CastAline><CameraPath>closeup</CameraPath>" +
                 "<Hit><Time>0.3</Time><Offest>Offset_Target</Offest><Sphere><Center><X>0</X><Y>1</Y><Z>0</Z></Center><Radius>1</Radius></Sphere></Hit>" +
                 "<Hit><Time>0.6</Time><Offest>Offset_Target</Offest><Sphere><Center><X>0</X><Y>1</Y><Z>0</Z></Center><Radius>1</Radius></Sphere></Hit></Collider>" +
                 "<Collider><SkillID>9201</SkillID><CastPosition>2</CastPosition><SkillTime>1</SkillTime><CastMove>False</CastMove><CastAline>True</CastAline>" +
@@ -365,11 +365,13 @@ class ScriptMain
             Singleton<UIManager>.singleton.Update();
         }
 
-        // One frame as Client runs it: the fixed step (fight, entities), the update and the timers.
+        // One frame as Client runs it: the fixed step (camera path, fight, entities), the update,
+        // the timers and the camera.
         static void Frame()
         {
             UiFrame();
             Game.Logic.CustomTimerMgr.GetInstance().Update();
+            CameraTestDataMgr.Instance.FixedUpdate();
             Fight.PerFixedUpdate();
             EffectManager.Instance.FixedUpdate();
             EntityManager.Instance.FixedUpdate();
@@ -379,6 +381,7 @@ class ScriptMain
             AssetBundleManager.Instance.Update();
             Fight.Update();
             EffectManager.Instance.Update();
+            CameraManager.Instance.LateUpdate();
         }
 
         static void Tap(DlgFight dialog)
@@ -430,6 +433,11 @@ class ScriptMain
             ScriptInstanceState.Instance.Init();
             ScriptInstanceState.Instance.OnInit("ScriptMain");
             Fight.OnInit();
+            CameraManager.Instance.MainCamera = Camera.main;
+            var path = new CameraTestData { Name = "closeup1" };
+            path.AddNodes(new Vector3(0f, 1.5f, -5f), new Vector3(10f, 0f, 0f));
+            path.AddNodes(new Vector3(2f, 1.5f, -4f), new Vector3(10f, -25f, 0f));
+            CameraTestDataMgr.Instance.m_CameraDatas["closeup1"] = path;
             float oldStep = EngineLoop.FixedFrameTime;
             EngineLoop.FixedFrameTime = 0.033f;
             try
@@ -477,7 +485,12 @@ class ScriptMain
                 dialog.OnPressProcess(1);
                 Assert.Equal(FightState.Round_ManualSkill, Fight.GetState());
                 Assert.Equal(10f, Fight.m_RoleTeam.GetPower(hero1.Id), 3);
-                RunUntil(() => Fight.GetState() != FightState.Round_ManualSkill, 600);
+                // Its camera path plays first ("closeup1": node by node from the staging area,
+                // 10000 along x, where the caster stands), then the fight goes on.
+                var seen = new List<Vector3>();
+                RunUntil(() => { if (CameraTestDataMgr.Instance.IsPlay()) seen.Add(Camera.main.transform.localPosition); return Fight.GetState() != FightState.Round_ManualSkill; }, 600);
+                Assert.Contains(new Vector3(10000f, 1.5f, -5f), seen);
+                Assert.Contains(new Vector3(10002f, 1.5f, -4f), seen);
                 // 900 * 2 * 0.99 (defence) * 1.5 (two-attack heroes) in two halves of 1337.
                 Assert.Equal((FightState.Round_Fight, 5000u - 2674, 5000u - 2674), (Fight.GetState(), monster0.Hp, monster1.Hp));
 
@@ -508,6 +521,7 @@ class ScriptMain
                 EngineLoop.FixedFrameTime = oldStep;
                 strings.LanguageString = oldLanguage;
                 strings.BaseString = oldBase;
+                CameraTestDataMgr.Instance.m_CameraDatas.Remove("closeup1");
                 foreach (int id in new[] { 9101, 9102, 9201 })
                     DataSkillManager.GetInstance().Entries.Remove(id);
                 foreach (uint id in new uint[] { 101, 102 })
