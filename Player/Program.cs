@@ -1,11 +1,14 @@
 // The start: builds what the start scene holds (a main camera, the NGUI root with the UI camera
 // and XUITool, the GamePortal object) and runs the engine stand-in's frame loop.
 // Typed lines on stdin stand in for the touch screen and keyboard:
-//   click <object path>        an NGUI click on that widget
+//   click <object path>        an NGUI click on that widget (the whole path must be active)
 //   type <object path> <text>  an NGUI input's text, then submit
 //   key <KeyCode>              a key pressed for one frame
 //   tap <x> <y>                a finger down and up at that screen point
 //   pinch <x> <y> <from> <to>  two fingers around (x, y) moving from one spread to another
+//   swipe <x> <y> <dx> <dy>    a finger down at (x, y), moved by (dx, dy), then up
+//   drag <object path> <dx> <dy>  an NGUI press on that widget, a drag by (dx, dy) over half a
+//                              second, then the release (a drag of 0 0 is a long press)
 //   dump                       each active UI object's path with its label text or sprite name
 //   frames <n>                 wait n frames before the next line
 //   quit
@@ -22,7 +25,7 @@ static class Program
     static readonly ConcurrentQueue<string> s_lines = new ConcurrentQueue<string>();
     static int s_wait;
     static KeyCode? s_release;
-    static readonly Queue<Touch[]> s_touches = new Queue<Touch[]>();
+    static readonly Queue<Func<bool>> s_steps = new Queue<Func<bool>>(); // the first runs each frame until done
 
     static int Main(string[] args)
     {
@@ -83,7 +86,7 @@ static class Program
     static void OnFrame()
     {
         if (s_release.HasValue) { Input.ReleaseKey(s_release.Value); s_release = null; }
-        if (s_touches.Count > 0) { Input.SetTouches(s_touches.Dequeue()); return; }
+        if (s_steps.Count > 0) { if (s_steps.Peek()()) s_steps.Dequeue(); return; }
         if (s_wait > 0) { s_wait--; return; }
         if (!s_lines.TryDequeue(out string line)) return;
         string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
@@ -116,8 +119,8 @@ static class Program
                 break;
             case "tap":
                 float[] t = Numbers(rest);
-                s_touches.Enqueue(new[] { Finger(0, t[0], t[1], TouchPhase.Began) });
-                s_touches.Enqueue(new[] { Finger(0, t[0], t[1], TouchPhase.Ended) });
+                Touches(Finger(0, t[0], t[1], TouchPhase.Began));
+                Touches(Finger(0, t[0], t[1], TouchPhase.Ended));
                 break;
             case "pinch":
                 float[] p = Numbers(rest);
@@ -125,11 +128,32 @@ static class Program
                 {
                     float half = (p[2] + (p[3] - p[2]) * i / 6f) / 2f;
                     TouchPhase phase = i == 0 ? TouchPhase.Began : i == 6 ? TouchPhase.Ended : TouchPhase.Moved;
-                    s_touches.Enqueue(new[] { Finger(0, p[0] - half, p[1], phase), Finger(1, p[0] + half, p[1], phase) });
+                    Touches(Finger(0, p[0] - half, p[1], phase), Finger(1, p[0] + half, p[1], phase));
                 }
                 break;
+            case "swipe":
+                float[] w = Numbers(rest);
+                for (int i = 0; i <= 6; i++)
+                    Touches(Finger(0, w[0] + w[2] * i / 6f, w[1] + w[3] * i / 6f, i == 0 ? TouchPhase.Began : i == 6 ? TouchPhase.Ended : TouchPhase.Moved));
+                break;
+            case "drag":
+                GameObject go = Find(rest, out text);
+                float[] d = Numbers(text);
+                float start = 0f, done = 0f;
+                s_steps.Enqueue(() => { start = Time.unscaledTime; UICamera.Press(go, true); return true; });
+                s_steps.Enqueue(() =>
+                {
+                    float share = Math.Min((Time.unscaledTime - start) / 0.5f, 1f);
+                    UICamera.Drag(go, new Vector2(d[0], d[1]) * (share - done));
+                    done = share;
+                    return share >= 1f;
+                });
+                s_steps.Enqueue(() => { UICamera.Press(go, false); return true; });
+                break;
             case "click":
-                Console.WriteLine("Player: click {0}: {1}", rest, UICamera.Click(Find(rest, out text)));
+                GameObject target = Find(rest, out text);
+                if (text != "") throw new ArgumentException("no active object " + rest);
+                Console.WriteLine("Player: click {0}: {1}", rest, UICamera.Click(target));
                 break;
             case "type":
                 UIInput input = Find(rest, out text).GetComponent<UIInput>();
@@ -151,6 +175,11 @@ static class Program
     static float[] Numbers(string text)
     {
         return Array.ConvertAll(text.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries), s => float.Parse(s, System.Globalization.CultureInfo.InvariantCulture));
+    }
+
+    static void Touches(params Touch[] list)
+    {
+        s_steps.Enqueue(() => { Input.SetTouches(list); return true; });
     }
 
     static Touch Finger(int id, float x, float y, TouchPhase phase)

@@ -42,10 +42,11 @@ namespace UnityEngine
         public static Touch GetTouch(int index) { return touches[index]; }
         public static Vector3 acceleration { get { return Vector3.zero; } }
 
-        // The down and up sets last one frame.
-        static void Roll()
+        // The down and up sets last one frame. Feeds come between frames (ahead 1): a new feed
+        // follows the frame that showed the last one.
+        static void Roll(int ahead = 0)
         {
-            if (Time.frameCount > s_frame) { s_down.Clear(); s_up.Clear(); s_touches = new Touch[0]; }
+            if (Time.frameCount + ahead > s_frame) { s_down.Clear(); s_up.Clear(); s_touches = new Touch[0]; }
         }
 
         public static bool GetKey(KeyCode key) { Roll(); return s_held.Contains(key); }
@@ -57,8 +58,16 @@ namespace UnityEngine
         public static float GetAxis(string axis) { return 0f; }
 
         // Fed by the start program: the change shows during the next frame.
-        public static void PressKey(KeyCode key) { Roll(); s_frame = Time.frameCount + 1; s_held.Add(key); s_down.Add(key); }
-        public static void ReleaseKey(KeyCode key) { Roll(); s_frame = Time.frameCount + 1; s_held.Remove(key); s_down.Remove(key); s_up.Add(key); }
-        public static void SetTouches(params Touch[] list) { Roll(); s_frame = Time.frameCount + 1; s_touches = list; }
+        public static void PressKey(KeyCode key) { Roll(1); s_frame = Time.frameCount + 1; s_held.Add(key); s_down.Add(key); }
+        public static void ReleaseKey(KeyCode key) { Roll(1); s_frame = Time.frameCount + 1; s_held.Remove(key); s_down.Remove(key); s_up.Add(key); }
+        // On a touch screen the first finger is also the mouse (its position and button 0).
+        public static void SetTouches(params Touch[] list)
+        {
+            Roll(1); s_frame = Time.frameCount + 1; s_touches = list;
+            if (list.Length == 0) return;
+            mousePosition = list[0].position;
+            if (list[0].phase == TouchPhase.Began) PressKey(KeyCode.Mouse0);
+            else if (list[0].phase >= TouchPhase.Ended) ReleaseKey(KeyCode.Mouse0);
+        }
     }
 }

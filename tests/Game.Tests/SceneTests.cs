@@ -111,6 +111,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheFirstFingerIsTheMouseSoItsReleaseHidesTheJoystick()
+        {
+            // A swipe has shown the joystick; the main script hands button 0 to
+            // ProcessJoyStickClick each frame, and the engine reports the first finger as the mouse.
+            Game.UI.JoyStickProxy joystick = Game.UI.SingletonDialogBase<Game.UI.JoyStickProxy, Game.UI.IUIPressable>.singleton;
+            joystick.SetEnabled(true);
+            Frame(Finger(0, 100f, 100f, TouchPhase.Began));
+            InputManager.Instance.ProcessJoyStickClick(false);
+            Frame(Finger(0, 140f, 100f, TouchPhase.Moved));
+            InputManager.Instance.ProcessJoyStickClick(false);
+            Assert.Equal((true, true, false, new Vector3(140f, 100f, 0f)), (joystick.Enable, Input.GetMouseButton(0), Input.GetMouseButtonDown(0), Input.mousePosition));
+            Frame(Finger(0, 140f, 100f, TouchPhase.Ended));
+            InputManager.Instance.ProcessJoyStickClick(false);
+            Assert.False(joystick.Enable);
+        }
+
+        [Fact]
         public void PinchZoomsTheCameraOncePastTheJitterLimit()
         {
             float oldStep = EngineLoop.FixedFrameTime;
