@@ -16,7 +16,6 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Reflection;
 using System.Threading;
 using UnityEngine;
 
@@ -50,20 +49,13 @@ static class Program
         return 0;
     }
 
-    static Component Add(GameObject go, string typeName)
-    {
-        Type t = EngineLoop.FindType(typeName);
-        if (t == null) { Debug.LogError("Player: no component " + typeName); return null; }
-        return go.AddComponent(t);
-    }
-
     static void BuildStartScene()
     {
         var main = new GameObject("Main Camera");
         main.tag = "MainCamera";
         main.AddComponent<Camera>();
         main.AddComponent<AudioSource>();
-        Add(main, "XCameraMovement");
+        main.AddComponent<XCameraMovement>();
 
         var root = new GameObject("UI Root");
         root.AddComponent<UIRoot>();
@@ -73,13 +65,12 @@ static class Program
         cam.orthographic = true;
         cam.orthographicSize = 1f;
         uiCam.AddComponent<UICamera>();
-        Add(uiCam, "XUITool");
+        uiCam.AddComponent<XUITool>();
 
         // The portal starts once its scene field is set, as a scene object does.
         var portal = new GameObject("GamePortal");
         portal.SetActive(false);
-        Component gp = Add(portal, "Game.GamePortal");
-        if (gp != null) gp.GetType().GetField("uiRoot").SetValue(gp, uiCam.transform);
+        portal.AddComponent<Game.GamePortal>().uiRoot = uiCam.transform;
         portal.SetActive(true);
     }
 
@@ -170,8 +161,6 @@ static class Program
         }
     }
 
-    // The active object at the longest start of the line that is a path as dump prints it (names
-    // may hold spaces and '/'); the rest of the line is returned as text.
     static float[] Numbers(string text)
     {
         return Array.ConvertAll(text.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries), s => float.Parse(s, System.Globalization.CultureInfo.InvariantCulture));
@@ -187,6 +176,8 @@ static class Program
         return new Touch { fingerId = id, position = new Vector2(x, y), phase = phase, tapCount = 1 };
     }
 
+    // The active object at the longest start of the line that is a path as dump prints it (names
+    // may hold spaces and '/'); the rest of the line is returned as text.
     static GameObject Find(string line, out string rest)
     {
         GameObject found = null;
