@@ -173,7 +173,7 @@ static class Program
 
     static Touch Finger(int id, float x, float y, TouchPhase phase)
     {
-        return new Touch { fingerId = id, position = new Vector2(x, y), phase = phase, tapCount = 1 };
+        return new Touch { fingerId = id, position = new Vector2(x, y), phase = phase };
     }
 
     // The active object at the longest start of the line that is a path as dump prints it (names

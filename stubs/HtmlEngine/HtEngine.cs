@@ -29,8 +29,6 @@ namespace HTMLEngine
                 throw new FormatException("not a colour: " + text);
             return new HtColor((byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v);
         }
-
-        public Color ToColor() { return new Color(R / 255f, G / 255f, B / 255f, A / 255f); }
     }
 
     public abstract class HtLogger
@@ -43,7 +41,6 @@ namespace HTMLEngine
     {
         public string Text;
         public string Link;
-        public int Line;
     }
 
     // Makes the visual object of a run under the HTML widget.
@@ -72,12 +69,11 @@ namespace HTMLEngine
         public static List<HtRun> Parse(string html)
         {
             var runs = new List<HtRun>();
-            int line = 0;
             string link = null;
             var text = new StringBuilder();
             Action flush = () =>
             {
-                if (text.Length > 0) runs.Add(new HtRun { Text = text.ToString(), Link = link, Line = line });
+                if (text.Length > 0) runs.Add(new HtRun { Text = text.ToString(), Link = link });
                 text.Clear();
             };
             foreach (Match m in s_token.Matches((html ?? "").Replace("\r", "")))
@@ -87,7 +83,7 @@ namespace HTMLEngine
                     string[] parts = WebUtility.HtmlDecode(m.Value).Replace('\u00A0', ' ').Split('\n');
                     for (int i = 0; i < parts.Length; i++)
                     {
-                        if (i > 0) { flush(); line++; }
+                        if (i > 0) flush();
                         text.Append(parts[i]);
                     }
                     continue;
@@ -96,11 +92,8 @@ namespace HTMLEngine
                 switch (m.Groups[2].Value.ToLowerInvariant())
                 {
                     case "br":
-                        flush(); line++; break;
                     case "p":
-                        flush();
-                        if (close || runs.Count > 0) line++;
-                        break;
+                        flush(); break;
                     case "a":
                         flush();
                         if (close) { link = null; break; }
@@ -112,19 +105,6 @@ namespace HTMLEngine
             if (link != null) Log(HtLogLevel.Warning, "<a> not closed in: " + html);
             flush();
             return runs;
-        }
-
-        // The text of the markup without tags, lines joined by '\n'.
-        public static string PlainText(string html)
-        {
-            var sb = new StringBuilder();
-            int line = 0;
-            foreach (HtRun r in Parse(html))
-            {
-                for (; line < r.Line; line++) sb.Append('\n');
-                sb.Append(r.Text);
-            }
-            return sb.ToString();
         }
     }
 }

@@ -21,9 +21,6 @@ public class NGUIHTML : MonoBehaviour
         set { m_html = value ?? ""; Change = true; }
     }
 
-    // The markup's text without tags.
-    public string plainText { get { return HtEngine.PlainText(m_html); } }
-
     void Update()
     {
         if (Change) Render();
@@ -51,14 +48,6 @@ public class NGUILinkText : MonoBehaviour
     void OnClick()
     {
         gameObject.SendMessageUpwards(HtEngine.LinkFunctionName, gameObject, SendMessageOptions.DontRequireReceiver);
-    }
-
-    void OnHover(bool isOver)
-    {
-        UILabel label = GetComponent<UILabel>();
-        if (label == null) return;
-        Color o = Original(label);
-        label.color = isOver ? HtEngine.LinkHoverColor.ToColor() : o;
     }
 
     void OnPress(bool isPressed)

@@ -214,7 +214,6 @@ public class UIPlayTween : MonoBehaviour
     bool m_forward, m_playing;
 
     public List<EventDelegate> onFinished { get { return NGUITools.Own(this, ref m_onFinishedOwner, ref m_onFinished); } }
-    public bool isPlaying { get { return m_playing; } }
     Transform target { get { return (tweenTarget != null ? tweenTarget : gameObject).transform; } }
 
     public void SetFinished(string scriptName, string function) { m_script = scriptName; m_function = function; }
@@ -274,7 +273,6 @@ public class ActiveAnimation : MonoBehaviour
     bool m_running;
 
     public List<EventDelegate> onFinished { get { return NGUITools.Own(this, ref m_onFinishedOwner, ref m_onFinished); } }
-    public bool isPlaying { get { return m_running; } }
 
     // Direction: Forward, Reverse, or Toggle (the opposite of the last play on this object).
     public static ActiveAnimation Play(Animation anim, string clipName, Game.UI.UICommon.AnimDirection playDirection)

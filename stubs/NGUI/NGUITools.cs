@@ -64,7 +64,6 @@ public static class NGUITools
         }
         return null;
     }
-    public static T FindInParents<T>(Transform t) where T : Component { return t != null ? FindInParents<T>(t.gameObject) : null; }
 
     // Plays a clip once through a shared audio source (on the first UI camera's object).
     public static AudioSource PlaySound(AudioClip clip, float volume, float pitch)
@@ -136,7 +135,6 @@ public class EventDelegate
     public bool oneShot;
 
     public EventDelegate(Callback call) { m_callback = call; }
-    public bool isValid { get { return m_callback != null; } }
 
     public bool Execute()
     {
@@ -155,11 +153,6 @@ public class EventDelegate
         var ed = new EventDelegate(callback) { oneShot = oneShot };
         list.Add(ed);
         return ed;
-    }
-    public static void Set(List<EventDelegate> list, Callback callback) { if (list == null) return; list.Clear(); Add(list, callback); }
-    public static bool Remove(List<EventDelegate> list, Callback callback)
-    {
-        return list != null && list.RemoveAll(d => d.m_callback != null && d.m_callback.Equals(callback)) > 0;
     }
 
     // Runs each callback in order; one-shot ones are removed after they run.

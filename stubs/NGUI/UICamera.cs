@@ -11,7 +11,6 @@ public class UICamera : MonoBehaviour
     public class MouseOrTouch
     {
         public Vector2 pos;
-        public Vector2 lastPos;
         public Vector2 delta;
         public Vector2 totalDelta;
         public GameObject current;   // the object under the pointer
@@ -143,7 +142,7 @@ public class UICamera : MonoBehaviour
         if (!CanReceive(go)) return false;
         Camera cam = currentCamera;
         Vector2 pos = cam != null ? (Vector2)cam.WorldToScreenPoint(go.transform.position) : Vector2.zero;
-        var touch = new MouseOrTouch { current = go, pressed = go, pos = pos, lastPos = pos, pressedCam = cam };
+        var touch = new MouseOrTouch { current = go, pressed = go, pos = pos, pressedCam = cam };
         activeTouches.Add(touch);
         MouseOrTouch prev = Begin(touch);
         selectedObject = go;
@@ -174,7 +173,6 @@ public class UICamera : MonoBehaviour
             if (!Press(go, true)) return false;
             t = Find(go);
         }
-        t.lastPos = t.pos;
         t.pos += delta;
         t.delta = delta;
         t.totalDelta += delta;

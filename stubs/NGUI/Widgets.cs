@@ -2,7 +2,6 @@
 // Nothing is drawn: widgets hold their values (size, colour, text, sprite) for the game to read.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using UnityEngine;
 
 // Scales its object so that activeHeight UI units span the screen height (2 world units).
@@ -133,7 +132,6 @@ public class UIWidget : MonoBehaviour
 
     public int width { get { return m_width; } set { m_width = Mathf.Max(2, value); } }
     public int height { get { return m_height; } set { m_height = Mathf.Max(2, value); } }
-    public Vector2 localSize { get { return new Vector2(m_width, m_height); } }
     public Color color { get { return m_color; } set { m_color = value; } }
     public float alpha { get { return m_color.a; } set { m_color.a = Mathf.Clamp01(value); } }
 }
@@ -162,24 +160,6 @@ public class UISpriteData
 public class UIAtlas : MonoBehaviour
 {
     public List<UISpriteData> spriteList = new List<UISpriteData>();
-
-    // For views: "name:width:height;name2:width:height" (sizes optional).
-    public string sprites
-    {
-        get { return string.Join(";", spriteList.ConvertAll(s => s.name + ":" + s.width + ":" + s.height)); }
-        set
-        {
-            spriteList = new List<UISpriteData>();
-            foreach (string item in (value ?? "").Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
-            {
-                string[] p = item.Split(':');
-                var d = new UISpriteData { name = p[0].Trim() };
-                if (p.Length > 1) int.TryParse(p[1], NumberStyles.Integer, CultureInfo.InvariantCulture, out d.width);
-                if (p.Length > 2) int.TryParse(p[2], NumberStyles.Integer, CultureInfo.InvariantCulture, out d.height);
-                spriteList.Add(d);
-            }
-        }
-    }
 
     public UISpriteData GetSprite(string name)
     {
@@ -217,7 +197,6 @@ public class UISpriteAnimation : MonoBehaviour
     bool m_active = true;
 
     public string namePrefix { get { return m_prefix; } set { if (m_prefix != value) { m_prefix = value ?? ""; m_frames = null; } } }
-    public bool isPlaying { get { return enabled && m_active; } }
     public int frames { get { Rebuild(); return m_frames.Count; } }
 
     void Rebuild()

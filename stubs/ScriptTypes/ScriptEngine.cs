@@ -85,11 +85,6 @@ public class ScriptEngine : IScriptContext, IExpressionCompiler
 
     // ---- packages and projects
 
-    public void LoadPackage(byte[] package)
-    {
-        using (MemoryStream ms = new MemoryStream(package)) CompileProject(LoadProject(ms), false);
-    }
-
     /// <summary>Reads the package from the buffer's position on; an empty package loads no script.</summary>
     public void LoadPackage(global::Game.ByteBuffer package) { CompileProject(LoadProject(package.Stream), false); }
 

@@ -18,7 +18,6 @@ namespace UnityEngine
     {
         // The clip's length in seconds (a view sets it; there are no curves here).
         public float length { get; set; } = 1f;
-        public float frameRate { get; set; } = 30f;
         public WrapMode wrapMode { get; set; }
     }
 
@@ -62,7 +61,6 @@ namespace UnityEngine
         }
         internal bool Playing { get { return enabled && (!Ends || length <= 0f || Raw < length || wrapMode == WrapMode.ClampForever); } }
 
-        public void AddMixingTransform(Transform mix) { AddMixingTransform(mix, true); }
         public void AddMixingTransform(Transform mix, bool recursive) { if (!m_mixing.Contains(mix)) m_mixing.Add(mix); }
     }
 
@@ -77,7 +75,6 @@ namespace UnityEngine
 
         public AnimationState this[string name] { get { return m_states.FirstOrDefault(s => s.name == name); } }
         public IEnumerator GetEnumerator() { return m_states.ToArray().GetEnumerator(); }
-        public int GetClipCount() { return m_states.Count; }
         public AnimationClip GetClip(string name) { return this[name]?.clip; }
 
         public void AddClip(AnimationClip clip, string newName)
@@ -87,9 +84,7 @@ namespace UnityEngine
             if (s == null) m_states.Add(s = new AnimationState { name = newName, m_owner = this });
             s.clip = clip;
         }
-        public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame) { AddClip(clip, newName); }
         public void RemoveClip(string name) { m_states.RemoveAll(s => s.name == name); }
-        public void RemoveClip(AnimationClip clip) { m_states.RemoveAll(s => s.clip == clip); }
 
         public bool isPlaying { get { return m_states.Any(s => s.Playing); } }
         public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.Playing; }
@@ -115,7 +110,6 @@ namespace UnityEngine
         }
         public void CrossFade(string animation) { Play(animation); }
         public void CrossFade(string animation, float fadeLength) { Play(animation); }
-        public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation, mode); }
         public void Stop() { foreach (AnimationState s in m_states) { s.enabled = false; s.time = 0f; } }
         public void Stop(string name) { AnimationState s = this[name]; if (s != null) { s.enabled = false; s.time = 0f; } }
         public void Sample() { }
@@ -164,7 +158,6 @@ namespace UnityEngine
 
         T Get<T>(string name) { return m_params.TryGetValue(name, out object v) && v is T t ? t : default(T); }
         public void SetBool(string name, bool value) { m_params[name] = value; }
-        public bool GetBool(string name) { return Get<bool>(name); }
         public void SetFloat(string name, float value) { m_params[name] = value; }
         public float GetFloat(string name) { return Get<float>(name); }
         public void SetTrigger(string name) { m_params[name] = true; }

@@ -24,13 +24,10 @@ namespace UnityEngine
     {
         readonly byte[] m_bytes;
         public TextAsset(byte[] bytes) { m_bytes = bytes ?? new byte[0]; }
-        public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text ?? "")) { }
         public byte[] bytes { get { return m_bytes; } }
         public string text { get { return Encoding.UTF8.GetString(m_bytes).TrimStart('\uFEFF'); } }
         public override string ToString() { return text; }
     }
-
-    public class ResourceRequest : AsyncOperation { public Object asset { get; internal set; } }
 
     public static class Resources
     {
@@ -38,7 +35,6 @@ namespace UnityEngine
         public static string RootPath { get { return Path.GetFullPath(Path.Combine(Application.dataPath, "../Data/Resources")); } }
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
-        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
         public static Object Load(string path, Type type)
         {
             string key = path + "|" + type.FullName;
@@ -47,10 +43,8 @@ namespace UnityEngine
             if (o != null) s_cache[key] = o;
             return o;
         }
-        public static ResourceRequest LoadAsync(string path, Type type) { return new ResourceRequest { asset = Load(path, type), isDone = true }; }
         public static Object LoadAssetAtPath(string assetPath, Type type) { return LoadFile(Path.Combine(Path.GetDirectoryName(Application.dataPath), assetPath), Path.GetFileNameWithoutExtension(assetPath), type); } // editor: "Assets/..." beside dataPath
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
-        public static void UnloadAsset(Object asset) { }
 
         // The player's file system (Windows) ignores case: a path that is not found as written is
         // looked up folder by folder without regard to case.
@@ -101,8 +95,6 @@ namespace UnityEngine
             string first = Encoding.UTF8.GetString(bytes).Split('\n').Select(l => l.Trim()).FirstOrDefault(l => l.Length > 0 && !l.StartsWith("#"));
             return first != null && !first.StartsWith("<") && (first.Contains(" | ") || !first.Contains(' '));
         }
-
-        public static GameObject Load(string path) { return Parse(File.ReadAllText(path), Path.GetFileNameWithoutExtension(path)); }
 
         public static GameObject Parse(string text, string fallbackName)
         {
@@ -237,20 +229,14 @@ namespace UnityEngine
         Object m_main;
         internal AssetBundle(byte[] bytes, string name) { m_bytes = bytes; this.name = name; }
         public Object mainAsset { get { return m_main ?? (m_main = Resources.FromBytes(m_bytes, name, typeof(Object), false)); } }
-        public static AssetBundle CreateFromMemoryImmediate(byte[] binary) { return new AssetBundle(binary, "bundle"); }
-        public static AssetBundle CreateFromFile(string path) { path = Resources.ResolvePath(path); return File.Exists(path) ? new AssetBundle(File.ReadAllBytes(path), Path.GetFileNameWithoutExtension(path)) : null; }
-        public Object Load(string name) { return mainAsset; }
         public Object Load(string name, Type type) { return type.IsInstanceOfType(mainAsset) ? mainAsset : Resources.FromBytes(m_bytes, name, type, false); }
         public AssetBundleRequest LoadAsync(string name, Type type) { return new AssetBundleRequest { asset = Load(name, type), isDone = true }; }
-        public bool Contains(string name) { return true; }
         public void Unload(bool unloadAllLoadedObjects) { }
     }
 
     public sealed class WWWForm
     {
         internal readonly List<KeyValuePair<string, string>> Fields = new List<KeyValuePair<string, string>>();
-        public void AddField(string fieldName, string value) { Fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
-        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
     }
 
     // Reads "file://" URLs and plain paths at once; fetches "http(s)://" URLs on a worker.
@@ -289,15 +275,12 @@ namespace UnityEngine
 
         public string url { get; private set; }
         public bool isDone { get { return m_done; } }
-        public float progress { get { return m_done ? 1f : 0f; } }
         public string error { get { return m_done ? m_error : null; } }
         public byte[] bytes { get { return m_done ? m_bytes ?? new byte[0] : new byte[0]; } }
-        public int bytesDownloaded { get { return bytes.Length; } }
         public string text { get { return Encoding.UTF8.GetString(bytes); } }
         public Texture2D texture { get { var t = new Texture2D(2, 2); if (m_bytes != null) t.LoadImage(m_bytes); return t; } }
         public AudioClip audioClip { get { return GetAudioClip(false); } }
         public AudioClip GetAudioClip(bool threeD) { return m_bytes == null ? null : AudioClip.Create(Path.GetFileNameWithoutExtension(url), 44100, 1, 44100, false); }
-        public AudioClip GetAudioClip(bool threeD, bool stream) { return GetAudioClip(threeD); }
         public AssetBundle assetBundle
         {
             get
@@ -307,8 +290,6 @@ namespace UnityEngine
                 return m_bundle;
             }
         }
-        public void LoadImageIntoTexture(Texture2D tex) { if (m_bytes != null) tex.LoadImage(m_bytes); }
-        public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
         public void Dispose() { }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: audio clips, sources and the listener. They hold their values
+// Stand-in for the Unity engine: audio clips and sources. They hold their values
 // and play nothing; a playing source follows the clock and stops at the clip's end unless it loops.
 using System;
 
@@ -8,7 +8,6 @@ namespace UnityEngine
     {
         public int samples { get; private set; }
         public int frequency { get; private set; }
-        public float length { get { return frequency > 0 ? (float)samples / frequency : 0f; } }
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
             return new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
@@ -30,19 +29,9 @@ namespace UnityEngine
             get { return m_playing && !m_paused ? m_time + (Time.time - m_stamp) * pitch : m_time; }
             set { m_time = value; m_stamp = Time.time; }
         }
-        public bool isPlaying
-        {
-            get { return m_playing && !m_paused && clip != null && (loop || time < clip.length); }
-        }
         public void Play() { m_time = m_paused ? m_time : 0f; m_stamp = Time.time; m_playing = true; m_paused = false; }
         public void Stop() { m_playing = m_paused = false; m_time = 0f; }
-        public void Pause() { if (m_playing) { m_time = time; m_paused = true; } }
         public void PlayOneShot(AudioClip clip) { }
         public void PlayOneShot(AudioClip clip, float volumeScale) { }
-    }
-
-    public class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
     }
 }

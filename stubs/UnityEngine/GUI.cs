@@ -7,13 +7,6 @@ namespace UnityEngine
 {
     public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 
-    public class GUIContent
-    {
-        public string text { get; set; } = "";
-        public GUIContent() { }
-        public GUIContent(string text) { this.text = text; }
-    }
-
     public class GUIStyleState
     {
         public Texture2D background { get; set; }
@@ -22,11 +15,6 @@ namespace UnityEngine
     public class GUIStyle
     {
         public GUIStyle() { }
-        public GUIStyle(GUIStyle other)
-        {
-            name = other.name; fontStyle = other.fontStyle; fontSize = other.fontSize;
-            normal = other.normal; margin = other.margin; fixedWidth = other.fixedWidth;
-        }
         public string name { get; set; } = "";
         public GUIStyleState normal { get; set; } = new GUIStyleState();
         public RectOffset margin { get; set; } = new RectOffset();
@@ -65,19 +53,14 @@ namespace UnityEngine
         public static int depth { get; set; }
 
         public static void Label(Rect position, string text) { }
-        public static void Label(Rect position, string text, GUIStyle style) { }
         public static void Box(Rect position, string text) { }
         public static void Box(Rect position, string text, GUIStyle style) { }
         public static bool Button(Rect position, string text) { return false; }
         public static bool Button(Rect position, string text, GUIStyle style) { return false; }
         public static string TextField(Rect position, string text) { return text; }
-        public static string TextField(Rect position, string text, int maxLength) { return text; }
-        public static string TextField(Rect position, string text, GUIStyle style) { return text; }
         public static bool Toggle(Rect position, bool value, string text) { return value; }
-        public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return value; }
         public static void BeginGroup(Rect position) { }
         public static void EndGroup() { }
-        public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) { return scrollPosition; }
         public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, bool alwaysShowHorizontal, bool alwaysShowVertical) { return scrollPosition; }
         public static void EndScrollView() { }
         public static string GetNameOfFocusedControl() { return ""; } // no control has the keyboard
@@ -92,13 +75,7 @@ namespace UnityEngine
         public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return value; }
         public static void BeginHorizontal(params GUILayoutOption[] options) { }
         public static void EndHorizontal() { }
-        public static void Space(float pixels) { }
         public static void FlexibleSpace() { }
-    }
-
-    public static class GUIUtility
-    {
-        public static int hotControl { get; set; }
     }
 
     public static class Gizmos

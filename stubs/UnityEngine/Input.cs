@@ -20,9 +20,6 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -35,12 +32,7 @@ namespace UnityEngine
         static Touch[] s_touches = new Touch[0];
 
         public static Vector3 mousePosition { get; set; }
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool anyKey { get { return s_held.Count > 0; } }
         public static Touch[] touches { get { Roll(); return s_touches; } }
-        public static int touchCount { get { return touches.Length; } }
-        public static Touch GetTouch(int index) { return touches[index]; }
-        public static Vector3 acceleration { get { return Vector3.zero; } }
 
         // The down and up sets last one frame. Feeds come between frames (ahead 1): a new feed
         // follows the frame that showed the last one.
@@ -55,7 +47,6 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-        public static float GetAxis(string axis) { return 0f; }
 
         // Fed by the start program: the change shows during the next frame.
         public static void PressKey(KeyCode key) { Roll(1); s_frame = Time.frameCount + 1; s_held.Add(key); s_down.Add(key); }

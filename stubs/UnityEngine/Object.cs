@@ -18,9 +18,7 @@ namespace UnityEngine
         string m_name;
 
         public virtual string name { get { return m_name ?? ""; } set { m_name = value; } }
-        public HideFlags hideFlags { get; set; }
 
-        public int GetInstanceID() { return m_id; }
         public override int GetHashCode() { return m_id; }
         public override bool Equals(object other) { return ReferenceEquals(this, other) || (other == null && m_destroyed); }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
@@ -54,7 +52,6 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original) { return Clone(original, null, null, null); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, position, rotation, null); }
-        public static Object Instantiate(Object original, Transform parent) { return Clone(original, null, null, parent); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, null, null); }
 
         static Object Clone(Object original, Vector3? pos, Quaternion? rot, Transform parent)
@@ -76,8 +73,6 @@ namespace UnityEngine
             return go;
         }
 
-        public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
-        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
         public static Object[] FindObjectsOfType(Type type)
         {
             var list = new List<Object>();
@@ -95,8 +90,6 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
     }
 
-    [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
     public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 
@@ -129,9 +122,7 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
-        public bool isStatic { get; set; }
         public bool activeSelf { get { return m_activeSelf; } }
-        public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
         public bool activeInHierarchy
         {
             get
@@ -141,7 +132,6 @@ namespace UnityEngine
                 return p == null || p.gameObject.activeInHierarchy;
             }
         }
-        internal bool IsTemplateTree { get { return m_transform.root.gameObject.m_isTemplate; } }
 
         public bool CompareTag(string t) { return tag == t; }
 
@@ -152,11 +142,6 @@ namespace UnityEngine
             m_activeSelf = value;
             bool now = activeInHierarchy;
             if (was != now) ActivationChanged(now);
-        }
-        public void SetActiveRecursively(bool state)
-        {
-            SetActive(state);
-            foreach (Transform c in m_transform.Children.ToArray()) c.gameObject.SetActiveRecursively(state);
         }
 
         internal void ActivationChanged(bool now)
@@ -186,8 +171,7 @@ namespace UnityEngine
             c.m_gameObject = this;
             m_components.Add(c);
             foreach (var req in c.GetType().GetCustomAttributes<RequireComponent>(true))
-                foreach (Type t in new[] { req.m_Type0, req.m_Type1 })
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
+                if (req.m_Type0 != null && GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
         }
         internal void RemoveComponent(Component c) { m_components.Remove(c); }
 
@@ -202,7 +186,6 @@ namespace UnityEngine
             foreach (Component c in m_components) if (!c.m_destroyed && (c.GetType().Name == type || c.GetType().FullName == type)) return c;
             return null;
         }
-        public Component[] GetComponents(Type type) { return m_components.Where(c => !c.m_destroyed && type.IsInstanceOfType(c)).ToArray(); }
         public T[] GetComponents<T>() { return m_components.Where(c => !c.m_destroyed).OfType<T>().ToArray(); }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive)
@@ -219,12 +202,6 @@ namespace UnityEngine
             return list.ToArray();
         }
         public T GetComponentInChildren<T>() { T[] all = GetComponentsInChildren<T>(false); return all.Length > 0 ? all[0] : default(T); }
-        public Component GetComponentInChildren(Type type) { return GetComponentsInChildren(type, false).FirstOrDefault(); }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = m_transform; t != null; t = t.parent) { T c = t.gameObject.GetComponent<T>(); if (c != null) return c; }
-            return default(T);
-        }
         static void Collect(GameObject go, bool includeInactive, Action<Component> add)
         {
             if (!includeInactive && !go.m_activeSelf) return;
@@ -234,7 +211,6 @@ namespace UnityEngine
 
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             bool found = false;
@@ -242,11 +218,6 @@ namespace UnityEngine
                 if (c is MonoBehaviour mb && mb.CallWithArg(methodName, value)) found = true;
             if (!found && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-            foreach (Transform ch in m_transform.Children.ToArray()) ch.gameObject.BroadcastMessage(methodName, parameter, options);
         }
         public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
@@ -275,7 +246,6 @@ namespace UnityEngine
             foreach (Transform ch in go.m_transform.Children.ToArray())
                 foreach (GameObject g in Walk(ch.gameObject)) yield return g;
         }
-        internal static IEnumerable<GameObject> Roots { get { return s_roots.ToArray(); } }
         internal static void RootChanged(GameObject go, bool isRoot)
         {
             s_roots.Remove(go);
@@ -308,8 +278,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
         public static GameObject[] FindGameObjectsWithTag(string tag) { return AllObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray(); }
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
@@ -381,26 +349,13 @@ namespace UnityEngine
         public GameObject gameObject { get { return m_gameObject; } }
         public Transform transform { get { return m_gameObject?.transform; } }
         public override string name { get { return m_gameObject != null ? m_gameObject.name : base.name; } set { if (m_gameObject != null) m_gameObject.name = value; else base.name = value; } }
-        public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
         public bool CompareTag(string t) { return m_gameObject.CompareTag(t); }
 
-        public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
         public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
         public Component GetComponent(string type) { return m_gameObject.GetComponent(type); }
-        public Component[] GetComponents(Type type) { return m_gameObject.GetComponents(type); }
-        public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
-        public Component GetComponentInChildren(Type type) { return m_gameObject.GetComponentInChildren(type); }
         public T[] GetComponentsInChildren<T>() { return m_gameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
-        public Component[] GetComponentsInChildren(Type type) { return m_gameObject.GetComponentsInChildren(type); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return m_gameObject.GetComponentsInChildren(type, includeInactive); }
-        public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
-        public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { m_gameObject.SendMessage(methodName, value, options); }
-        public void SendMessage(string methodName, SendMessageOptions options) { m_gameObject.SendMessage(methodName, options); }
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { m_gameObject.BroadcastMessage(methodName, parameter, options); }
 
         // A copy field by field; lists, arrays and dictionaries get their own copies, as the
         // engine's serialised copy has.
@@ -478,19 +433,10 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1;
+        public Type m_Type0;
         public RequireComponent(Type t) { m_Type0 = t; }
-        public RequireComponent(Type t0, Type t1) { m_Type0 = t0; m_Type1 = t1; }
     }
-    [AttributeUsage(AttributeTargets.Class)] public class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } public AddComponentMenu(string menuName, int order) { } }
+    [AttributeUsage(AttributeTargets.Class)] public class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
     [AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public class DisallowMultipleComponent : Attribute { }
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)] public class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class MultilineAttribute : Attribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int min, int max) { } }
 }

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: colliders, rigidbodies and Physics. No simulation; rays are
-// really tested against the enabled colliders of the scene (boxes, spheres, capsules as their
-// box, meshes by their triangles or box).
+// really tested against the enabled colliders of the scene (boxes, spheres, meshes by their
+// triangles or box).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,8 +12,6 @@ namespace UnityEngine
 
     public class PhysicMaterial : Object
     {
-        public PhysicMaterial() { }
-        public PhysicMaterial(string name) { this.name = name; }
     }
 
     public class Collider : Component
@@ -21,8 +19,6 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
         public PhysicMaterial material { get; set; }
-        public PhysicMaterial sharedMaterial { get { return material; } set { material = value; } }
-        public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
         // The box in the object's own space.
         internal virtual Bounds LocalBox { get { return new Bounds(Vector3.zero, Vector3.zero); } }
         public Bounds bounds { get { return RenderUtil.WorldBounds(LocalBox, transform); } }
@@ -82,23 +78,6 @@ namespace UnityEngine
         }
     }
 
-    public class CapsuleCollider : Collider
-    {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
-        public float height { get; set; } = 2f;
-        public int direction { get; set; } = 1;
-        internal override Bounds LocalBox
-        {
-            get
-            {
-                Vector3 s = Vector3.one * radius * 2f;
-                s[direction] = Math.Max(height, radius * 2f);
-                return new Bounds(center, s);
-            }
-        }
-    }
-
     public class MeshCollider : Collider
     {
         public Mesh sharedMesh { get; set; }
@@ -143,8 +122,6 @@ namespace UnityEngine
         public bool freezeRotation { get; set; }
         public CollisionDetectionMode collisionDetectionMode { get; set; }
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-        public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
         public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z), ForceMode.Force); }
         public void AddForce(Vector3 force, ForceMode mode)
         {
@@ -156,24 +133,12 @@ namespace UnityEngine
 
     public class Rigidbody2D : Component
     {
-        public Vector2 velocity { get; set; }
-        public float mass { get; set; } = 1f;
         public bool isKinematic { get; set; }
-    }
-
-    public struct ContactPoint
-    {
-        public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
     }
 
     public class Collision
     {
         public Collider collider { get; set; }
-        public ContactPoint[] contacts { get; set; } = new ContactPoint[0];
-        public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
     }
 
     public struct RaycastHit
@@ -183,13 +148,11 @@ namespace UnityEngine
         public float distance { get; set; }
         public Collider collider { get; set; }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
     }
 
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~4; // all but "Ignore Raycast" (layer 2)
-        public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
         static IEnumerable<Collider> Colliders(int mask)
         {
@@ -205,20 +168,11 @@ namespace UnityEngine
                 if (c.Raycast(ray, out RaycastHit h, distance)) hits.Add(h);
             return hits.OrderBy(h => h.distance).ToArray();
         }
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            return RaycastAll(new Ray(origin, direction), distance, layerMask);
-        }
         public static bool Raycast(Ray ray, out RaycastHit hit, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
             RaycastHit[] all = RaycastAll(ray, distance, layerMask);
             hit = all.Length > 0 ? all[0] : new RaycastHit();
             return all.Length > 0;
-        }
-        public static bool Raycast(Ray ray, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { return Raycast(ray, out _, distance, layerMask); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            return Raycast(new Ray(origin, direction), out _, distance, layerMask);
         }
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {

@@ -8,14 +8,10 @@ namespace UnityEngine
 {
     public class UnityException : Exception
     {
-        public UnityException() { }
-        public UnityException(string message) : base(message) { }
-        public UnityException(string message, Exception inner) : base(message, inner) { }
     }
 
     public static class Profiler
     {
-        public static bool enabled { get; set; }
         public static uint usedHeapSize { get { return (uint)Math.Min(uint.MaxValue, GC.GetTotalMemory(false)); } }
     }
 
@@ -30,7 +26,6 @@ namespace UnityEngine
             Debug.Log("PlayFullScreenMovie " + path + " (no movie player)");
             return false;
         }
-        public static bool PlayFullScreenMovie(string path) { return PlayFullScreenMovie(path, Color.black, FullScreenMovieControlMode.Full, FullScreenMovieScalingMode.AspectFit); }
     }
 
     // Devices from the oldest; Unknown (a desktop) comes first.
@@ -82,10 +77,7 @@ namespace UnityEngine
         public T Call<T>(string methodName, params object[] args) { return Answer<T>(methodName); }
         public void CallStatic(string methodName, params object[] args) { }
         public T CallStatic<T>(string methodName, params object[] args) { return Answer<T>(methodName); }
-        public T Get<T>(string fieldName) { return Answer<T>(fieldName); }
-        public void Set<T>(string fieldName, T val) { }
         public T GetStatic<T>(string fieldName) { return Answer<T>(fieldName); }
-        public void SetStatic<T>(string fieldName, T val) { }
         public void Dispose() { }
     }
 

@@ -14,13 +14,11 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        byte[] m_bytes;
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
 
-        // Keeps the bytes; a PNG's size is read from its header.
+        // A PNG's size is read from its header.
         public bool LoadImage(byte[] data)
         {
-            m_bytes = data;
             if (data != null && data.Length >= 24 && data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
             {
                 width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
@@ -28,8 +26,6 @@ namespace UnityEngine
             }
             return data != null;
         }
-        public byte[] EncodeToPNG() { return m_bytes ?? new byte[0]; }
-        public void Apply() { }
     }
 
     public class MeshFilter : Component
@@ -44,7 +40,6 @@ namespace UnityEngine
         bool m_own; // materials already copied for this renderer
 
         public bool enabled { get; set; } = true;
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
         public Material[] sharedMaterials { get { return (Material[])m_shared.Clone(); } set { m_shared = value != null ? (Material[])value.Clone() : new Material[0]; m_own = false; } }
         public Material sharedMaterial
         {
@@ -76,7 +71,6 @@ namespace UnityEngine
             set { sharedMaterial = value; m_own = true; }
         }
         public bool useLightProbes { get; set; }
-        public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
         internal override Component CloneComponent()
         {
             var r = (Renderer)base.CloneComponent();
@@ -87,14 +81,6 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer
     {
-        public override Bounds bounds
-        {
-            get
-            {
-                MeshFilter f = GetComponent<MeshFilter>();
-                return f != null && f.sharedMesh != null ? RenderUtil.WorldBounds(f.sharedMesh.bounds, transform) : base.bounds;
-            }
-        }
     }
 
     public class SkinnedMeshRenderer : Renderer
@@ -102,7 +88,6 @@ namespace UnityEngine
         public Mesh sharedMesh { get; set; }
         public Transform[] bones { get; set; } = new Transform[0];
         public bool updateWhenOffscreen { get; set; }
-        public override Bounds bounds { get { return sharedMesh != null ? RenderUtil.WorldBounds(sharedMesh.bounds, transform) : base.bounds; } }
         // No skinning here: the baked mesh is the shared mesh as it is.
         public void BakeMesh(Mesh mesh)
         {
@@ -134,10 +119,6 @@ namespace UnityEngine
         public Vector2[] uv { get; set; } = new Vector2[0];
         public int subMeshCount { get; set; } = 1;
         public Bounds bounds { get; set; }
-        public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; bounds = new Bounds(); }
-        // Vertices moved by each instance's matrix; triangles renumbered.
-        public void CombineMeshes(CombineInstance[] combine) { CombineMeshes(combine, true, true); }
-        public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes) { CombineMeshes(combine, mergeSubMeshes, true); }
         public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices)
         {
             var v = new List<Vector3>(); var t = new List<int>(); var u = new List<Vector2>();
@@ -185,10 +166,6 @@ namespace UnityEngine
         {
             lock (s_shaders) { if (!s_shaders.TryGetValue(name, out Shader s)) s_shaders[name] = s = new Shader { name = name }; return s; }
         }
-        public static int PropertyToID(string name)
-        {
-            lock (s_ids) { if (!s_ids.TryGetValue(name, out int id)) s_ids[name] = id = s_ids.Count + 1; return id; }
-        }
         internal static string NameOf(int id) { lock (s_ids) foreach (var kv in s_ids) if (kv.Value == id) return kv.Key; return "#" + id; }
     }
 
@@ -210,15 +187,11 @@ namespace UnityEngine
         T Get<T>(string name, T def) { return m_props.TryGetValue(name, out object v) && v is T t ? t : def; }
         public bool HasProperty(string name) { return m_props.ContainsKey(name); }
         public void SetColor(string name, Color c) { m_props[name] = c; }
-        public void SetColor(int id, Color c) { SetColor(Shader.NameOf(id), c); }
         public Color GetColor(string name) { return Get(name, Color.white); }
-        public Color GetColor(int id) { return GetColor(Shader.NameOf(id)); }
         public void SetTexture(string name, Texture t) { m_props[name] = t; }
         public void SetTexture(int id, Texture t) { SetTexture(Shader.NameOf(id), t); }
         public Texture GetTexture(string name) { return Get<Texture>(name, null); }
-        public Texture GetTexture(int id) { return GetTexture(Shader.NameOf(id)); }
         public void SetFloat(string name, float f) { m_props[name] = f; }
-        public void SetFloat(int id, float f) { SetFloat(Shader.NameOf(id), f); }
         public float GetFloat(string name) { return Get(name, 0f); }
         public void SetVector(string name, Vector4 v) { m_props[name] = v; }
         public Vector4 GetVector(string name) { return Get(name, Vector4.zero); }
@@ -229,13 +202,6 @@ namespace UnityEngine
 
 namespace UnityEngine
 {
-    public class RenderTexture : Texture
-    {
-        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
-        public static RenderTexture active { get; set; }
-        public bool Create() { return true; }
-        public void Release() { }
-    }
 
     public enum LightType { Spot, Directional, Point, Area }
     public enum LightShadows { None, Hard, Soft }
@@ -246,7 +212,6 @@ namespace UnityEngine
         public LightType type { get; set; } = LightType.Point;
         public Color color { get; set; } = Color.white;
         public float intensity { get; set; } = 1f;
-        public float range { get; set; } = 10f;
         public LightShadows shadows { get; set; }
         public int cullingMask { get; set; } = -1;
         // Unity 4's old switch: the light's object is active.
@@ -268,9 +233,7 @@ namespace UnityEngine
         bool m_playing, m_paused;
         public float startSize { get; set; } = 1f;
         public float startSpeed { get; set; } = 5f;
-        public float duration { get; set; } = 5f;
         public bool loop { get; set; } = true;
-        public bool isPlaying { get { return m_playing && !m_paused && (loop || time < duration); } }
         public float time
         {
             get { return m_playing && !m_paused ? m_time + (Time.time - m_stamp) : m_time; }
@@ -288,10 +251,6 @@ namespace UnityEngine
         }
         public void Stop() { Stop(true); }
         public void Stop(bool withChildren) { foreach (ParticleSystem p in Tree(withChildren)) { p.m_time = p.time; p.m_playing = p.m_paused = false; } }
-        public void Clear() { Clear(true); }
-        public void Clear(bool withChildren) { }
-        public void Simulate(float t) { Simulate(t, true, true); }
-        public void Simulate(float t, bool withChildren) { Simulate(t, withChildren, true); }
         public void Simulate(float t, bool withChildren, bool restart)
         {
             foreach (ParticleSystem p in Tree(withChildren)) { p.m_time = (restart ? 0f : p.time) + t; p.m_stamp = Time.time; p.m_paused = true; p.m_playing = true; }

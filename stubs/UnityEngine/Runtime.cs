@@ -21,7 +21,6 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
         public static float realtimeSinceStartup { get { return (float)s_clock.Elapsed.TotalSeconds; } }
-        public static float timeSinceLevelLoad { get { return time; } }
 
         internal static void BeginFrame(float fixedStep)
         {
@@ -41,22 +40,10 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
         public static void Log(object message) { Write(LogType.Log, message); }
-        public static void Log(object message, Object context) { Write(LogType.Log, message); }
         public static void LogWarning(object message) { Write(LogType.Warning, message); }
-        public static void LogWarning(object message, Object context) { Write(LogType.Warning, message); }
         public static void LogError(object message) { Write(LogType.Error, message); }
-        public static void LogError(object message, Object context) { Write(LogType.Error, message); }
         public static void LogException(Exception exception) { Write(LogType.Exception, exception); }
-        public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
-        public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args)); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void Break() { }
 
         static readonly object s_lock = new object();
         static void Write(LogType type, object message)
@@ -75,17 +62,12 @@ namespace UnityEngine
         static string s_dataPath;
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static event LogCallback logMessageReceived;
-        public static void RegisterLogCallback(LogCallback handler) { logMessageReceived += handler; }
         internal static void RaiseLog(string condition, string stack, LogType type) { logMessageReceived?.Invoke(condition, stack, type); }
 
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.WindowsPlayer;
-        public static bool isEditor { get { return platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor; } }
-        public static bool isPlaying { get { return true; } }
-        public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
         public static string unityVersion { get { return "4.6.0f3"; } }
         public static string version { get { return "1.0"; } }
         public static int targetFrameRate { get { return EngineLoop.TargetFrameRate; } set { EngineLoop.TargetFrameRate = value; } }
-        public static bool runInBackground { get; set; }
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
         // The player's data folder: <root>/Game_Data, where <root> holds the Data folder
@@ -97,7 +79,6 @@ namespace UnityEngine
         }
         public static string streamingAssetsPath { get { return dataPath + "/StreamingAssets"; } }
         public static string persistentDataPath { get { return Path.GetFullPath(Path.Combine(dataPath, "../Data/persistent")).Replace('\\', '/'); } }
-        public static string temporaryCachePath { get { return Path.GetTempPath(); } }
 
         static string FindRoot()
         {
@@ -117,20 +98,12 @@ namespace UnityEngine
         // Scenes: the stand-in has no scene files; loading a level drops the objects not kept by
         // DontDestroyOnLoad and names the new level. Engine scenes are not written.
         public static string loadedLevelName { get; private set; } = "";
-        public static int loadedLevel { get; private set; }
-        public static bool isLoadingLevel { get { return s_pending.Count > 0; } }
         static readonly List<(AsyncOperation op, string name)> s_pending = new List<(AsyncOperation, string)>();
         public static void LoadLevel(string name) { GameObject.UnloadScene(); loadedLevelName = name; }
-        public static void LoadLevel(int index) { LoadLevel(index.ToString()); loadedLevel = index; }
         public static AsyncOperation LoadLevelAsync(string name)
         {
             var op = new AsyncOperation();
             s_pending.Add((op, name));
-            return op;
-        }
-        public static AsyncOperation LoadLevelAdditiveAsync(string name)
-        {
-            var op = new AsyncOperation { isDone = true };
             return op;
         }
         internal static void FinishSceneLoads()
@@ -147,16 +120,10 @@ namespace UnityEngine
         }
     }
 
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
     public static class Screen
     {
         public static int width { get; set; } = 1280;
         public static int height { get; set; } = 720;
-        public static float dpi { get { return 96f; } }
-        public static bool fullScreen { get; set; }
-        public static int sleepTimeout { get; set; }
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
     }
 
     public static class SystemInfo
@@ -179,11 +146,6 @@ namespace UnityEngine
     {
         public static AnisotropicFiltering anisotropicFiltering { get; set; }
         public static BlendWeights blendWeights { get; set; } = BlendWeights.FourBones;
-        public static int vSyncCount { get; set; }
-        public static int GetQualityLevel() { return s_level; }
-        public static void SetQualityLevel(int index) { s_level = index; }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { s_level = index; }
-        static int s_level = 3;
     }
 
     // Kept as "key<TAB>value" lines in <persistentDataPath>/playerprefs.txt.
@@ -212,11 +174,7 @@ namespace UnityEngine
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue) { return Values.TryGetValue(key, out string v) ? v : defaultValue; }
-        public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0f) { return Values.TryGetValue(key, out string v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : defaultValue; }
         public static void SetString(string key, string value) { Values[key] = value ?? ""; Save(); }
-        public static void SetInt(string key, int value) { SetString(key, value.ToString()); }
-        public static void SetFloat(string key, float value) { SetString(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
         public static void DeleteKey(string key) { Values.Remove(key); Save(); }
         public static void DeleteAll() { Values.Clear(); Save(); }
         public static void Save()

@@ -9,20 +9,12 @@ namespace UnityEngine
         public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
         public Animation animation { get { return GetComponent<Animation>(); } }
         public Collider collider { get { return GetComponent<Collider>(); } }
-        public Camera camera { get { return GetComponent<Camera>(); } }
         public Light light { get { return GetComponent<Light>(); } }
-        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
     }
 
     public partial class Component
     {
-        public Renderer renderer { get { return GetComponent<Renderer>(); } }
-        public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-        public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-        public Animation animation { get { return GetComponent<Animation>(); } }
         public Collider collider { get { return GetComponent<Collider>(); } }
-        public Camera camera { get { return GetComponent<Camera>(); } }
         public Light light { get { return GetComponent<Light>(); } }
-        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
     }
 }

@@ -25,11 +25,5 @@ namespace UnityEngine
 
         public static int NameToLayer(string layerName) => layerName == null ? -1 : Array.IndexOf(names, layerName);
         public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? names[layer] ?? "" : "";
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string s in layerNames) { int l = NameToLayer(s); if (l >= 0) mask |= 1 << l; }
-            return mask;
-        }
     }
 }

@@ -6,10 +6,6 @@ namespace UnityEngine
     public static class Random
     {
         static System.Random rng = new System.Random();
-        static int s_seed;
-
-        public static void InitState(int seed) { s_seed = seed; rng = new System.Random(seed); }
-        public static int seed { get => s_seed; set => InitState(value); }
 
         // In [0, 1], both ends included.
         public static float value => (float)(rng.Next() / (double)(int.MaxValue - 1));
@@ -27,11 +23,5 @@ namespace UnityEngine
         {
             get { float a = (float)(rng.NextDouble() * 2.0 * Math.PI), r = (float)Math.Sqrt(value); return new Vector2(r * (float)Math.Cos(a), r * (float)Math.Sin(a)); }
         }
-        public static Vector3 onUnitSphere
-        {
-            get { float z = Range(-1f, 1f), a = (float)(rng.NextDouble() * 2.0 * Math.PI), r = (float)Math.Sqrt(1f - z * z); return new Vector3(r * (float)Math.Cos(a), r * (float)Math.Sin(a), z); }
-        }
-        public static Vector3 insideUnitSphere => onUnitSphere * (float)Math.Pow(value, 1.0 / 3.0);
-        public static Quaternion rotation => Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f));
     }
 }
