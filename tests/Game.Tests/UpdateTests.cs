@@ -59,6 +59,12 @@ namespace Game.Tests
             ap.m_DownLoadFailedCnt = 0;
             ap.mClientVer = ap.mServerVer = "";
             ap.CheckVersion();
+            return RunFrames();
+        }
+
+        int RunFrames()
+        {
+            AutoPath ap = AutoPath.Instance;
             var clock = Stopwatch.StartNew();
             int state = ap.GetCurrentState();
             while (state != 24 && state != 25 && state != 20 && clock.ElapsedMilliseconds < 20000)
@@ -112,6 +118,17 @@ namespace Game.Tests
         public void MissingUpdateInfoIsTriedThreeTimesThenTheLauncherOffersTheRetry()
         {
             Assert.Equal(AutoPath.PathState.PathState_Error, RunUpdate("missing/")); // 404
+            Assert.Equal(3, AutoPath.Instance.m_DownLoadFailedCnt);
+        }
+
+        [Fact]
+        public void RetryAfterAFailedServerListAsksForTheListAgain()
+        {
+            Assert.Equal(AutoPath.PathState.PathState_Error, RunUpdate("nolist/"));
+            // What the launcher's Retry does (DlgInstall.__OnButton_OKClick, MessageType_NetError).
+            AutoPath.Instance.m_DownLoadFailedCnt = 0;
+            AutoPath.Instance.CheckVersion();
+            Assert.Equal(AutoPath.PathState.PathState_Error, RunFrames());
             Assert.Equal(3, AutoPath.Instance.m_DownLoadFailedCnt);
         }
 

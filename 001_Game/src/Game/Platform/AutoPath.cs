@@ -447,9 +447,11 @@ namespace Game.Platform
 				{
 					DownloadServerListFinish();
 					
-					// A bad list keeps its failed state 16: tried again like a timeout, then given up (25).
+					// A bad list keeps its failed state 16: tried again like a timeout, then given up (25);
+					// it is not finished, so a retry asks for the list again.
 					if (UpdateState == 16)
 					{
+						m_bServerListFinish = false;
 						m_DownLoadFailedCnt++;
 						if (m_DownLoadFailedCnt>2)
 						{
