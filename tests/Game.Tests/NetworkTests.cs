@@ -1,10 +1,14 @@
 using System;
 using System.Diagnostics;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using Game;
 using Game.Network;
 using Game.Startup;
+using log4net;
+using log4net.Appender;
+using log4net.Repository.Hierarchy;
 using Xunit;
 
 namespace Game.Tests
@@ -78,6 +82,43 @@ namespace Game.Tests
             Assert.Equal(14, BitConverter.ToInt32(frame, 0));
             Assert.Equal(513, BitConverter.ToUInt16(frame, 4));
             Assert.Equal(0, payload.LastRoleId);
+        }
+
+        [Fact]
+        public void LostServerIsTriedReconnectCountTimesReconnectPeriodApartThenLeft()
+        {
+            if (Game.Platform.Interface.Instance == null)
+                Game.Platform.Interface.Create();
+            GameConfig2 config = GameConfig2.Instance;
+            config.Init(); // Data/config/gameconfig.xml
+            int port = FreePort();
+            var server = new TcpListener(IPAddress.Loopback, port);
+            server.Start();
+            Client.Instance.ConfigureLogging();
+            var tries = new MemoryAppender();
+            var logger = (Logger)LogManager.GetLogger(typeof(NetworkManager)).Logger;
+            logger.AddAppender(tries);
+            NetworkManager net = NetworkManager.Instance;
+            try
+            {
+                net.Connect("127.0.0.1", port);
+                server.AcceptTcpClient().Close();
+                server.Stop();
+                net.SetAutoReconnect(true);
+                for (var clock = Stopwatch.StartNew(); clock.Elapsed.TotalSeconds < config.ReconnectCount * config.ReconnectPeriod + 0.5;)
+                {
+                    net.Update();
+                    System.Threading.Thread.Sleep(10);
+                }
+            }
+            finally
+            {
+                logger.RemoveAppender(tries);
+                net.uninit();
+            }
+            var at = tries.GetEvents().Where(e => e.RenderedMessage.StartsWith("Connection lost")).Select(e => e.TimeStamp).ToList();
+            Assert.Equal((int)config.ReconnectCount, at.Count);
+            Assert.True((at[at.Count - 1] - at[0]).TotalSeconds >= (at.Count - 1) * config.ReconnectPeriod - 0.05);
         }
     }
 }

@@ -391,6 +391,7 @@ public class Client
             Common.Singleton<LocalConfig>.singleton.Load();
             UserHistory.Instance.Read();
             UserSettings.Instance.LoadUserConfig();
+            GameConfig2.Instance.Init();
         }
         catch (Exception e)
         {

@@ -31,6 +31,8 @@ namespace Game.Network
         private int port;
         private bool autoReconnect;
         private volatile bool lost;
+        private int reconnects;
+        private float nextReconnect;
 
         // The type of the reply that a sent packet waits for (0: none).
         public ushort SendWaitMsgId { get; private set; }
@@ -60,6 +62,7 @@ namespace Game.Network
                 receiver.IsBackground = true;
                 receiver.Start(stream);
                 log.InfoFormat("Connected to {0}:{1}", host, port);
+                reconnects = 0;
             }
             catch (Exception e)
             {
@@ -106,12 +109,16 @@ namespace Game.Network
             autoReconnect = enable;
         }
 
-        // Called each frame: a lost connection is made again when auto reconnect is on.
+        // Called each frame: a lost connection is made again when auto reconnect is on, at most
+        // ReconnectCount times in a row, ReconnectPeriod seconds apart.
         public void Update()
         {
-            if (lost && client != null && autoReconnect && !string.IsNullOrEmpty(host))
+            if (lost && client != null && autoReconnect && !string.IsNullOrEmpty(host)
+                && reconnects < GameConfig2.Instance.ReconnectCount && UnityEngine.Time.realtimeSinceStartup >= nextReconnect)
             {
-                log.Warn("Connection lost, reconnecting");
+                reconnects++;
+                nextReconnect = UnityEngine.Time.realtimeSinceStartup + GameConfig2.Instance.ReconnectPeriod;
+                log.WarnFormat("Connection lost, reconnecting ({0})", reconnects);
                 Connect(host, port);
             }
         }
