@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Game.Common;
+using Game.Logic;
 using Game.UI.UICommon;
 using log4net;
 
@@ -78,6 +79,9 @@ namespace Game
 
         // Messages from the native SDK (UnitySendMessage to this object).
         void OnMessage(string msg) { Client.Instance.OnMessage(msg); }
+        void OnMessageTransaction(string msg) { PaymentManager.Instance.HandleTransactionMessage(msg); }
+        void OnMessageNotify(string msg) { PaymentManager.Instance.HandleNotifyMessage(msg); }
+        void OnMessageDebug(string msg) { PaymentManager.Instance.HandleDebugMessage(msg); }
 
         public void messgae(string text)
         {
