@@ -131,11 +131,12 @@ public class XUILabel : XUIObject, IXUILabel
 
     /// <summary>
     /// Starts typing text from an empty label. Returns false, and shows nothing, for an empty
-    /// text or a missing label; the script function is then not called either.
+    /// text or a missing label; the script function is then not called either. A call with the id
+    /// and text of the one typing or typed goes on with it and returns false.
     /// </summary>
     public bool SetTypewriterText(string id, string text, string callScriptName, string callScriptFunctionName)
     {
-        if (null == m_uiLabel || string.IsNullOrEmpty(text))
+        if (null == m_uiLabel || string.IsNullOrEmpty(text) || (id == m_TypewriterId && text == (m_TypewriterText ?? m_uiLabel.text)))
         {
             return false;
         }

@@ -49,9 +49,9 @@ class ScriptMain
         }
 
         // Frames on the real clock (the guide's delays read realtimeSinceStartup).
-        static bool RunUntil(Func<bool> done)
+        static bool RunUntil(Func<bool> done, int frames = 200)
         {
-            for (int i = 0; i < 200 && !done(); i++)
+            for (int i = 0; i < frames && !done(); i++)
             {
                 System.Threading.Thread.Sleep(10);
                 Frame();
@@ -231,6 +231,26 @@ class ScriptMain
             TimerFrames(10);
             Assert.Equal(3, fired);
             Assert.False(timers.HasTimer(9102));
+        }
+
+        [Fact]
+        public void CurrentStepsNoteTypesOut()
+        {
+            LoadGuideRows();
+            LoadScript();
+            DataNewHand step = DataNewHandManager.GetInstance().GetById(1002);
+            DlgNewHand overlay = DlgBase<DlgNewHand, DlgNewHandBehaviour>.singleton;
+            try
+            {
+                ScriptInstanceState.Instance.CallFunction("ScriptMain", "SetCurrentNewHand", typeof(DataNewHand), step);
+                Assert.True(RunUntil(() => overlay.Prepared && overlay.Panel.Html_FightNotes[step.DlgShow].GetText() == step.GetNote(), 400));
+            }
+            finally
+            {
+                UnloadScript();
+                NewHandMgr.GetInstance().ClearData();
+                Frame();
+            }
         }
     }
 }
