@@ -275,7 +275,7 @@ public class ScriptBridge
         // From here on, game types use the short names given. Scripts refer to them only by these
         // strings, never by their C# names.
         this.Engine.RegType(TypeDescriptorFactory.Create(typeof(MoveEvent), "a1696"));
-//        this.Engine.RegType(TypeDescriptorFactory.Create(typeof(GStateEvent), "a2414"));
+        this.Engine.RegType(TypeDescriptorFactory.Create(typeof(GStateEvent), "a2414"));
         this.Engine.RegType(TypeDescriptorFactory.Create(typeof(Rect), "Rect"));
         this.Engine.RegType(TypeDescriptorFactory.Create(typeof(ScriptInstanceState), "ScriptInstanceState"));
         this.Engine.RegType(TypeDescriptorFactory.Create(typeof(PrimitiveType), "PrimitiveType"));
@@ -286,7 +286,7 @@ public class ScriptBridge
         this.RegisterDialogTypes();
         this.Engine.RegType(TypeDescriptorFactory.Create(typeof(ISceneListener), "a1413"));
         this.Engine.RegType(TypeDescriptorFactory.Create(typeof(Game.CityBuilderMode), "a685"));
-//        this.Engine.RegType(TypeDescriptorFactory.Create(typeof(Game.Common.GameDefine), "a149"));
+        this.Engine.RegType(TypeDescriptorFactory.Create(typeof(Game.Common.GameDefine), "a149"));
         // These two calls hand the engine to other registrars, which add their own types to the
         // same engine.
         TypeRegistry.RegType(this.Engine);
@@ -474,10 +474,10 @@ public class ScriptBridge
         this.Engine.RegType(TypeDescriptorFactory.Create(typeof(JsonData), "JsonData"));
         this.Engine.RegType(TypeDescriptorFactory.Create(typeof(LJUser), "LJUser"));
         this.Engine.RegType(TypeDescriptorFactory.Create(typeof(NoticeData), "NoticeData"));
-//        this.Engine.RegType(TypeDescriptorFactory.Create(typeof(Game.NoticeManager), "a1600"));
+        this.Engine.RegType(TypeDescriptorFactory.Create(typeof(Game.NoticeManager), "a1600"));
         // Singleton closed over a game type, named with that type's short name inside the angle
         // brackets.
-//        this.Engine.RegType(TypeDescriptorFactory.Create(typeof(Singleton<Game.NoticeManager>), "Singleton<a1600>"));
+        this.Engine.RegType(TypeDescriptorFactory.Create(typeof(Singleton<Game.NoticeManager>), "Singleton<a1600>"));
         this.Engine.RegType(TypeDescriptorFactory.Create(typeof(SystemInfo), "SystemInfo"));
         this.Engine.RegType(TypeDescriptorFactory.Create(typeof(RuntimePlatform), "RuntimePlatform"));
         this.Engine.RegType(TypeDescriptorFactory.Create(typeof(TransitionKit), "TransitionKit"));
