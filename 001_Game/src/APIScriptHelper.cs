@@ -74,18 +74,7 @@ public class APIScriptHelper
 
     public string GetUserIP()
     {
-        // A machine whose name does not resolve, or resolves to no IPv4 address, reports the
-        // loopback address instead of failing the request.
-        IPAddress address = null;
-        try
-        {
-            address = Dns.GetHostEntry(Dns.GetHostName()).AddressList.FirstOrDefault(a => a.AddressFamily.ToString().Equals("InterNetwork"));
-        }
-        catch (System.Net.Sockets.SocketException e)
-        {
-            Debug.Log("GetUserIP: " + e.Message);
-        }
-        return (address ?? IPAddress.Loopback).ToString();
+        return Dns.GetHostEntry(Dns.GetHostName()).AddressList.FirstOrDefault(a => a.AddressFamily.ToString().Equals("InterNetwork")).ToString();
     }
 
     public void SendRequest(eAPIRequestType type, string strParam)

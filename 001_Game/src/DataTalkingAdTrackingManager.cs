@@ -3,8 +3,7 @@
  * run first, with the current activity and the app and channel IDs; each of the other static
  * methods names one Java static method and its arguments. Every call goes through one of two
  * helpers. They create the AndroidJavaClass on first use, cache it in jc, and log exceptions
- * instead of rethrowing them, so a failed report never reaches the caller. Off Android (where the
- * Java side does not exist) every call returns at once.
+ * instead of rethrowing them, so a failed report never reaches the caller.
  */
 using UnityEngine;
 using System;
@@ -29,8 +28,6 @@ public class DataTalkingAdTrackingManager
     /// <param name="chanelID">自定义渠道code</param>
     public static void Init(string dtID, string chanelID)
     {
-        if (Application.platform != RuntimePlatform.Android)
-            return;
         AndroidJavaClass _jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         AndroidJavaObject jo = _jc.GetStatic<AndroidJavaObject>("currentActivity");
         // The activity comes first, then the two IDs, matching the argument order passed to the
@@ -125,9 +122,6 @@ public class DataTalkingAdTrackingManager
     /// </summary>
     static void CallAndroidJarBase(string methodName)
     {
-        // The Java class exists only in the Android build.
-        if (Application.platform != RuntimePlatform.Android)
-            return;
         Debug.Log("CallAndroidJar:" + JavaClassName + "," + methodName);
         if (jc == null)
         {
@@ -144,8 +138,6 @@ public class DataTalkingAdTrackingManager
     }
     static void CallAndroidJar(string methodName, params object[] args)
     {
-        if (Application.platform != RuntimePlatform.Android)
-            return;
         Debug.Log("CallAndroidJar:" + JavaClassName + "," + methodName + "," + args);
         if (jc == null)
         {

@@ -8,8 +8,7 @@ public class iOSLocalNotification {
 	
 	public static void NotificationMessage(string message, System.DateTime newDate, bool isRepeatDay)
 	{
-		// Local notifications are scheduled by iOS alone.
-		if (Application.platform == RuntimePlatform.IPhonePlayer && newDate > System.DateTime.Now)
+		if (newDate > System.DateTime.Now)
 		{
 			LocalNotification localNotification = new UnityEngine.LocalNotification();
 			localNotification.fireDate = newDate;

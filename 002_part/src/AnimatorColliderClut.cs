@@ -615,22 +615,15 @@ public class AnimatorColliderClut : MonoBehaviour {
             w.Write(ms.GetBuffer());
             w.Close();
             //文件同步迭代
-            // Only into the data folders that exist beside this project.
-            CopyIfFolderExists(xmlPath, xmlPath1);
-            CopyIfFolderExists(xmlPath, xmlPath2);
-            CopyIfFolderExists(path, path1);
-            CopyIfFolderExists(path, path2);
+            File.Copy(xmlPath, xmlPath1, true);
+            File.Copy(xmlPath, xmlPath2, true);
+            File.Copy(path, path1, true);
+            File.Copy(path, path2, true);
         }
         catch (System.Exception)
         {
             Debug.Log("EffectCollider Write Exception");
         }
-    }
-
-    static void CopyIfFolderExists(String from, String to)
-    {
-        if (Directory.Exists(Path.GetDirectoryName(to)))
-            File.Copy(from, to, true);
     }
 
     public List<List<Vector3>> ClutEffect(Animator[] _animators ,  Animation[] _animations , SphereCollider[] spherecol )

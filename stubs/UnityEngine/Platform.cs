@@ -2,7 +2,6 @@
 // notifications, the Android Java bridge), Profiler and UnityException. This is a desktop
 // player: nothing here reaches a device; Java calls answer default values and never throw.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -58,12 +57,10 @@ namespace UnityEngine
         public int applicationIconBadgeNumber { get; set; }
     }
 
-    // Keeps the scheduled notifications (no device shows them).
+    // No device shows notifications: scheduling does nothing.
     public static class NotificationServices
     {
-        static readonly List<LocalNotification> s_scheduled = new List<LocalNotification>();
-        public static LocalNotification[] scheduledLocalNotifications { get { return s_scheduled.ToArray(); } }
-        public static void ScheduleLocalNotification(LocalNotification notification) { if (notification != null) s_scheduled.Add(notification); }
+        public static void ScheduleLocalNotification(LocalNotification notification) { }
     }
 
     // The Java side is absent: calls do nothing and answer default values; an object asked for

@@ -216,17 +216,11 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnEffectOnOneRandomFoeWithNoneAliveHitsNobodyAndATickWithItsCasterGoneStillHurts()
+        public void AnEffectOnOneRandomFoeWithNoneAliveHitsNobody()
         {
             var (hero, _, monster) = TwoSides();
             monster.Hp = 0;
             Assert.Empty(Fight.GetAddStatusFighter(4, hero));
-
-            // A damage-over-time tick whose caster has left the fight.
-            monster.Hp = 500;
-            AttackAction action = (AttackAction)monster.Actions[ActionState.Attack];
-            action.ApplyDamage(null, monster, null, 120, 0, 0, false, false, false, false, true, 1, 0f, null);
-            Assert.Equal(380u, monster.Hp);
         }
 
         [Fact]

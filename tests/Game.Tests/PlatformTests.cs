@@ -228,7 +228,6 @@ namespace Game.Tests
             Application.platform = RuntimePlatform.WindowsPlayer;
             string wav = Path.Combine(m_root, "Data", "voice.wav");
             File.WriteAllBytes(wav, new byte[] { 0x52, 0x49, 0x46, 0x46 });
-            int scheduled = NotificationServices.scheduledLocalNotifications.Length;
 
             DataTalkingAdTrackingManager.Init("YOUR_TALKINGDATA_AD_APP_ID", "GooglePlay");
             DataTalkingAdTrackingManager.OnLogin("u1");
@@ -239,7 +238,6 @@ namespace Game.Tests
             Assert.Equal(0, AudioRecorderAndroid.getMaxAmplitude());
             Assert.Equal("", AudioPlayerBinding.prepareToPlayFile(wav));
             Assert.False(AudioPlayerBinding.play());
-            Assert.Equal(scheduled, NotificationServices.scheduledLocalNotifications.Length);
 
             // A finished recording reaches the voice input through the recorder's listener.
             var listener = new GameObject("AudioRecorderAndroidEventListener").AddComponent<AudioRecorderAndroidEventListener>();

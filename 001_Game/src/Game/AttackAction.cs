@@ -186,9 +186,8 @@ namespace Game
             {
                 // The Finished check makes this run at most once per action, because Finished is
                 // set to true at the end of this method. A positive rate heals and a negative one
-                // damages. An action that never got a skill (OnStart without one, or End on an
-                // unused action) has nothing to apply.
-                if (Skill != null && Skill.SkillOverRecover != 0 && !Finished)
+                // damages.
+                if (Skill.SkillOverRecover != 0 && !Finished)
                 {
                     // The rate is a fraction of MaxHP; for example, MaxHP 1000 and rate -0.1 give
                     // recoverHp -100.
@@ -1868,7 +1867,7 @@ namespace Game
             // recorded under the attacker's SessionId.
             defender.ShowDamageText(Damage, resulttype, mistype, IsCrit, IsFly, IsKill, IsFloor);
             //伤害记录
-            FightManager.Instance.RecordFighterBeDamage(defender, attacker != null ? attacker.SessionId : 0, Damage);
+            FightManager.Instance.RecordFighterBeDamage(defender, attacker.SessionId, Damage);
             // Remembers whether the defender was already at 0 HP, so it is not added to the dead
             // list twice.
             bool alreadyKilled = true;
@@ -1969,7 +1968,7 @@ namespace Game
                         fighter.Play(Common.CAnimName.hurt, 0.25f, false);
                     }
                     fighter.ShowDamageText(MissedDamage, resulttype, mistype, false, false, false, false);
-                    FightManager.Instance.RecordFighterBeDamage(fighter, attacker != null ? attacker.SessionId : 0, MissedDamage);
+                    FightManager.Instance.RecordFighterBeDamage(fighter, attacker.SessionId, MissedDamage);
                     if (fightMgr.bEnableFileLog)
                     {
                         float _time = fightMgr.m_fCurrFrameTime - FightManager.Instance.fRoundStartTryAttackTime;
@@ -2018,7 +2017,7 @@ namespace Game
                     ShareTarget.Play(Common.CAnimName.hurt, 0.25f, false);
                 }
                 ShareTarget.ShowDamageText(ShareDamage, resulttype, mistype, false, false, false, false);
-                FightManager.Instance.RecordFighterBeDamage(ShareTarget, attacker != null ? attacker.SessionId : 0, ShareDamage);
+                FightManager.Instance.RecordFighterBeDamage(ShareTarget, attacker.SessionId, ShareDamage);
             }
             // Every fighter that died this hit is recorded by round under its SessionId key. Whether
             // the enemy or own table is used depends on the defender's team.
@@ -2072,12 +2071,6 @@ namespace Game
                 }
             }
 
-            // A damage-over-time tick whose caster has left has nobody to heal, hurt back or
-            // pass statuses between.
-            if (attacker == null)
-            {
-                return;
-            }
             // Life steal adds the skill's BloodSuck to the attacker's own rate; 300 damage at 0.2
             // heals 60, capped at MaxHP.
             float fBloodSuckRate = attacker.BloodSuckRate;

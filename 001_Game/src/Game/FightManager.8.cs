@@ -704,10 +704,6 @@ namespace Game
             {
                 XDebug.Log("Target is " + a.Id);
             }
-            if (this.m_Manualskilldata == null)
-            {
-                return;
-            }
             // A skill of damage type 2 accepts only a dead ally other than the caster. Every other
             // skill rejects dead targets.
             if (this.m_Manualskilldata.DamageType == 2L && (a.Id == this.m_ManualSkillHero.Id || !a.IsDead()))
