@@ -178,11 +178,5 @@ namespace Game
                 lColliderObj.RemoveAt(index);
             }
         }
-
-        public void ProcessExceptionReport(string condition, string stackTrace, LogType type)
-        {
-            if (type == LogType.Exception || type == LogType.Error)
-                log.ErrorFormat("{0}\n{1}", condition, stackTrace);
-        }
     }
 }
