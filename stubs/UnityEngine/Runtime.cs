@@ -23,12 +23,12 @@ namespace UnityEngine
         public static float realtimeSinceStartup { get { return (float)s_clock.Elapsed.TotalSeconds; } }
         public static float timeSinceLevelLoad { get { return time; } }
 
-        internal static void BeginFrame(float fixedStep)
+        internal static void BeginFrame()
         {
             double now = s_clock.Elapsed.TotalSeconds;
-            float dt = fixedStep > 0f ? fixedStep : (float)Math.Min(now - s_lastReal, 0.25);
+            float dt = (float)Math.Min(now - s_lastReal, 0.25);
             s_lastReal = now;
-            if (frameCount == 0 && fixedStep <= 0f) dt = 0f;
+            if (frameCount == 0) dt = 0f;
             unscaledDeltaTime = dt;
             unscaledTime += dt;
             deltaTime = dt * timeScale;
@@ -224,8 +224,6 @@ namespace UnityEngine
             Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
             File.WriteAllLines(FilePath, Values.Select(kv => Escape(kv.Key) + "\t" + Escape(kv.Value)));
         }
-        // A new run in the same process (tests) reads the file again.
-        public static void Reload() { s_values = null; }
     }
 }
 

@@ -56,29 +56,23 @@ namespace Game.Tests
             EffectManager.Instance.ParseEffectObjectName();
             Assert.Equal(-1, EffectManager.Instance.PlayEffect(4242, Vector3.zero, Vector3.zero, null));
 
-            float oldStep = EngineLoop.FixedFrameTime;
-            EngineLoop.FixedFrameTime = 0.1f;
-            try
+            EngineLoop.RunFrame(); // the clock counts from now
+            float start = Time.time;
+            int id = EffectManager.Instance.PlayEffect(10001, new Vector3(1f, 0f, 2f), Vector3.zero, null);
+            Assert.NotEqual(-1, id);
+            int frames = 0;
+            for (; frames < 50 && EffectManager.Instance.GetEffect(id) != null; frames++)
             {
-                int id = EffectManager.Instance.PlayEffect(10001, new Vector3(1f, 0f, 2f), Vector3.zero, null);
-                Assert.NotEqual(-1, id);
-                int frames = 0;
-                for (; frames < 50 && EffectManager.Instance.GetEffect(id) != null; frames++)
-                {
-                    EngineLoop.RunFrame();
-                    EffectManager.Instance.Update();
-                    // The bundle's object stands where the effect was played.
-                    if (frames == 1)
-                        Assert.Equal(new Vector3(1f, 0f, 2f), EffectManager.Instance.GetEffectDirection(id));
-                }
-                // Its life is 1 s: about ten frames of 0.1 s, then the id is free again.
-                Assert.InRange(frames, 10, 13);
-                Assert.Null(EffectManager.Instance.GetEffect(id));
+                System.Threading.Thread.Sleep(100);
+                EngineLoop.RunFrame();
+                EffectManager.Instance.Update();
+                // The bundle's object stands where the effect was played.
+                if (frames == 1)
+                    Assert.Equal(new Vector3(1f, 0f, 2f), EffectManager.Instance.GetEffectDirection(id));
             }
-            finally
-            {
-                EngineLoop.FixedFrameTime = oldStep;
-            }
+            // Its life is 1 s, then the id is free again.
+            Assert.InRange(Time.time - start, 1f, 1.3f);
+            Assert.Null(EffectManager.Instance.GetEffect(id));
         }
 
         [Fact]

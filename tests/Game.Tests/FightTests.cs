@@ -394,6 +394,7 @@ class ScriptMain
             while (!done() && frames < maxFrames)
             {
                 FightState before = Fight.GetState();
+                System.Threading.Thread.Sleep(8); // the real clock, at the fight's speed 4 (TimeScale1)
                 Frame();
                 frames++;
                 if (Fight.GetState() != before) States.Add(Fight.GetState().ToString());
@@ -408,7 +409,7 @@ class ScriptMain
             Game.Platform.Interface.Create();
             foreach (var kv in new Dictionary<string, float> {
                 { "AttackMoveSpeed", 10f }, { "FightMoveSpeed", 5f }, { "PowerMax", 100f }, { "PowerCost", 100f },
-                { "TimeScale1", 1f }, { "TimeScale2", 1f }, { "TimeScale3", 1f }, { "MonsterAttackInterval", 0.3f },
+                { "TimeScale1", 4f }, { "TimeScale2", 4f }, { "TimeScale3", 4f }, { "MonsterAttackInterval", 0.3f },
                 { "RoleRoundEndWaitTime", 0.3f }, { "EnemyRoundEndWaitTime", 0.3f }, { "FightOverWaitTime", 0.3f },
                 { "DeadWaitTime", 0.2f }, { "HitBackLimit", 6f }, { "BackJumpDistance", 1f }, { "PVEAttackAddPower1", 60f }, { "SkillNumDamageRate2", 1.5f } })
                 Config(kv.Key, kv.Value);
@@ -423,8 +424,6 @@ class ScriptMain
             ScriptInstanceState.Instance.Init();
             ScriptInstanceState.Instance.OnInit("ScriptMain");
             Fight.OnInit();
-            float oldStep = EngineLoop.FixedFrameTime;
-            EngineLoop.FixedFrameTime = 0.033f;
             try
             {
                 // The script's part: no clash fight left running (it would hold the turn fight),
@@ -493,7 +492,7 @@ class ScriptMain
             }
             finally
             {
-                EngineLoop.FixedFrameTime = oldStep;
+                Time.timeScale = 1f;
                 strings.LanguageString = oldLanguage;
                 strings.BaseString = oldBase;
                 foreach (int id in new[] { 9101, 9102, 9201 })

@@ -59,22 +59,14 @@ class ScriptMain
             return done();
         }
 
-        // Frames of 0.1 s on the engine clock, timers only.
+        // Frames of 0.1 s, timers only.
         static void TimerFrames(int n)
         {
-            float old = EngineLoop.FixedFrameTime;
-            EngineLoop.FixedFrameTime = 0.1f;
-            try
+            for (int i = 0; i < n; i++)
             {
-                for (int i = 0; i < n; i++)
-                {
-                    EngineLoop.RunFrame();
-                    CustomTimerMgr.GetInstance().Update();
-                }
-            }
-            finally
-            {
-                EngineLoop.FixedFrameTime = old;
+                System.Threading.Thread.Sleep(100);
+                EngineLoop.RunFrame();
+                CustomTimerMgr.GetInstance().Update();
             }
         }
 
@@ -201,6 +193,7 @@ class ScriptMain
         {
             CustomTimerMgr timers = CustomTimerMgr.GetInstance();
             int once = 0, repeat = 0;
+            EngineLoop.RunFrame(); // the clock counts from now
             timers.SetTimerAction(9101, () => once++, 0.25f);
             timers.SetTimerAction(29101, () => repeat++, 0.25f);
 
@@ -224,6 +217,7 @@ class ScriptMain
         {
             CustomTimerMgr timers = CustomTimerMgr.GetInstance();
             int fired = 0;
+            EngineLoop.RunFrame(); // the clock counts from now
             Action tick = null;
             tick = () => { if (++fired < 3) timers.SetTimerAction(9102, tick, 0.15f); };
             timers.SetTimerAction(9102, tick, 0.15f);

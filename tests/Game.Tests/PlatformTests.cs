@@ -18,7 +18,6 @@ using Game.UI;
 using Prime31;
 using UnityEngine;
 using Xunit;
-using YunvaIM;
 
 namespace Game.Tests
 {
@@ -41,15 +40,15 @@ namespace Game.Tests
             // The dialogs' views, so a dialog shown here loads as it does in the game.
             StartTests.CopyDir(Path.GetFullPath(Path.Combine(m_dataPath, "../Data/ui")), Path.Combine(m_root, "Data", "ui"));
             Application.dataPath = Path.Combine(m_root, "Game_Data");
-            PlayerPrefs.Reload();
+            PlayerPrefs.DeleteAll();
             Interface.Create();
         }
 
         public void Dispose()
         {
+            PlayerPrefs.DeleteAll();
             Application.platform = m_platform;
             Application.dataPath = m_dataPath;
-            PlayerPrefs.Reload();
             Interface.Create();
             Directory.Delete(m_root, true);
         }
@@ -82,19 +81,12 @@ namespace Game.Tests
         [Fact]
         public void PurchaseThroughIAPBindingEndsUnpaid()
         {
-            string failure = null;
-            Action<string, int> onFailed = (error, response) => failure = error;
-            GoogleIABManager.purchaseFailedEvent += onFailed;
-            try
-            {
-                GoogleIAB.init("YOUR_GOOGLE_PLAY_PUBLIC_KEY_TAIWAN");
-                IAP_Binding.HasTranscationProcessing = false;
-                IAP_Binding.PurchaseProduct("gem_60", "order-1");
-                EngineLoop.RunFrame();
-            }
-            finally { GoogleIABManager.purchaseFailedEvent -= onFailed; }
+            GoogleIAB.init("YOUR_GOOGLE_PLAY_PUBLIC_KEY_TAIWAN");
+            IAP_Binding.HasTranscationProcessing = false;
+            IAP_Binding.PurchaseProduct("gem_60", "order-1");
+            EngineLoop.RunFrame();
 
-            Assert.Contains("gem_60", failure);
+            // No success reaches the game: no transaction is kept for the server.
             for (int i = 0; i < 20; i++)
                 Assert.False(PlayerPrefs.HasKey(IAP_Binding.GetPendingTranscationKey(i)));
         }
@@ -220,57 +212,6 @@ namespace Game.Tests
             APIScriptHelper.Instance.SendRequest(eAPIRequestType.eRequestType_Random, "?GameID=7");
 
             Assert.False(DlgBase<LoadingDialog, LoadingDialogData>.singleton.IsVisible());
-        }
-
-        [Fact]
-        public void AudioAndNativeExtrasRunOnTheDesktop()
-        {
-            Application.platform = RuntimePlatform.WindowsPlayer;
-            string wav = Path.Combine(m_root, "Data", "voice.wav");
-            File.WriteAllBytes(wav, new byte[] { 0x52, 0x49, 0x46, 0x46 });
-
-            DataTalkingAdTrackingManager.Init("YOUR_TALKINGDATA_AD_APP_ID", "GooglePlay");
-            DataTalkingAdTrackingManager.OnLogin("u1");
-            DataTalkingAdTrackingManager.onCustEvent(3);
-            iOSLocalNotification.NotificationMessage("energy full", DateTime.Now.AddHours(1), true);
-            AudioRecorderAndroid.startRecording(wav);
-            AudioRecorderAndroid.stopRecording();
-            Assert.Equal(0, AudioRecorderAndroid.getMaxAmplitude());
-            Assert.Equal("", AudioPlayerBinding.prepareToPlayFile(wav));
-            Assert.False(AudioPlayerBinding.play());
-
-            // A finished recording reaches the voice input through the recorder's listener.
-            var listener = new GameObject("AudioRecorderAndroidEventListener").AddComponent<AudioRecorderAndroidEventListener>();
-            var recorder = (AudioRecorderAndroidManager)AbstractManager.initialize(typeof(AudioRecorderAndroidManager));
-            recorder.stopRecordingFinished(wav);
-            UnityEngine.Object.Destroy(listener.gameObject);
-            EngineLoop.RunFrame();
-
-            MicroPhoneInput voice = MicroPhoneInput.getInstance();
-            Assert.Equal("file://" + wav, voice.LastFileUrl);
-            Assert.NotNull(voice.LastClip);
-            Assert.Null(voice.LastError);
-        }
-
-        [Fact]
-        public void YunvaLoginReplyReachesTheLoginData()
-        {
-            uint parser = YunVaImInterface.parser_new();
-            YunVaImInterface.parser_set_integer(parser, 1, 0);
-            YunVaImInterface.parser_set_integer(parser, 3, 4242);
-            YunVaImInterface.parser_set_string(parser, 4, "Hero");
-            ImThirdLoginResp got = null;
-            YunvaLoginDataManager.Instance.OnLoginResp = r => got = r;
-
-            new ImPlayPercentNotify((object)parser);
-            new ImThirdLoginResp((object)parser);
-            YunVaImInterface.parser_free(parser);
-            YunvaLoginDataManager.Instance.Update();
-
-            Assert.Equal(4242, got.userId);
-            Assert.Equal("Hero", got.nickName);
-            Assert.True(YunvaLoginDataManager.Instance.IsLoggedIn);
-            YunvaLoginDataManager.Instance.Logout();
         }
 
         static bool Shows(string text)

@@ -86,8 +86,6 @@ namespace Game.Tests
         [Fact]
         public void TapReachesTheScreenClickUnlessTheFingerWandered()
         {
-            float oldStep = EngineLoop.FixedFrameTime;
-            EngineLoop.FixedFrameTime = 0.02f;
             FightManager fight = FightManager.Instance;
             try
             {
@@ -105,7 +103,6 @@ namespace Game.Tests
             finally
             {
                 fight.bMISSPause = false;
-                EngineLoop.FixedFrameTime = oldStep;
                 Frame();
             }
         }
@@ -113,8 +110,6 @@ namespace Game.Tests
         [Fact]
         public void PinchZoomsTheCameraOncePastTheJitterLimit()
         {
-            float oldStep = EngineLoop.FixedFrameTime;
-            EngineLoop.FixedFrameTime = 0.02f;
             if (DataConfigManager.GetInstance().GetDataByIndex("Input_OnPinchCameraSpeed") == null)
             {
                 var rows = new ByteBuffer();
@@ -141,7 +136,6 @@ namespace Game.Tests
             }
             finally
             {
-                EngineLoop.FixedFrameTime = oldStep;
                 Frame(Finger(0, 68f, 300f, TouchPhase.Ended), Finger(1, 232f, 300f, TouchPhase.Ended));
                 Frame();
             }

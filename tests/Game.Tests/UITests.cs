@@ -52,6 +52,7 @@ namespace Game.Tests
         {
             for (int i = 0; i < 300 && !done(); i++)
             {
+                System.Threading.Thread.Sleep(10);
                 EngineLoop.RunFrame();
                 Singleton<UIManager>.singleton.Update();
             }
@@ -92,19 +93,11 @@ namespace Game.Tests
         {
             MessageBox box = DlgBase<MessageBox, MessageBoxDialog>.singleton;
             var answers = new System.Collections.Generic.List<MessageBox.ButtonResult>();
-            EngineLoop.FixedFrameTime = 0.1f;
-            try
-            {
-                // This overload's default answer is No.
-                box.Show("Retry?", "Network", 1f, (r, data) => answers.Add(r));
-                Assert.True(RunUntil(() => box.Prepared));
-                Assert.Empty(answers);
-                Assert.True(RunUntil(() => answers.Count > 0));
-            }
-            finally
-            {
-                EngineLoop.FixedFrameTime = 0f;
-            }
+            // This overload's default answer is No.
+            box.Show("Retry?", "Network", 1f, (r, data) => answers.Add(r));
+            Assert.True(RunUntil(() => box.Prepared));
+            Assert.Empty(answers);
+            Assert.True(RunUntil(() => answers.Count > 0));
             Assert.Equal(new[] { MessageBox.ButtonResult.No }, answers);
             Assert.True(RunUntil(() => !box.Prepared));
         }
