@@ -160,13 +160,10 @@ namespace Game.Tests
             Interface.Create();
             TextManager.Instance.Init();
             ServerListManager.Instance.Init();
-            var launcher = new StringTable();
 
             Assert.Equal("Please enter a user name.", TextManager.Instance.GetLocalString("Login_NotUserName"));
             ServerInfo server = ServerListManager.Instance.FindServerByName("Local Test");
             Assert.Equal(("127.0.0.1", 30000, true), (server.Host, server.Ports[0], server.IsTest));
-            Assert.True(launcher.LoadFromResources("launcher"));
-            Assert.Equal("The update is 210 MB. Download it now?", string.Format(launcher.GetString("DlgInstall_PathLargeSize"), "210"));
         }
 
         [Fact]

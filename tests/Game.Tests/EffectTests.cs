@@ -29,9 +29,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheStartLoadsTheFourFiles() { WithSkill3001(StartLoadsTheFourFiles); }
-
-        static void StartLoadsTheFourFiles()
+        public void TheStartLoadsTheFourFiles()
         {
             Client.Instance.bLoadedAllRes = false;
             Client.Instance.Thread_LoadOtherXML();
@@ -40,12 +38,8 @@ namespace Game.Tests
             // effect.dat, with each instance named after its bundle ("sfx/s_click.bundle").
             EffectInstanceData click = EffectManager.Instance.GetEffectData(10001).InstanceDatas[0];
             Assert.Equal(("sfx/s_click.bundle", "click", EffectInstanceBindType.Floor, 1f), (click.Path, click.ObjectName, click.BindType, click.Life));
-            // collider.xml, AnimCollider.dat and EffectCollider.dat.
-            Assert.Equal(2, SkillColliderManager.Instance.GetSkillColliderData(3001).GetColliderCount());
-            Assert.Equal(new List<Vector3> { new Vector3(0f, 1f, 0f) }, SkillColliderManager.Instance.GetColPos("hero01", "idle", 0));
-            Assert.Equal(new Vector3(0.5f, 1f, 0f), SkillColliderManager.Instance.GetSkillCastPosition("hero01", "attack1", 1));
-            Assert.Equal(new List<float> { 0.5f }, SkillColliderManager.Instance.GetEffectColSize("hit01"));
-            // The name the effect collider is found by is the effect's own.
+            // The name the effect collider (EffectCollider.dat, checked below with collider.xml and
+            // AnimCollider.dat) is found by is the effect's own.
             Assert.Equal("hit01", EffectManager.Instance.GetEffectData(20001).InstanceDatas[0].ObjectName);
         }
 

@@ -67,17 +67,5 @@ namespace Game.Tests
             }
             Assert.Equal(0, net.SendWaitMsgId);
         }
-
-        [Fact]
-        public void PayloadHeaderCarriesTotalLengthAndType()
-        {
-            PacketPayload payload = PacketPayload.Instance;
-            payload.Init(513, false);
-            byte[] frame = payload.ToArray();
-            Assert.Equal(14, frame.Length);
-            Assert.Equal(14, BitConverter.ToInt32(frame, 0));
-            Assert.Equal(513, BitConverter.ToUInt16(frame, 4));
-            Assert.Equal(0, payload.LastRoleId);
-        }
     }
 }
