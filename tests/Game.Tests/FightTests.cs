@@ -406,6 +406,11 @@ class ScriptMain
         [Fact]
         public void AFightSetUpAsTheScriptSetsItRunsItsRoundsToTheEnd()
         {
+            // The game's data with the tests' fighter model (character/c_fighter.bundle).
+            string dataPath = Application.dataPath, root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "fight" + System.Guid.NewGuid().ToString("N"));
+            StartTests.CopyDir(System.IO.Path.GetFullPath(dataPath + "/../Data"), root + "/Data");
+            StartTests.CopyDir(UpdateTests.RepoRoot() + "/tests/Game.Tests/Data/character", root + "/Data/character");
+            Application.dataPath = root + "/Game_Data";
             Game.Platform.Interface.Create();
             foreach (var kv in new Dictionary<string, float> {
                 { "AttackMoveSpeed", 10f }, { "FightMoveSpeed", 5f }, { "PowerMax", 100f }, { "PowerCost", 100f },
@@ -503,6 +508,9 @@ class ScriptMain
                     UnitDataManager.GetInstance().Entries.Remove(id);
                 ScriptInstanceState.Instance.OnExit("ScriptMain");
                 global::ScriptBridge.Instance.Reset(null);
+                Application.dataPath = dataPath;
+                Game.Platform.Interface.Create();
+                System.IO.Directory.Delete(root, true);
             }
         }
 }

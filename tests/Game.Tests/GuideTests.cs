@@ -13,7 +13,7 @@ namespace Game.Tests
 {
     // The guides and timers as Client runs them each frame: FixedUpdate steps NewHandMgr and
     // ActHelperMgr, Update runs CustomTimerMgr (the frames below do both, with UIManager.Update).
-    // The UI root is built as in UITests. Data/config/newhand.dat holds the string tables
+    // The UI root is built as in UITests. The tests' Data/config/newhand.dat holds the string tables
     // (StringDataStore.OnEnter) then the guide rows 1001 and 1002 (DataNewHandManager.Read).
     [Collection("Static data")]
     public class GuideTests
@@ -92,7 +92,7 @@ class ScriptMain
         {
             if (Game.Platform.Interface.Instance == null)
                 Game.Platform.Interface.Create();
-            var data = new ByteBuffer(File.ReadAllBytes(AssetBundleManager.GetLocalPath("config/newhand.dat")));
+            var data = new ByteBuffer(File.ReadAllBytes(Path.Combine(UpdateTests.RepoRoot(), "tests/Game.Tests/Data/config/newhand.dat")));
             StringDataStore.GetInstance().OnEnter(data);
             if (DataNewHandManager.GetInstance().GetById(1001) == null)
                 DataNewHandManager.GetInstance().Read(data);

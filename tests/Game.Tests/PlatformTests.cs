@@ -46,6 +46,7 @@ namespace Game.Tests
 
         public void Dispose()
         {
+            Application.dataPath = Path.Combine(m_root, "Game_Data"); // the preferences left are this test's
             PlayerPrefs.DeleteAll();
             Application.platform = m_platform;
             Application.dataPath = m_dataPath;

@@ -115,7 +115,7 @@ namespace Game.Tests
             Assert.Equal(3, AutoPath.Instance.m_DownLoadFailedCnt);
         }
 
-        static string RepoRoot()
+        internal static string RepoRoot()
         {
             for (var d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
                 if (Directory.Exists(Path.Combine(d.FullName, "stubs", "www"))) return d.FullName;
