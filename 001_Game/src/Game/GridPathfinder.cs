@@ -5,9 +5,6 @@ using System.Diagnostics;
 using UnityEngine;
 using log4net;
 
-// The tests reach the path finder (internal to the game) directly.
-[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Game.Tests")]
-
 namespace Game
 {
     /// <summary>

@@ -280,10 +280,6 @@ namespace Game
 			}
 		}
 
-		/// <summary>
-		/// Gamepad messages from the native side (Client.OnMessage, "nibiru_" keys) are handled by
-		/// UpdateJoyStick.
-		/// </summary>
 		public void OnDropEffectPlayed(Vector3 vPos, int dropIndex)
 		{
 			FightManager.Instance.UpdateDropPosition(dropIndex, vPos);
@@ -882,7 +878,7 @@ namespace Game
 			}
 			else
 			{
-				// Touches are added, fed to every recognizer, and then handed to a2540, in that
+				// Touches are added, fed to every recognizer, and then handed to RemoveUseless, in that
 				// order each frame.
 				m_Touches.Add(Input.touches);
 				foreach (GestureRecognizer lGestureRecognizer in m_Gestures)

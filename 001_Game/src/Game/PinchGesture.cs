@@ -97,7 +97,7 @@ namespace Game
 
         protected override bool MatchesStart(TouchInfoList touchInfos)
         {
-            // Both touches must report the a1478 flag. That same condition is what ends the
+            // Both touches must report IsValid. That same condition is what ends the
             // gesture in ShouldReset and OnProcess.
             return touchInfos.Count == this.GetRequiredTouchCount() && touchInfos[0].IsValid && touchInfos[1].IsValid;
         }
