@@ -29,9 +29,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheStartLoadsTheFourFiles() { WithSkill3001(StartLoadsTheFourFiles); }
-
-        static void StartLoadsTheFourFiles()
+        public void TheStartLoadsTheFourFiles()
         {
             Client.Instance.bLoadedAllRes = false;
             Client.Instance.Thread_LoadOtherXML();
@@ -40,12 +38,8 @@ namespace Game.Tests
             // effect.dat, with each instance named after its bundle ("sfx/s_click.bundle").
             EffectInstanceData click = EffectManager.Instance.GetEffectData(10001).InstanceDatas[0];
             Assert.Equal(("sfx/s_click.bundle", "click", EffectInstanceBindType.Floor, 1f), (click.Path, click.ObjectName, click.BindType, click.Life));
-            // collider.xml, AnimCollider.dat and EffectCollider.dat.
-            Assert.Equal(2, SkillColliderManager.Instance.GetSkillColliderData(3001).GetColliderCount());
-            Assert.Equal(new List<Vector3> { new Vector3(0f, 1f, 0f) }, SkillColliderManager.Instance.GetColPos("hero01", "idle", 0));
-            Assert.Equal(new Vector3(0.5f, 1f, 0f), SkillColliderManager.Instance.GetSkillCastPosition("hero01", "attack1", 1));
-            Assert.Equal(new List<float> { 0.5f }, SkillColliderManager.Instance.GetEffectColSize("hit01"));
-            // The name the effect collider is found by is the effect's own.
+            // The name the effect collider (EffectCollider.dat, checked below with collider.xml and
+            // AnimCollider.dat) is found by is the effect's own.
             Assert.Equal("hit01", EffectManager.Instance.GetEffectData(20001).InstanceDatas[0].ObjectName);
         }
 
@@ -56,29 +50,23 @@ namespace Game.Tests
             EffectManager.Instance.ParseEffectObjectName();
             Assert.Equal(-1, EffectManager.Instance.PlayEffect(4242, Vector3.zero, Vector3.zero, null));
 
-            float oldStep = EngineLoop.FixedFrameTime;
-            EngineLoop.FixedFrameTime = 0.1f;
-            try
+            EngineLoop.RunFrame(); // the clock counts from now
+            float start = Time.time;
+            int id = EffectManager.Instance.PlayEffect(10001, new Vector3(1f, 0f, 2f), Vector3.zero, null);
+            Assert.NotEqual(-1, id);
+            int frames = 0;
+            for (; frames < 50 && EffectManager.Instance.GetEffect(id) != null; frames++)
             {
-                int id = EffectManager.Instance.PlayEffect(10001, new Vector3(1f, 0f, 2f), Vector3.zero, null);
-                Assert.NotEqual(-1, id);
-                int frames = 0;
-                for (; frames < 50 && EffectManager.Instance.GetEffect(id) != null; frames++)
-                {
-                    EngineLoop.RunFrame();
-                    EffectManager.Instance.Update();
-                    // The bundle's object stands where the effect was played.
-                    if (frames == 1)
-                        Assert.Equal(new Vector3(1f, 0f, 2f), EffectManager.Instance.GetEffectDirection(id));
-                }
-                // Its life is 1 s: about ten frames of 0.1 s, then the id is free again.
-                Assert.InRange(frames, 10, 13);
-                Assert.Null(EffectManager.Instance.GetEffect(id));
+                System.Threading.Thread.Sleep(100);
+                EngineLoop.RunFrame();
+                EffectManager.Instance.Update();
+                // The bundle's object stands where the effect was played.
+                if (frames == 1)
+                    Assert.Equal(new Vector3(1f, 0f, 2f), EffectManager.Instance.GetEffectDirection(id));
             }
-            finally
-            {
-                EngineLoop.FixedFrameTime = oldStep;
-            }
+            // Its life is 1 s, then the id is free again.
+            Assert.InRange(Time.time - start, 1f, 1.3f);
+            Assert.Null(EffectManager.Instance.GetEffect(id));
         }
 
         [Fact]

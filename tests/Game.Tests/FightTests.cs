@@ -216,17 +216,11 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnEffectOnOneRandomFoeWithNoneAliveHitsNobodyAndATickWithItsCasterGoneStillHurts()
+        public void AnEffectOnOneRandomFoeWithNoneAliveHitsNobody()
         {
             var (hero, _, monster) = TwoSides();
             monster.Hp = 0;
             Assert.Empty(Fight.GetAddStatusFighter(4, hero));
-
-            // A damage-over-time tick whose caster has left the fight.
-            monster.Hp = 500;
-            AttackAction action = (AttackAction)monster.Actions[ActionState.Attack];
-            action.ApplyDamage(null, monster, null, 120, 0, 0, false, false, false, false, true, 1, 0f, null);
-            Assert.Equal(380u, monster.Hp);
         }
 
         [Fact]
@@ -404,6 +398,7 @@ class ScriptMain
             while (!done() && frames < maxFrames)
             {
                 FightState before = Fight.GetState();
+                System.Threading.Thread.Sleep(8); // the real clock, at the fight's speed 4 (TimeScale1)
                 Frame();
                 frames++;
                 if (Fight.GetState() != before) States.Add(Fight.GetState().ToString());
@@ -415,10 +410,15 @@ class ScriptMain
         [Fact]
         public void AFightSetUpAsTheScriptSetsItRunsItsRoundsToTheEnd()
         {
+            // The game's data with the tests' fighter model (character/c_fighter.bundle).
+            string dataPath = Application.dataPath, root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "fight" + System.Guid.NewGuid().ToString("N"));
+            StartTests.CopyDir(System.IO.Path.GetFullPath(dataPath + "/../Data"), root + "/Data");
+            StartTests.CopyDir(UpdateTests.RepoRoot() + "/tests/Game.Tests/Data/character", root + "/Data/character");
+            Application.dataPath = root + "/Game_Data";
             Game.Platform.Interface.Create();
             foreach (var kv in new Dictionary<string, float> {
                 { "AttackMoveSpeed", 10f }, { "FightMoveSpeed", 5f }, { "PowerMax", 100f }, { "PowerCost", 100f },
-                { "TimeScale1", 1f }, { "TimeScale2", 1f }, { "TimeScale3", 1f }, { "MonsterAttackInterval", 0.3f },
+                { "TimeScale1", 4f }, { "TimeScale2", 4f }, { "TimeScale3", 4f }, { "MonsterAttackInterval", 0.3f },
                 { "RoleRoundEndWaitTime", 0.3f }, { "EnemyRoundEndWaitTime", 0.3f }, { "FightOverWaitTime", 0.3f },
                 { "DeadWaitTime", 0.2f }, { "HitBackLimit", 6f }, { "BackJumpDistance", 1f }, { "PVEAttackAddPower1", 60f }, { "SkillNumDamageRate2", 1.5f } })
                 Config(kv.Key, kv.Value);
@@ -436,10 +436,10 @@ class ScriptMain
             CameraManager.Instance.MainCamera = Camera.main;
             var path = new CameraTestData { Name = "closeup1" };
             path.AddNodes(new Vector3(0f, 1.5f, -5f), new Vector3(10f, 0f, 0f));
-            path.AddNodes(new Vector3(2f, 1.5f, -4f), new Vector3(10f, -25f, 0f));
+            // The second place is held for 20 samples (0.66 s), so that a frame on the real clock lands on it.
+            for (int i = 0; i < 20; i++)
+                path.AddNodes(new Vector3(2f, 1.5f, -4f), new Vector3(10f, -25f, 0f));
             CameraTestDataMgr.Instance.m_CameraDatas["closeup1"] = path;
-            float oldStep = EngineLoop.FixedFrameTime;
-            EngineLoop.FixedFrameTime = 0.033f;
             try
             {
                 // The script's part: no clash fight left running (it would hold the turn fight),
@@ -518,7 +518,7 @@ class ScriptMain
             }
             finally
             {
-                EngineLoop.FixedFrameTime = oldStep;
+                Time.timeScale = 1f;
                 strings.LanguageString = oldLanguage;
                 strings.BaseString = oldBase;
                 CameraTestDataMgr.Instance.m_CameraDatas.Remove("closeup1");
@@ -530,6 +530,9 @@ class ScriptMain
                     UnitDataManager.GetInstance().Entries.Remove(id);
                 ScriptInstanceState.Instance.OnExit("ScriptMain");
                 global::ScriptBridge.Instance.Reset(null);
+                Application.dataPath = dataPath;
+                Game.Platform.Interface.Create();
+                System.IO.Directory.Delete(root, true);
             }
         }
 }

@@ -106,8 +106,6 @@ namespace Game.Tests
         [Fact]
         public void TapReachesTheScreenClickUnlessTheFingerWandered()
         {
-            float oldStep = EngineLoop.FixedFrameTime;
-            EngineLoop.FixedFrameTime = 0.02f;
             FightManager fight = FightManager.Instance;
             try
             {
@@ -125,7 +123,6 @@ namespace Game.Tests
             finally
             {
                 fight.bMISSPause = false;
-                EngineLoop.FixedFrameTime = oldStep;
                 Frame();
             }
         }
@@ -150,8 +147,6 @@ namespace Game.Tests
         [Fact]
         public void PinchZoomsTheCameraOncePastTheJitterLimit()
         {
-            float oldStep = EngineLoop.FixedFrameTime;
-            EngineLoop.FixedFrameTime = 0.02f;
             if (DataConfigManager.GetInstance().GetDataByIndex("Input_OnPinchCameraSpeed") == null)
             {
                 var rows = new ByteBuffer();
@@ -178,7 +173,6 @@ namespace Game.Tests
             }
             finally
             {
-                EngineLoop.FixedFrameTime = oldStep;
                 Frame(Finger(0, 68f, 300f, TouchPhase.Ended), Finger(1, 232f, 300f, TouchPhase.Ended));
                 Frame();
             }
