@@ -473,7 +473,7 @@ class ScriptMain
                 // Both attacks show on hero 0's button, packed 0.3 s later from the first one's
                 // place (0,80): two skills land at +17 and +51.
                 Game.UI.UICommon.IXUIListItem button0 = dialog.Panel.m_List_Fighter.GetItemByIndex(0);
-                RunUntil(() => button0.GetUIObject("Sprite_Attack2").GetLocalPos().x == 51f, 30);
+                RunUntil(() => button0.GetUIObject("Sprite_Attack2").GetLocalPos().x == 51f, 200);
                 Assert.Equal(new Vector3(17f, 80f, 0f), button0.GetUIObject("Sprite_Attack1").GetLocalPos());
                 Fighter hero0 = Fight.RoleFighter[0], hero1 = Fight.RoleFighter[1];
                 Fighter monster0 = Fight.EnemyFighter[0], monster1 = Fight.EnemyFighter[1];

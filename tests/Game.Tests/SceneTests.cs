@@ -71,6 +71,7 @@ namespace Game.Tests
                 scenes.ChangeMap(map);
                 for (int i = 0; i < 300 && (scenes.ChangeMapCnt > 0 || scenes.m_bDelayProcessLoadUI || loading.IsVisible() || Application.targetFrameRate != 30); i++)
                 {
+                    System.Threading.Thread.Sleep(10); // the loading dialog closes on the real clock
                     EngineLoop.RunFrame();
                     scenes.Update();
                     Game.Common.Singleton<UIManager>.singleton.Update();
