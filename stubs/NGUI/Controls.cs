@@ -6,7 +6,6 @@ using UnityEngine;
 
 public class UIButton : MonoBehaviour
 {
-    public static UIButton current;
     bool m_isEnabled = true;
     List<EventDelegate> m_onClick;
     WeakReference m_onClickOwner;
@@ -18,10 +17,7 @@ public class UIButton : MonoBehaviour
     void OnClick()
     {
         if (!isEnabled) return;
-        UIButton prev = current;
-        current = this;
         EventDelegate.Execute(onClick);
-        current = prev;
     }
 }
 
@@ -29,7 +25,6 @@ public class UIButton : MonoBehaviour
 public class UIToggle : MonoBehaviour
 {
     static readonly List<UIToggle> s_live = new List<UIToggle>();
-    public static UIToggle current;
 
     public int group;
     public Transform radioButtonRoot;
@@ -65,17 +60,13 @@ public class UIToggle : MonoBehaviour
                 if (t != this && t.m_checked && (radioButtonRoot != null ? t.radioButtonRoot == radioButtonRoot : t.group == group)) t.Set(false);
         }
         if (activeSprite != null) activeSprite.alpha = state ? 1f : 0f;
-        UIToggle prev = current;
-        current = this;
         EventDelegate.Execute(onChange);
-        current = prev;
     }
 }
 
 // A text field. The start program's "type <path> <text>" sets value, then calls Submit.
 public class UIInput : MonoBehaviour
 {
-    public static UIInput current;
     public UILabel label;          // shows the text
     public int characterLimit;     // 0: none
     string m_value = "";
@@ -95,10 +86,7 @@ public class UIInput : MonoBehaviour
             if (v == m_value) return;
             m_value = v;
             if (label != null) label.text = v;
-            UIInput prev = current;
-            current = this;
             EventDelegate.Execute(onChange);
-            current = prev;
         }
     }
     public string text { get { return value; } set { this.value = value; } }
@@ -110,14 +98,11 @@ public class UIInput : MonoBehaviour
         set { if (value) UICamera.selectedObject = gameObject; else if (selected) UICamera.selectedObject = null; }
     }
 
-    // The Enter key: runs onSubmit with current set to this input. False when the input is off.
+    // The Enter key: runs onSubmit. False when the input is off.
     public bool Submit()
     {
         if (!enabled || !gameObject.activeInHierarchy) return false;
-        UIInput prev = current;
-        current = this;
         EventDelegate.Execute(onSubmit);
-        current = prev;
         return true;
     }
 }
@@ -125,7 +110,6 @@ public class UIInput : MonoBehaviour
 public class UIPopupList : MonoBehaviour
 {
     public delegate void LegacyEvent(string val);
-    public static UIPopupList current;
 
     public UILabel textLabel;              // shows the selection
     public LegacyEvent onSelectionChange;
@@ -145,11 +129,8 @@ public class UIPopupList : MonoBehaviour
             if (m_selection == value) return;
             m_selection = value;
             if (textLabel != null) textLabel.text = value ?? "";
-            UIPopupList prev = current;
-            current = this;
             onSelectionChange?.Invoke(value);
             EventDelegate.Execute(onChange);
-            current = prev;
         }
     }
     public string selection { get { return value; } set { this.value = value; } }
@@ -265,7 +246,6 @@ public class UIPlayTween : MonoBehaviour
 // the next frame, when the clip is missing).
 public class ActiveAnimation : MonoBehaviour
 {
-    public static ActiveAnimation current;
     List<EventDelegate> m_onFinished;
     WeakReference m_onFinishedOwner;
     float m_left;
@@ -305,9 +285,6 @@ public class ActiveAnimation : MonoBehaviour
         m_left -= Time.unscaledDeltaTime;
         if (m_left > 0f) return;
         m_running = false;
-        ActiveAnimation prev = current;
-        current = this;
         EventDelegate.Execute(onFinished);
-        current = prev;
     }
 }

@@ -153,7 +153,7 @@ public class UITexture : UIWidget
 public class UISpriteData
 {
     public string name = "";
-    public int x, y, width, height;
+    public int width;
 }
 
 // A sprite sheet: the list of its sprites by name.
@@ -197,7 +197,6 @@ public class UISpriteAnimation : MonoBehaviour
     bool m_active = true;
 
     public string namePrefix { get { return m_prefix; } set { if (m_prefix != value) { m_prefix = value ?? ""; m_frames = null; } } }
-    public int frames { get { Rebuild(); return m_frames.Count; } }
 
     void Rebuild()
     {

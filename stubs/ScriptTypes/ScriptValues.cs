@@ -78,16 +78,12 @@ public class ScriptLambda
 {
     public readonly Func<object[], object> body;
 
-    public ScriptLambda(Func<object[], object> body) { this.body = body; }
     public object Invoke(params object[] args) => body(args);
 }
 
 /// <summary>A script function whose parameter types are known.</summary>
 public class TypedScriptLambda : ScriptLambda
 {
-    public readonly ScriptParamType[] paramTypes;
-
-    public TypedScriptLambda(ScriptParamType[] paramTypes, Func<object[], object> body) : base(body) { this.paramTypes = paramTypes; }
 }
 
 /// <summary>Call options: the type arguments of a generic method (GetComponent&lt;T&gt; and the like).</summary>

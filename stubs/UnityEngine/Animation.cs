@@ -137,7 +137,6 @@ namespace UnityEngine
         internal string m_name;
         public float normalizedTime { get; internal set; }
         public float length { get; internal set; }
-        public bool loop { get; internal set; }
         public bool IsName(string name) { return m_name == name || (m_name != null && m_name.EndsWith("." + name)); }
     }
 

@@ -277,7 +277,6 @@ namespace UnityEngine
         public bool isDone { get { return m_done; } }
         public string error { get { return m_done ? m_error : null; } }
         public byte[] bytes { get { return m_done ? m_bytes ?? new byte[0] : new byte[0]; } }
-        public string text { get { return Encoding.UTF8.GetString(bytes); } }
         public Texture2D texture { get { var t = new Texture2D(2, 2); if (m_bytes != null) t.LoadImage(m_bytes); return t; } }
         public AudioClip audioClip { get { return GetAudioClip(false); } }
         public AudioClip GetAudioClip(bool threeD) { return m_bytes == null ? null : AudioClip.Create(Path.GetFileNameWithoutExtension(url), 44100, 1, 44100, false); }

@@ -16,21 +16,14 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        float m_time, m_stamp;
-        bool m_playing, m_paused;
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public bool loop { get; set; }
         public bool mute { get; set; }
         public float pitch { get; set; } = 1f;
         public float minDistance { get; set; } = 1f;
-        public float time
-        {
-            get { return m_playing && !m_paused ? m_time + (Time.time - m_stamp) * pitch : m_time; }
-            set { m_time = value; m_stamp = Time.time; }
-        }
-        public void Play() { m_time = m_paused ? m_time : 0f; m_stamp = Time.time; m_playing = true; m_paused = false; }
-        public void Stop() { m_playing = m_paused = false; m_time = 0f; }
+        public void Play() { }
+        public void Stop() { }
         public void PlayOneShot(AudioClip clip) { }
         public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }

@@ -69,7 +69,6 @@ namespace UnityEngine
     public static class GUILayout
     {
         public static void Label(string text, params GUILayoutOption[] options) { }
-        public static void Box(string text, params GUILayoutOption[] options) { }
         public static bool Button(string text, params GUILayoutOption[] options) { return false; }
         public static string TextField(string text, params GUILayoutOption[] options) { return text; }
         public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return value; }

@@ -121,7 +121,6 @@ namespace UnityEngine
         public bool isKinematic { get; set; }
         public bool freezeRotation { get; set; }
         public CollisionDetectionMode collisionDetectionMode { get; set; }
-        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
         public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z), ForceMode.Force); }
         public void AddForce(Vector3 force, ForceMode mode)
         {
@@ -133,12 +132,10 @@ namespace UnityEngine
 
     public class Rigidbody2D : Component
     {
-        public bool isKinematic { get; set; }
     }
 
     public class Collision
     {
-        public Collider collider { get; set; }
     }
 
     public struct RaycastHit

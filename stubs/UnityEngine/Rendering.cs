@@ -100,7 +100,6 @@ namespace UnityEngine
 
     public class TrailRenderer : Renderer
     {
-        public float time { get; set; } = 5f;
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
     }
@@ -233,7 +232,6 @@ namespace UnityEngine
         bool m_playing, m_paused;
         public float startSize { get; set; } = 1f;
         public float startSpeed { get; set; } = 5f;
-        public bool loop { get; set; } = true;
         public float time
         {
             get { return m_playing && !m_paused ? m_time + (Time.time - m_stamp) : m_time; }

@@ -66,7 +66,6 @@ namespace UnityEngine
 
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.WindowsPlayer;
         public static string unityVersion { get { return "4.6.0f3"; } }
-        public static string version { get { return "1.0"; } }
         public static int targetFrameRate { get { return EngineLoop.TargetFrameRate; } set { EngineLoop.TargetFrameRate = value; } }
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Unity 4's shortcut properties on GameObject and Component
+// Stand-in for the Unity engine: Unity 4's shortcut properties on GameObject
 // (go.renderer, go.animation, ...), each the object's component of that type.
 namespace UnityEngine
 {
@@ -8,13 +8,5 @@ namespace UnityEngine
         public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
         public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
         public Animation animation { get { return GetComponent<Animation>(); } }
-        public Collider collider { get { return GetComponent<Collider>(); } }
-        public Light light { get { return GetComponent<Light>(); } }
-    }
-
-    public partial class Component
-    {
-        public Collider collider { get { return GetComponent<Collider>(); } }
-        public Light light { get { return GetComponent<Light>(); } }
     }
 }

@@ -13,8 +13,6 @@ namespace UnityEngine
         public float y { get => m_y; set => m_y = value; }
         public float width { get => m_w; set => m_w = value; }
         public float height { get => m_h; set => m_h = value; }
-        public Vector2 position { get => new Vector2(m_x, m_y); set { m_x = value.x; m_y = value.y; } }
-        public Vector2 center { get => new Vector2(m_x + m_w / 2f, m_y + m_h / 2f); set { m_x = value.x - m_w / 2f; m_y = value.y - m_h / 2f; } }
 
         public bool Equals(Rect o) => m_x.Equals(o.m_x) && m_y.Equals(o.m_y) && m_w.Equals(o.m_w) && m_h.Equals(o.m_h);
         public override bool Equals(object o) => o is Rect r && Equals(r);
