@@ -80,7 +80,7 @@ public class EffectController : MonoBehaviour
         {
             // Spawns at the anchor's position and is then parented to it so the effect follows the
             // anchor.
-            spawnedEffects[i] = Instantiate(effectPrefabs[i], trans.position, new Quaternion(0, 0, 0, 0)) as GameObject;
+            spawnedEffects[i] = Instantiate(effectPrefabs[i], trans.position, Quaternion.identity) as GameObject;
             spawnedEffects[i].transform.parent = trans;
 
             // Every particle system in the prefab hierarchy is started explicitly.
