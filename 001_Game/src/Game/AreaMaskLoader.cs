@@ -24,23 +24,26 @@ namespace Game
                 return false;
             }
 
-            // The stream is closed only on the success path; an exception while reading leaves it
-            // open.
+            // The stream is closed whether reading succeeds or throws.
             FileStream fr = new FileStream(path, FileMode.Open, FileAccess.Read);
             BinaryReader reader = new BinaryReader(fr);
+            try
+            {
+                // The file begins with a 32-bit length giving how many following bytes hold the mask
+                // data.
+                int len = reader.ReadInt32();
+                byte[] data = reader.ReadBytes(len);
+                ByteBuffer dataStream = new ByteBuffer(data);
 
-            // The file begins with a 32-bit length giving how many following bytes hold the mask
-            // data.
-            int len = reader.ReadInt32();
-            byte[] data = reader.ReadBytes(len);
-            ByteBuffer dataStream = new ByteBuffer(data);
-
-            // A new mask replaces the previous one, even if a mask was already loaded.
-            Mask = new AreaMaskVersion1();
-            Mask.OnEnter(dataStream);
-
-            reader.Close();
-            fr.Close();
+                // A new mask replaces the previous one, even if a mask was already loaded.
+                Mask = new AreaMaskVersion1();
+                Mask.OnEnter(dataStream);
+            }
+            finally
+            {
+                reader.Close();
+                fr.Close();
+            }
 
             return true;
         }
