@@ -210,8 +210,8 @@ namespace Game
             // Bit 0x20 starts the load at once even while throttling.
             bool flag = (flags & 0x20) > 0;
 
-            // When not throttling every request starts as a light load and never raises
-            // heavyLoadCount.
+            // When not throttling every request starts at once; normal requests still take a heavy
+            // slot so LoadBundle's decrement stays balanced.
             if (this.IsThrottling && (!flag))
             {
                 if ((flags & 0x40) > 0)
@@ -243,7 +243,14 @@ namespace Game
             else
             {
 
-                StartLightLoad(request);
+                if (!flag && (flags & 0x40) == 0)
+                {
+                    StartLoad(request);
+                }
+                else
+                {
+                    StartLightLoad(request);
+                }
             }
             return num2;
         }
@@ -389,8 +396,7 @@ namespace Game
             // loads may start while this one still awaits LoadAsync.
             this.activeLoadCount--;
             // Mirrors AddTask's choice: immediate and low-priority requests never took a heavy
-            // slot. A request without these bits that started light while not throttling still
-            // decrements heavyLoadCount here.
+            // slot.
             if ((32 & task.RefCount) == 0 && (64 & task.RefCount) == 0)
             {
                 this.heavyLoadCount--;
@@ -528,7 +534,7 @@ namespace Game
                     }
                 }
             }
-            // On download error nothing is cached and the WWW is not disposed here.
+            // On download error nothing is cached and the WWW is disposed.
             if (www.error == null)
             {
                 // Persistent results are stored even when null; AddTask then sees the null entry
@@ -563,6 +569,10 @@ namespace Game
 
                     www.Dispose();
                 }
+            }
+            else
+            {
+                www.Dispose();
             }
         }
         
