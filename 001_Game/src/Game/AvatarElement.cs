@@ -94,6 +94,7 @@ namespace Game
         public void Release()
         {
             AssetBundleManager.Instance.RemoveTaskCallback(taskId, OnAssetLoaded);
+            IsLoading = false;
             if (null != instance)
             {
                 UnityEngine.Object.Destroy(instance);
@@ -106,6 +107,7 @@ namespace Game
             if (IsLoading)
             {
                 AssetBundleManager.Instance.RemoveTaskCallback(taskId, OnAssetLoaded);
+                IsLoading = false;
             }
 
             if (null != instance)
