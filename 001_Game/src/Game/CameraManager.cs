@@ -250,7 +250,7 @@ namespace Game
 				int num = text.IndexOf(key);
 				if (num >= 0)
 				{
-					value = float.Parse(text.Substring(num + key.Length));
+					value = float.Parse(text.Substring(num + key.Length), System.Globalization.CultureInfo.InvariantCulture);
 					result = true;
 					return result;
 				}
@@ -293,9 +293,8 @@ namespace Game
             }
             else
             {
-                // XOR toggles the bit rather than clearing it, so closing a layer that is already
-                // off turns it back on.
-                Camera.main.cullingMask ^= layer;
+                // Clears the bit, so closing a layer that is already off keeps it off.
+                Camera.main.cullingMask &= ~layer;
             }
         }
 		public void LateUpdate()
@@ -440,15 +439,17 @@ namespace Game
                         string current2 = current.Trim();
                         float num = 0f;
                         uint num2 = 0u;
-                        // Every key is tested against every item with IndexOf, so an item such as
-                        // "distancemin=3" also matches "distance=" and parses "min=3", which
-                        // throws; the catch below then ends parsing of the rest of the string.
+                        // Every key is tested against every item with IndexOf, so "cameraanglex="
+                        // would also match "anglex=" (excluded below). A malformed value throws
+                        // and the catch below skips only that item.
+                        try
+                        {
                         if (this.TryParseFloat(current2, "mode=", ref num))
                         {
                             // Rounds to the nearest mode, e.g. 0.6 becomes 1.
                             this.Mode = (int)(num + 0.5f);
                         }
-                        if (this.TryParseFloat(current2, "anglex=", ref num))
+                        if (!current2.StartsWith("cameraanglex=") && this.TryParseFloat(current2, "anglex=", ref num))
                         {
                             this.TargetAngleX = num;
                         }
@@ -519,6 +520,11 @@ namespace Game
 						if (this.TryParseFloat(current2, "canroam=", ref num) && num > 0f)
                         {
                             this.CanRoam = true;
+                        }
+                        }
+                        catch (System.Exception e)
+                        {
+                            Log.WarnFormat("Camera setting '{0}' ignored: {1}", current2, e.Message);
                         }
                     }
 
@@ -638,7 +644,7 @@ namespace Game
                 // skill camera draws on top instead.
                 mainCamera.cullingMask &= ~(1 << UnityEngine.LayerMask.NameToLayer("Skill"));
 				// Extra cameras are built only once. Order in the list: skill, player0..player5,
-				// scene mask, player6. Index 0 is re-enabled separately below.
+				// scene mask, player6. On reuse the loop below re-enables and refreshes all of them.
 				if (ExtraCameras.Count <= 0)
                 {
 					for (int i = 0; i < 7; ++i )
@@ -733,7 +739,7 @@ namespace Game
 					{
 						ExtraCameras[0].SetActive(true);
 					}
-					for (int i = 1; i < ExtraCameras.Count; ++i)
+					for (int i = 0; i < ExtraCameras.Count; ++i)
 					{
 						GameObject entityCamera = this.ExtraCameras[i];
 						entityCamera.SetActive(true);
