@@ -262,6 +262,8 @@ namespace Game
 				return false;
 			
 			StreamReader reader = File.OpenText(filename);
+			try
+			{
 			string Camera = reader.ReadToEnd();
 			SecurityParser input = new SecurityParser();
 			input.LoadXml(Camera.ToString());
@@ -282,7 +284,11 @@ namespace Game
 				}
 			}
 			
-			reader.Close();
+			}
+			finally
+			{
+				reader.Close();
+			}
 			return true;
 		}
 		
@@ -363,6 +369,8 @@ namespace Game
                 try 
                 {
                     FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read);
+                    try
+                    {
                     BinaryReader r = new BinaryReader(fs);
                     int DataLen = r.ReadInt32();
                     // ReadBytes returns fewer bytes when the file is shorter than DataLen. Reading
@@ -373,6 +381,11 @@ namespace Game
                     r.Close();
                     fs.Close();
                     return true;
+                    }
+                    finally
+                    {
+                        fs.Close();
+                    }
                 }
                 catch (Exception)
                 {
