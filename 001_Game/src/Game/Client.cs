@@ -235,6 +235,8 @@ public class Client
         DlgBase<MapLoadingDialog, LoadingPanel>.singleton.Load();
         DlgBase<FlyTextDialog, FlyTextPanel>.singleton.SetVisible(true, "");
 
+        // The config thread must finish before the game loop uses the managers it fills.
+        thread.Join();
         // The state switches to State_Game before EnterGame runs. From this point Update and
         // FixedUpdate run the in-game loop.
         m_eState = GameState.State_Game;
