@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using System.Security;
+using System.Globalization;
 
 namespace Game
 {
@@ -54,11 +55,11 @@ public class ColliderBase
         foreach (SecurityElement se in SE.Children)
         {
             if (se.Tag == "X")
-                v.x = Convert.ToSingle(se.Text);
+                v.x = Convert.ToSingle(se.Text, CultureInfo.InvariantCulture);
             else if (se.Tag == "Y")
-                v.y = Convert.ToSingle(se.Text);
+                v.y = Convert.ToSingle(se.Text, CultureInfo.InvariantCulture);
             else if (se.Tag == "Z")
-                v.z = Convert.ToSingle(se.Text);
+                v.z = Convert.ToSingle(se.Text, CultureInfo.InvariantCulture);
         }
 
         return v;
@@ -83,11 +84,11 @@ public class ColliderBase
             return;
         }
 
-        SecurityElement sx = new SecurityElement("X", v.x.ToString());
+        SecurityElement sx = new SecurityElement("X", v.x.ToString(CultureInfo.InvariantCulture));
         parent.AddChild(sx);
-        SecurityElement sy = new SecurityElement("Y", v.y.ToString());
+        SecurityElement sy = new SecurityElement("Y", v.y.ToString(CultureInfo.InvariantCulture));
         parent.AddChild(sy);
-        SecurityElement sz = new SecurityElement("Z", v.z.ToString());
+        SecurityElement sz = new SecurityElement("Z", v.z.ToString(CultureInfo.InvariantCulture));
         parent.AddChild(sz);
     }
 }
