@@ -11,6 +11,8 @@ public class ColliderSphere : ColliderBase
 {
 	public float radius;
 
+	private string centerXText, centerYText, radiusText;
+
 	public ColliderSphere()
 	{
         type = ColliderType.Collider_Sphere;
@@ -45,18 +47,21 @@ public class ColliderSphere : ColliderBase
         {
             GUILayout.Label("位置:");
             GUILayout.Label("X:");
-            // float.Parse throws on empty or non-numeric text, so a field that is cleared while
-            // typing raises an exception.
-            this.center.x = float.Parse(GUILayout.TextField(this.center.x.ToString()));
+            // The typed text is kept while it is empty or partial, and the value changes only
+            // when the text parses as a number.
+            this.centerXText = GUILayout.TextField(FieldText(this.centerXText, this.center.x));
+            this.center.x = ParseField(this.centerXText, this.center.x);
             GUILayout.Label("Y:");
-            this.center.y = float.Parse(GUILayout.TextField(this.center.y.ToString()));
+            this.centerYText = GUILayout.TextField(FieldText(this.centerYText, this.center.y));
+            this.center.y = ParseField(this.centerYText, this.center.y);
         }
         GUILayout.EndHorizontal();
 
         GUILayout.BeginHorizontal();
         {
             GUILayout.Label("半径:");
-            this.radius = float.Parse(GUILayout.TextField(this.radius.ToString()));
+            this.radiusText = GUILayout.TextField(FieldText(this.radiusText, this.radius));
+            this.radius = ParseField(this.radiusText, this.radius);
         }
         GUILayout.EndHorizontal();
     }
@@ -72,17 +77,34 @@ public class ColliderSphere : ColliderBase
         y += 20;
         GUI.Label(new Rect(40, y, 30, 20), "位置:");
         GUI.Label(new Rect(75, y, 15, 20), "X:");
-        this.center.x = float.Parse(GUI.TextField(new Rect(95, y, 80, 20), this.center.x.ToString()));
+        this.centerXText = GUI.TextField(new Rect(95, y, 80, 20), FieldText(this.centerXText, this.center.x));
+        this.center.x = ParseField(this.centerXText, this.center.x);
         GUI.Label(new Rect(180, y, 15, 20), "Y:");
-        this.center.y = float.Parse(GUI.TextField(new Rect(200, y, 80, 20), this.center.y.ToString()));
+        this.centerYText = GUI.TextField(new Rect(200, y, 80, 20), FieldText(this.centerYText, this.center.y));
+        this.center.y = ParseField(this.centerYText, this.center.y);
 
         y += 20;
         GUI.Label(new Rect(40, y, 30, 20), "半径:");
-        this.radius = float.Parse(GUI.TextField(new Rect(95, y, 80, 20), this.radius.ToString()));
+        this.radiusText = GUI.TextField(new Rect(95, y, 80, 20), FieldText(this.radiusText, this.radius));
+        this.radius = ParseField(this.radiusText, this.radius);
 
         // The offsets 20 + 20 + 30 add up to 70, keeping this in step with GetLayoutOffset.
         y += 30;
         return y;
+    }
+
+    private static string FieldText(string text, float value)
+    {
+        float parsed;
+        if (text == null || (float.TryParse(text, out parsed) && parsed != value))
+            return value.ToString();
+        return text;
+    }
+
+    private static float ParseField(string text, float value)
+    {
+        float parsed;
+        return float.TryParse(text, out parsed) ? parsed : value;
     }
 
     /// <summary>
