@@ -37,6 +37,7 @@ namespace Game.Data
                 {
                     StreamReader reader = File.OpenText(path);
                     string str2 = reader.ReadToEnd();
+                    reader.Close();
                     SecurityParser parser = new SecurityParser();
                     parser.LoadXml(str2.ToString());
                     SecurityElement element = parser.ToXml();
