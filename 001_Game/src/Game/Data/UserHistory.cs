@@ -57,7 +57,15 @@ namespace Game.Data
 				return;
 
             StreamReader r = File.OpenText(path);
-            string info = r.ReadToEnd();
+            string info;
+            try
+            {
+                info = r.ReadToEnd();
+            }
+            finally
+            {
+                r.Close();
+            }
             if (info.Length == 0)
                 return;
 
@@ -194,8 +202,6 @@ namespace Game.Data
                     Directory.CreateDirectory(directory);
                 }
 
-                StreamWriter w = new StreamWriter(path);
-
                 SecurityElement root = new SecurityElement("root");
 
 				SecurityElement firstlaunch = new SecurityElement("FirstLaunch");
@@ -218,17 +224,17 @@ namespace Game.Data
 				{
                     string reference = string.Format("username{0}", i);
 					SecurityElement username = new SecurityElement(reference);
-					username.AddAttribute("value", UserLogins[i].UserName);
+					username.AddAttribute("value", SecurityElement.Escape(UserLogins[i].UserName ?? string.Empty));
 					root.AddChild(username);
 
                     reference = string.Format("UserPassword{0}", i);
 					SecurityElement userpassowrd = new SecurityElement(reference);
-					userpassowrd.AddAttribute("value", UserLogins[i].Password);
+					userpassowrd.AddAttribute("value", SecurityElement.Escape(UserLogins[i].Password ?? string.Empty));
                     root.AddChild(userpassowrd);
 
                     reference = string.Format("UserNote{0}", i);
                     SecurityElement usernote = new SecurityElement(reference);
-					usernote.AddAttribute("value", UserLogins[i].UserNote);
+					usernote.AddAttribute("value", SecurityElement.Escape(UserLogins[i].UserNote ?? string.Empty));
 					root.AddChild(usernote);
 
 					reference = string.Format("FastLogin{0}", i);
@@ -246,7 +252,7 @@ namespace Game.Data
 
 					reference = string.Format("roledata{0}", i);
 					SecurityElement data = new SecurityElement(reference);
-					data.AddAttribute("value", RoleDatas[i].RoleData);
+					data.AddAttribute("value", SecurityElement.Escape(RoleDatas[i].RoleData ?? string.Empty));
 					root.AddChild(data);
 				}
 
@@ -269,8 +275,15 @@ namespace Game.Data
                     root.AddChild(serdebugstats);
                 }
 
-                w.Write(root.ToString());
-                w.Close();
+                StreamWriter w = new StreamWriter(path);
+                try
+                {
+                    w.Write(root.ToString());
+                }
+                finally
+                {
+                    w.Close();
+                }
 
 			} catch (System.Exception exception) {
                 Log.ErrorFormat("UserHistory Write Exception: {0} / {1}", exception.ToString(), exception.Message);
