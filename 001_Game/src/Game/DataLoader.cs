@@ -33,6 +33,8 @@ namespace Game
 
             System.IO.FileStream stream = new System.IO.FileStream(pathFile, System.IO.FileMode.Open, System.IO.FileAccess.Read);
             System.IO.BinaryReader reader = new System.IO.BinaryReader(stream);
+            try
+            {
 
             // BinaryReader reads the length as little-endian. A negative value makes ReadBytes
             // throw, and a short file yields fewer bytes without an error.
@@ -47,8 +49,12 @@ namespace Game
 
             UnityEngine.Debug.Log("StaticLoader " + (UnityEngine.Time.realtimeSinceStartup - startTime));
 
-            reader.Close();
-            stream.Close();
+            }
+            finally
+            {
+                reader.Close();
+                stream.Close();
+            }
 		
 			return true;
         }
@@ -69,6 +75,9 @@ namespace Game
 
             System.IO.FileStream stream = new System.IO.FileStream(pathFile, System.IO.FileMode.Open, System.IO.FileAccess.Read);
             System.IO.BinaryReader reader = new System.IO.BinaryReader(stream);
+            bool ret;
+            try
+            {
 
             int length = reader.ReadInt32();
 
@@ -77,11 +86,15 @@ namespace Game
 
             // Timing starts after the read here, so StaticLoader2 measures only the script call.
             float startTime = UnityEngine.Time.realtimeSinceStartup;
-            bool ret = ScriptInstanceState.Instance.CallFunction("ScriptMain", "a6329", typeof(ByteBuffer), buf);
+            ret = ScriptInstanceState.Instance.CallFunction("ScriptMain", "a6329", typeof(ByteBuffer), buf);
             UnityEngine.Debug.Log("StaticLoader2 " + (UnityEngine.Time.realtimeSinceStartup - startTime));
 
-            reader.Close();
-            stream.Close();
+            }
+            finally
+            {
+                reader.Close();
+                stream.Close();
+            }
             // Set even when the script call returned false, so a failed load is not retried.
             bInitComplate = true;
 
