@@ -437,9 +437,9 @@ namespace Game
                                     }
                                     else
                                     {
-                                        // Pos is this effect's own position, or zero when it has
-                                        // no object, not the character's position.
-                                        pos = Pos;
+                                        // Without a bip root the character's root position is
+                                        // used.
+                                        pos = c.Object.transform.position;
                                     }
                                 }
                                 else
@@ -619,9 +619,8 @@ namespace Game
                             }
 
                             pos = effectObject.transform.position;
-                            // This reads Target.Object without a null check, so a target with no
-                            // object reaches this line with a null Object.
-                            if (Context.Target != null && Context.Target.Object.transform.localScale.x < 0)
+                            // A target with no object is treated as not flipped.
+                            if (Context.Target != null && Context.Target.Object != null && Context.Target.Object.transform.localScale.x < 0)
                             {
                                 pos.x += offsetX;
                             }
@@ -1101,8 +1100,9 @@ namespace Game
                 }
             }
 
-            // Textures that finished loading before the object existed are applied here. This
-            // reads effectObject with no null check.
+            // Textures that finished loading before the object existed are applied here. They
+            // are skipped when no object was created.
+            if (effectObject != null)
             foreach (var a in loadedTextures)
             {
                 MeshRenderer[] meshRenderList = effectObject.GetComponentsInChildren<MeshRenderer>();
@@ -1514,7 +1514,7 @@ namespace Game
             // shown, the effect goes through the scaled-time branch.
             if (effectData.UnTimeScale && !Singleton<UIManager>.singleton.IsVisible("DlgActHelp"))
             {
-                if (Context == null || effectObject == null)
+                if (Context == null)
                 {
                     return;
                 }
@@ -1551,16 +1551,24 @@ namespace Game
                     }
                 }
 
+                if (effectObject == null)
+                {
+                    return;
+                }
+
                 // Under unscaled time, particles are advanced by hand by the real time since the
                 // last frame. fRealStartTime is then reset so each frame simulates only its own
                 // delta.
                 if (effectObject.particleSystem != null)
                 {
-                    effectObject.particleSystem.Simulate(Time.realtimeSinceStartup - fRealStartTime, true, false);
+                    effectObject.particleSystem.Simulate(Time.realtimeSinceStartup - fRealStartTime, false, false);
                 }
                 foreach (var item in effectObject.GetComponentsInChildren<ParticleSystem>())
                 {
-                    item.Simulate(Time.realtimeSinceStartup - fRealStartTime, true, false);
+                    if (item != effectObject.particleSystem)
+                    {
+                        item.Simulate(Time.realtimeSinceStartup - fRealStartTime, false, false);
+                    }
                 }
 
                 fRealStartTime = Time.realtimeSinceStartup;
@@ -1616,15 +1624,20 @@ namespace Game
                     return;
                 }
 
-                // The fade starts FadeOutTime before Life ends. For example, with Life 3 and
-                // FadeOutTime 1, at t = 2.5 alpha is (3 - 2.5) / 1 = 0.5. FadeMaterials multiplies
-                // the current alpha, so repeated calls compound.
-                if (effectData.FadeOutTime > 0 && Time.time - StartTime >= effectData.Life - effectData.FadeOutTime && effectData.Life > 0)
+                // The fade starts FadeOutTime before Life ends, with t counted from the end of
+                // StartDelay. For example, with Life 3 and FadeOutTime 1, at t = 2.5 alpha is
+                // (3 - 2.5) / 1 = 0.5. FadeMaterials multiplies the current alpha, so only the
+                // change since the last applied alpha is passed.
+                if (effectData.FadeOutTime > 0 && Time.time - StartTime - effectData.StartDelay >= effectData.Life - effectData.FadeOutTime && effectData.Life > 0)
                 {
-                    float f = effectData.Life - (Time.time - StartTime);
-                    float f2 = f / effectData.FadeOutTime;
+                    float f = effectData.Life - (Time.time - StartTime - effectData.StartDelay);
+                    float f2 = Mathf.Clamp01(f / effectData.FadeOutTime);
 
-                    FadeMaterials(f2);
+                    if (fFadeApplied > 0)
+                    {
+                        FadeMaterials(f2 / fFadeApplied);
+                        fFadeApplied = f2;
+                    }
                 }
 
                 UpdateTransform();
@@ -1737,7 +1750,7 @@ namespace Game
                                 }
 
                                 Vector3 pos = effectObject.transform.position;
-                                if (Context.Target != null && Context.Target.Object.transform.localScale.x < 0)
+                                if (Context.Target != null && Context.Target.Object != null && Context.Target.Object.transform.localScale.x < 0)
                                 {
                                     pos.x += offsetX * GamePortal.Instance.EffectScale;
                                 }
@@ -1976,5 +1989,6 @@ namespace Game
 
         private float fRealStartTime = 0;
         private float fSimulateTime = 0;
+        private float fFadeApplied = 1f;
     }
 }
