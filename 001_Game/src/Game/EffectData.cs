@@ -111,7 +111,7 @@ public class EffectData : ISceneListener
         se.AddChild(id);
         SecurityElement life = new SecurityElement("Life", Life.ToString());
         se.AddChild(life);
-        SecurityElement desc = new SecurityElement("Desc", Desc);
+        SecurityElement desc = new SecurityElement("Desc", SecurityElement.Escape(Desc));
         se.AddChild(desc);
         foreach (EffectInstanceData data in instanceDatas)
         {
