@@ -300,22 +300,22 @@ namespace Game
 			effectObject.Load(effectData);
 			effectObject.SetEffectPreLoad();
 			this.m_EffectObjects.Add(iD, effectObject);
-			if (!m_PrePlayID.ContainsKey(iD))
-				m_PrePlayID.Add(iD, effectObject);
+			m_PrePlayID[iD] = effectObject;
 
 			return iD;
 		}
 
 		/// <summary>
-		/// Each entry is destroyed through DestroyEffect, which only removes it from
-		/// m_EffectObjects. m_PrePlayID itself is cleared after the loop, so the loop never changes
+		/// Each entry whose id still maps to the same runner is destroyed through DestroyEffect, which
+		/// only removes it from m_EffectObjects. m_PrePlayID itself is cleared after the loop, so the loop never changes
 		/// the dictionary it walks.
 		/// </summary>
 		public void ReleasePreEffect()
         {
 			foreach(var pair in m_PrePlayID)
             {
-				DestroyEffect(pair.Key);
+				if (GetEffect(pair.Key) == pair.Value)
+					DestroyEffect(pair.Key);
             }
 			m_PrePlayID.Clear();
         }
