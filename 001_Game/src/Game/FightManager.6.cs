@@ -566,7 +566,7 @@ namespace Game
                                     // back, and the one it replaces goes to the end of the queue.
                                     // For example, times 3, 2 and 0 hold the second fighter and
                                     // queue the first and third.
-                                    if (skillColliderData.fHitFlyTime > 0f && skillColliderData.fHitFlyTime < num2)
+                                    if (skillColliderData != null && skillColliderData.fHitFlyTime > 0f && skillColliderData.fHitFlyTime < num2)
                                     {
                                         if (fightObject2 != null)
                                         {
@@ -712,7 +712,7 @@ namespace Game
                                         return;
                                     }
                                     SkillColliderData skillColliderData = SkillColliderManager.Instance.GetSkillColliderData(dataBySkillID2.ColliderID);
-                                    if (skillColliderData.fHitFlyTime > 0f && skillColliderData.fHitFlyTime < num2)
+                                    if (skillColliderData != null && skillColliderData.fHitFlyTime > 0f && skillColliderData.fHitFlyTime < num2)
                                     {
                                         if (fightObject2 != null)
                                         {
@@ -838,7 +838,7 @@ namespace Game
                                     return false;
                                 }
                                 SkillColliderData skillColliderData = SkillColliderManager.Instance.GetSkillColliderData(dataBySkillID2.ColliderID);
-                                if (skillColliderData.fHitFlyTime > 0f && skillColliderData.fHitFlyTime < num2)
+                                if (skillColliderData != null && skillColliderData.fHitFlyTime > 0f && skillColliderData.fHitFlyTime < num2)
                                 {
                                     if (fightObject2 != null)
                                     {
