@@ -444,19 +444,19 @@ namespace Game
 			temp_list.Add(1);
 			temp_list.Add(2);
 			temp_list.Add(3);
-			// Unity's int Random.Range excludes the upper bound, so this picks only from the first
-			// three entries (0..2); the next two draws likewise cover two and then one of the
+			// Unity's int Random.Range excludes the upper bound, so this picks from all four
+			// entries (0..3); the next two draws likewise cover three and then two of the
 			// remaining entries, and the last leftover is appended.
-			int index = UnityEngine.Random.Range(0, 3);
+			int index = UnityEngine.Random.Range(0, 4);
 			retList.Add(temp_list[index]);
 			temp_list.RemoveAt(index);
 
+			index = UnityEngine.Random.Range(0, 3);
+			retList.Add(temp_list[index]);
+			temp_list.RemoveAt(index);
+
+			// Range(0, 2) picks either of the two remaining entries.
 			index = UnityEngine.Random.Range(0, 2);
-			retList.Add(temp_list[index]);
-			temp_list.RemoveAt(index);
-
-			// Range(0, 1) always returns 0, so this step always takes the first remaining entry.
-			index = UnityEngine.Random.Range(0, 1);
 			retList.Add(temp_list[index]);
 			temp_list.RemoveAt(index);
 
@@ -769,7 +769,7 @@ namespace Game
 
             if (IsAutoPVP() == true && m_bRoleRound == false)
             {
-                if (Time.time >= EnemyAttackTimer)
+                if (m_fCurrFrameTime >= EnemyAttackTimer)
                 {
                     EnemyAttackTimer = m_fCurrFrameTime + GameConfig.Instance.GetFloat("MonsterAttackInterval");
                     for (int i = 0; i < EnemyFighter.Count; ++i)
