@@ -62,9 +62,9 @@ namespace Game
             if (skillData1 == null)
                 return;
 
-			// The awake level picks a data row. TriggerEffect 13 swaps the skill used for range,
-			// power cost checks and cast rules for the one in TriggerParam1. Power is still
-			// deducted using the unswapped skill's MaxLevel.
+			// The awake level picks a data row. TriggerEffect 13 swaps the skill used for range
+			// and cast rules for the one in TriggerParam1. Power is checked and deducted using the
+			// unswapped skill's MaxLevel, as CheckSP and the replay do.
 			DataSkillAwake _data = DataSkillAwakeManager.GetInstance().GetDataBySkillID(skillData1.SkillID, (sbyte)hero.GetSkillAwakeLevel((uint)skillData1.SkillID));
             if(_data != null)
             {
@@ -80,7 +80,7 @@ namespace Game
 
             // MaxLevel is used here as the power cost. Test_Fight skips both this check and the
             // once-per-round cooldown.
-            if (skillData.MaxLevel > Instance.CurrTeam.GetPower(hero.Id) && GetState() != FightState.Test_Fight)
+            if (skillData1.MaxLevel > Instance.CurrTeam.GetPower(hero.Id) && GetState() != FightState.Test_Fight)
             {
                 Game.UI.DlgBase<Game.UI.FlyTextDialog, FlyTextPanel>.singleton.AddUniqueSystemInfo(Client.Instance.GetString("ManualSkillNoEnoughSP"));
                 return;
@@ -954,12 +954,11 @@ namespace Game
         public void CalcFightScore()
         {
 
-            // Both scores divide by hit counts. Float division by 0 or by m_uRoundAttackHit-1 can
-            // give infinity or NaN before the int cast, and the unsigned subtraction wraps when
-            // the count is 0.
-            int comboScore = (int)((float)CurrTeam.m_uCalcComboNum * GameConfig.Instance.GetFloat("ComboHitBaseScore") / CurrTeam.m_uRoundAttackHit);
+            // Both scores divide by hit counts: the combo score is 0 without hits, the special
+            // score below two hits.
+            int comboScore = CurrTeam.m_uRoundAttackHit > 0 ? (int)((float)CurrTeam.m_uCalcComboNum * GameConfig.Instance.GetFloat("ComboHitBaseScore") / CurrTeam.m_uRoundAttackHit) : 0;
 
-            int specialScore = (int)((float)(CurrTeam.m_uRoundAirHitNum + CurrTeam.m_uRoundFloorHitNum) * GameConfig.Instance.GetFloat("SpecialHitBaseScore") / (CurrTeam.m_uRoundAttackHit-1));
+            int specialScore = CurrTeam.m_uRoundAttackHit > 1 ? (int)((float)(CurrTeam.m_uRoundAirHitNum + CurrTeam.m_uRoundFloorHitNum) * GameConfig.Instance.GetFloat("SpecialHitBaseScore") / (CurrTeam.m_uRoundAttackHit-1)) : 0;
 
             int totalScore = comboScore + specialScore;
             EFightRank rank = EFightRank.C;
