@@ -504,7 +504,7 @@ namespace Game
         public bool AddEnemy(uint uFighterID, int Index, float fMoveDistance)
         {
             bool result = false;
-            if (IsPVP())
+            if (IsPVP() || IsAutoPVP())
             {
                 // In PVP the enemy heroes use role slots 4 and up, so enemy index 0 takes
                 // RolePositions[4].
