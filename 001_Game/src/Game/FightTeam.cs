@@ -602,7 +602,8 @@ namespace Game
                     Fighter.Pos = vPos;
                     
                 }
-                Fighter.m_Team = this;
+                if (Fighter != null)
+                    Fighter.m_Team = this;
                 m_FighterList[Index] = Fighter;
                 //刷新最大攻击次数
                 RefreshMaxAttackNum();
@@ -661,7 +662,8 @@ namespace Game
                         else
                             FightManager.Instance.m_dicHero[hero.SessionId] = hero.NormalSkillName;
                     }
-                    hero.m_Team = this;
+                    if (hero != null)
+                        hero.m_Team = this;
                     m_FighterList.Add(hero);
                 }
             }
@@ -700,7 +702,8 @@ namespace Game
                         monster.OnSetup();
                         monster.Pos = new Vector3(1000.0f, -1000.0f, -1000.0f);
                     }
-                    monster.m_Team = this;
+                    if (monster != null)
+                        monster.m_Team = this;
                     m_FighterList.Add(monster);
                 }
             }
