@@ -882,7 +882,7 @@ namespace Game {
         #region 状态处理
         /// <summary>
         /// Removes one status whose buff type equals uCleanType, picked at random from the fight's
-        /// random source. It returns false when none match. The removed status's effect is not
+        /// random source. It returns false when none match. The removed status's effect is
         /// destroyed here.
         /// </summary>
         public bool CleanStatus(int uCleanType) {
@@ -896,6 +896,7 @@ namespace Game {
                 // The choice uses FightManager's random stream and not System.Random, so the same
                 // fight picks the same status each time.
                 var buffs = Buffs[(int)FightManager.Instance.random(10005) % Buffs.Count];
+                EffectManager.Instance.DestroyEffect(buffs.Priority);
                 lStatus.Remove(buffs);
                 return true;
             }
@@ -1088,8 +1089,10 @@ namespace Game {
             StatusOtherXPAddPower = 0f;
             StatusFinalDamage = 1f;
             StatusBloodSuckRate = 0f;
-            fDamageShareRate = 0f;
-            uDamageShareID = 0;
+            if (!lPassiveStatus.Exists(delegate (SStatus find) { return find.attr == EStatusAttr.伤害分担; })) {
+                fDamageShareRate = 0f;
+                uDamageShareID = 0;
+            }
             StatusReliveOdds = 0f;
             StatusReliveHP = 0f;
             StatusImmuneDebuffOdds = 0f;
@@ -1564,10 +1567,12 @@ namespace Game {
             PassiveExecuteTriggerRate = 0f;
 
             PassiveBloodSuckRate = 0f;
-            // The damage-share link is cleared here too, so calling one process resets a link the
-            // other one set.
-            fDamageShareRate = 0f;
-            uDamageShareID = 0;
+            // The damage-share link is cleared here only when no timed status holds one, so a
+            // link set by ProcessStatus is kept.
+            if (!lStatus.Exists(delegate (SStatus find) { return find.attr == EStatusAttr.伤害分担; })) {
+                fDamageShareRate = 0f;
+                uDamageShareID = 0;
+            }
 
             for (int i = 0; i < fPassiveElemetDamageDec.Length; i++) {
                 fPassiveElemetDamageDec[i] = 0f;
