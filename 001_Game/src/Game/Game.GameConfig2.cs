@@ -2,6 +2,7 @@ namespace Game
 {
     using System;
     using System.IO;
+    using System.Globalization;
     using System.Collections.Generic;
     using UnityEngine;
     using System.Security;
@@ -279,9 +280,11 @@ namespace Game
                 return;
             }
 
-            // The reader is never disposed, so the file handle stays open until it is collected.
-            StreamReader stream = File.OpenText(path);
-            string content = stream.ReadToEnd();
+            string content;
+            using (StreamReader stream = File.OpenText(path))
+            {
+                content = stream.ReadToEnd();
+            }
             if (content.Length == 0) return;
 
             SecurityParser xml = new SecurityParser();
@@ -300,9 +303,9 @@ namespace Game
 
                 string id = ele.Attribute("id");
                 string value = ele.Attribute("value");
-                // Attribute returns null for a missing attribute, and Length would then throw.
-                // Elements with an empty id or empty value are skipped.
-                if (id.Length == 0 || value.Length == 0)
+                // Attribute returns null for a missing attribute.
+                // Elements with a missing or empty id or value are skipped.
+                if (string.IsNullOrEmpty(id) || string.IsNullOrEmpty(value))
                 {
                     continue;
                 }
@@ -322,8 +325,8 @@ namespace Game
             switch (id)
             {
                 case "AcceptableTaskEffectId":
-                    // Convert and Parse use the current culture, so decimal points in floats and
-                    // dates depend on device locale.
+                    // Floats are parsed with the invariant culture, so decimal points do not depend
+                    // on device locale; dates still use the current culture.
                     AcceptableTaskEffectId = Convert.ToInt32(value);
                     break;
 
@@ -344,7 +347,7 @@ namespace Game
                     break;
 
                 case "ReconnectPeriod":
-                    ReconnectPeriod = (float)Convert.ToDouble(value);
+                    ReconnectPeriod = (float)Convert.ToDouble(value, CultureInfo.InvariantCulture);
                     break;
 
                 case "ReconnectCount":
@@ -353,13 +356,13 @@ namespace Game
                     break;
 
                 case "PeriodToPing":
-                    PeriodToPing = (float)Convert.ToDouble(value);
+                    PeriodToPing = (float)Convert.ToDouble(value, CultureInfo.InvariantCulture);
                     break;
 
                 // The file key is spelled "PingInteval". A key named "PingInterval" would fall
                 // through to rawSettings.
                 case "PingInteval":
-                    PingInterval = (float)Convert.ToDouble(value);
+                    PingInterval = (float)Convert.ToDouble(value, CultureInfo.InvariantCulture);
                     break;
 
                 case "PingCount":
@@ -372,7 +375,7 @@ namespace Game
                     string[] tips = value.Split(new char[] { ',' });
                     if (tips.Length == 2)
                     {
-                        TipIncrementSize = new Vector2(float.Parse(tips[0]), float.Parse(tips[1]));
+                        TipIncrementSize = new Vector2(float.Parse(tips[0], CultureInfo.InvariantCulture), float.Parse(tips[1], CultureInfo.InvariantCulture));
                     }
                     break;
 
@@ -381,11 +384,11 @@ namespace Game
                     break;
 
                 case "DelayToShowRating":
-                    DelayToShowRating = (float)Convert.ToDouble(value);
+                    DelayToShowRating = (float)Convert.ToDouble(value, CultureInfo.InvariantCulture);
                     break;
 
                 case "DelayToShowAward":
-                    DelayToShowAward = (float)Convert.ToDouble(value);
+                    DelayToShowAward = (float)Convert.ToDouble(value, CultureInfo.InvariantCulture);
                     break;
 
                 case "ConcurrentMaxCount":
@@ -405,7 +408,7 @@ namespace Game
                     break;
 
                 case "ReadMailAlpha":
-                    ReadMailAlpha = (float)Convert.ToDouble(value);
+                    ReadMailAlpha = (float)Convert.ToDouble(value, CultureInfo.InvariantCulture);
                     break;
 
                 case "Badge1":
