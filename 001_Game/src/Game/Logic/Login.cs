@@ -376,14 +376,14 @@ namespace Game.Logic
             // A missing file leaves the earlier contract text in place.
             if (File.Exists(strPath1))
             {
-                StreamReader reader = File.OpenText(strPath1);
-                m_strContract1 = reader.ReadToEnd();
+                using (StreamReader reader = File.OpenText(strPath1))
+                    m_strContract1 = reader.ReadToEnd();
             }
 
             if (File.Exists(strPath2))
             {
-                StreamReader reader = File.OpenText(strPath2);
-                m_strContract2 = reader.ReadToEnd();
+                using (StreamReader reader = File.OpenText(strPath2))
+                    m_strContract2 = reader.ReadToEnd();
             }
         }
 
