@@ -411,6 +411,11 @@ namespace Game.Logic
             }
 
             DataNewHand dataid2 = DataNewHandManager.GetInstance().GetById(CurrentNewhand1.NextID);
+            if (dataid2 == null)
+            {
+                ProcessCurrent(false);
+                return;
+            }
 
             bool bContinue = false;
 
