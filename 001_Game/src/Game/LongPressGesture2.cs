@@ -62,10 +62,11 @@ namespace Game
             if (touchInfo.IsValid)
             {
                 float distance = Vector2.Distance(touchInfo.Pos, StartPosition);
+                if (distance <= MaxMoveDistance) return false;
             }
 
-            // Returns true whenever Recognized, so HandleRecognized below always takes the
-            // reset-and-release branch.
+            // Returns true when the tracked touch is gone or has moved too far, so HandleRecognized
+            // below takes the reset-and-release branch.
             return true;
         }
 
