@@ -27,7 +27,7 @@ namespace Game
             if (GoTo != null)
             {
                 // A fast move in progress is never overridden by a non-fast move event.
-                if (GoTo.Type == MoveType.FastMove && Type != MoveType.FastMove)
+                if (GoTo.Type == MoveType.FastMove && !GoTo.Finished && Type != MoveType.FastMove)
                     return;
 
                 GoTo.Target = Target;
