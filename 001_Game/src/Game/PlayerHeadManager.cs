@@ -115,6 +115,7 @@ namespace Game
             {
                 ScriptInstanceState.Instance.CallFunction("ScriptMain", "OnLoadPlayerTextureFinish");
             }
+            www.Dispose();
         }
 
         private IEnumerator LoadLiveTexture(string name, uint uRoomID)
@@ -124,6 +125,7 @@ namespace Game
             yield return www;
 
             ScriptInstanceState.Instance.CallFunction("ScriptMain", "OnLoadLiveTextureFinish", typeof(uint), uRoomID);
+            www.Dispose();
         }
 
         public IEnumerator LoadTextureWin(string path)
@@ -135,6 +137,7 @@ namespace Game
             // Keeps a copy of the raw file bytes alongside the texture.
             m_Texture2Ds = new List<byte>(www.bytes);
             ScriptInstanceState.Instance.CallFunction("ScriptMain", "UploadHeadPic", typeof(Texture2D), www.texture);
+            www.Dispose();
         }
 
         private IEnumerator LoadTextureAndroidRoutine(string name)
@@ -149,6 +152,7 @@ namespace Game
             m_RoleTexture = www.texture;
             m_Texture2Ds = new List<byte>(www.bytes);
             ScriptInstanceState.Instance.CallFunction("ScriptMain", "UploadHeadPic", typeof(Texture2D), www.texture);
+            www.Dispose();
         }
 
         public void LoadTextureAndroid(string path)
