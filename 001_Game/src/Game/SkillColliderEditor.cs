@@ -524,8 +524,8 @@ namespace Game
 		
 		public bool Load(SecurityElement SE)
 	    {
-	        // The skill record is looked up before the children are read, so it uses whatever
-	        // nSkillID held on entry, not the SkillID parsed below.
+	        // The skill record is looked up with the nSkillID held on entry, and again once the
+	        // SkillID child below is parsed.
 	        DataSkill tempskilldata = DataSkillManager.GetInstance().GetDataBySkillID(nSkillID);
 			float prevhittime = 0;
 	        foreach (SecurityElement child in SE.Children)
@@ -533,11 +533,12 @@ namespace Game
 	        	if (child.Tag == "SkillID")
 	        	{
 	        		nSkillID = Convert.ToInt32(child.Text);
+	        		tempskilldata = DataSkillManager.GetInstance().GetDataBySkillID(nSkillID);
 	        	}
 	        	else if (child.Tag == "CastPosition")
 	        	{
 	        		// The stored value is in grid units and is scaled by the grid width on load,
-	        		// while Save writes the scaled value back unchanged.
+	        		// and Save divides the grid width back out.
 	        		fCastPosition = Convert.ToSingle(child.Text) * GamePortal.Instance.fGriWidth;
 	        	}
 	        	else if (child.Tag == "KeepPosition")
@@ -719,7 +720,7 @@ namespace Game
 			SecurityElement ColliderDataSE = new SecurityElement("Collider");		  		
 			  		
 			SecurityElement temppSkillID = new SecurityElement("SkillID", nSkillID.ToString());
-			SecurityElement temppCastPosition = new SecurityElement("CastPosition", fCastPosition.ToString());
+			SecurityElement temppCastPosition = new SecurityElement("CastPosition", (fCastPosition / GamePortal.Instance.fGriWidth).ToString());
 			SecurityElement temppKeepPosition = new SecurityElement("KeepPosition", bKeepPosition.ToString());
 			SecurityElement temppSkillTime = new SecurityElement("SkillTime", fSkillTime.ToString());
 			SecurityElement tempCastMove = new SecurityElement("CastMove", bCastMove.ToString());
