@@ -1,8 +1,8 @@
 /*
  * Runs the life cycle of a character action tied to an owner. Start resets the flags and calls
  * OnStart. Update runs a pending restart, then OnUpdate, then OnFinish once OnUpdate has set
- * Finished. End marks the action done and calls OnFinish only while an owner exists, and without
- * an owner both Start and Update just end the action.
+ * Finished. End marks the action done and, if it was still running, calls OnFinish while an owner
+ * exists; without an owner both Start and Update just end the action.
  */
 using log4net;
 
@@ -79,10 +79,11 @@ namespace Game
 
         public void End()
         {            
+            bool wasFinished = this.Finished;
             this.Finished = true;
             this.NeedsStart = false;
 
-            if (this.HasOwner())
+            if (!wasFinished && this.HasOwner())
             {
                 this.OnFinish();
             }
