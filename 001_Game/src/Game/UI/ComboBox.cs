@@ -137,7 +137,11 @@ namespace Game.UI
         {
             // This can only close an open list or keep it open; it never opens a closed one.
             if (isDrag)
+            {
                 isDrag = wheter;
+                if (!isDrag)
+                    drag_begin_time = 0.0f;
+            }
         }
 
         void UserDownPopRect()
@@ -277,6 +281,7 @@ namespace Game.UI
                     }
                 }
                 isDrag = false;
+                drag_begin_time = 0.0f;
             }   
         }
 
