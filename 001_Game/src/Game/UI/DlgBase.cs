@@ -433,6 +433,7 @@ namespace Game.UI
 
         private void OnDlgLoad(UnityEngine.Object obj)
         {
+            this.m_LoadTaskId = 0;
             if (null == obj)
             {
                 log.ErrorFormat("Load UI {0} failed!", this.fileName);
