@@ -509,7 +509,7 @@ namespace Game.UI
             DataStringConfig hdHotData = DataStringConfigManager.GetInstance().GetDataByIndex("ActHelpDelayNext");
             if (hdHotData != null)
             {
-                fDelayNextTime = float.Parse(hdHotData.Value);
+                fDelayNextTime = float.Parse(hdHotData.Value, System.Globalization.CultureInfo.InvariantCulture);
             }
 
 
