@@ -76,9 +76,9 @@ namespace Game.UI
             // 0.5 it is about 0.71, and at 1 it is full.
             float progress = elapsed / duration;
             float num = (float)Math.Sin(1.5707963267948966 * (double)progress);
-            // During the shake the text is anchored at the target's base position, not at the
-            // raised height used in setup.
+            // During the shake the text is anchored at the same raised height used in setup.
             Vector3 worldPos = item.Target.Pos;
+            worldPos.y += item.Target.Height * offsetScale;
             worldPos.x += num * item.ShakeOffset.x * offsetScale;
             worldPos.z += num * item.ShakeOffset.y * offsetScale;
 
