@@ -29,8 +29,7 @@ namespace Game.UI
         }
 
         /// <summary>
-        /// Runs the callback with Cancel2. Unlike OK and No, it makes no script call and sends no
-        /// packet.
+        /// Runs the callback and the script with Cancel2. Unlike OK, it sends no packet.
         /// </summary>
         public bool OnCancelClicked( IXUIButton button )
         {
@@ -39,6 +38,10 @@ namespace Game.UI
             if ( currentEntry.Callback != null )
             {
                 currentEntry.Callback(MessageBox.ButtonResult.Cancel2, currentEntry.CallbackArg);
+            }
+            if( currentEntry.ScriptTypeName != null )
+            {
+                ScriptInstanceState.Instance.CallFunction(currentEntry.ScriptTypeName, currentEntry.ScriptFunctionName, typeof(MessageBox.ButtonResult), MessageBox.ButtonResult.Cancel2);
             }
             
             // The entry is removed before currentEntry is cleared. Update relies on this removal
