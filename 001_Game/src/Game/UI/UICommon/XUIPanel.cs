@@ -227,7 +227,7 @@ namespace Game.UI.UICommon
                 // Only a child named "Group_Anim" is searched for the opening animation. Panels
                 // without it show at once.
                 IXUIGroup uiGAnim = FindUIObject("Group_Anim") as IXUIGroup;
-                if (uiGAnim != null)
+                if (m_bSetVisibe && uiGAnim != null)
                 {
                     var anim = uiGAnim.gameObject.GetComponent<Animation>();
                     if (anim != null)
@@ -738,7 +738,7 @@ namespace Game.UI.UICommon
         
         public void SetDelayVisible(bool bVisible)
         {
-            this.SetVisible(bVisible);
+            this.SetVisible(bVisible, false);
         }
 
         /// <summary>
