@@ -246,9 +246,8 @@ namespace Game
 
         public bool IsDefaultState()
         {
-            // Requires MaxPlayerNumber == 100, while the constructor sets 20, so a fresh instance
-            // does not report the default state.
-            return !HideHeadInfo && !HideOtherPlayers && !NoEffect && MaxPlayerNumber == 100 && !MuteMusic && !MuteSound;
+            // Requires MaxPlayerNumber == 20, the value the constructor sets.
+            return !HideHeadInfo && !HideOtherPlayers && !NoEffect && MaxPlayerNumber == 20 && !MuteMusic && !MuteSound;
         }
 
         //外部已经设置了此值
@@ -449,8 +448,8 @@ namespace Game
         }
 
         /// <summary>
-        /// Rewrites the whole file each call; any exception is only logged and the previous
-        /// contents may already be truncated.
+        /// Rewrites the whole file each call; any exception is only logged. The file is opened
+        /// only after the content has been built.
         /// </summary>
         public void SaveUserConfig()
         {
@@ -464,7 +463,6 @@ namespace Game
 
             try
             {
-                StreamWriter outStream = new StreamWriter(path);
                 System.Security.SecurityElement rootElement = new System.Security.SecurityElement("root");
 
                 System.Security.SecurityElement mutemusic = new System.Security.SecurityElement("element");
@@ -576,8 +574,12 @@ namespace Game
                     rootElement.AddChild(customstring);
                 }
 
-                outStream.Write(rootElement.ToString());
-                outStream.Close();
+                string content = rootElement.ToString();
+                using (StreamWriter outStream = new StreamWriter(path))
+                {
+                    outStream.Write(content);
+                    outStream.Close();
+                }
             }
             catch (Exception e)
             {
