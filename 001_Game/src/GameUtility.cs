@@ -420,11 +420,15 @@ public class GameUtility
         if (arrFormat.Count() > 1)
         {
             text = string.Empty;
+            bool bFirst = true;
             foreach (var item in arrFormat)
             {
-                if (item.IndexOf(">") == -1)
+                // The first piece comes before any '<', so only later pieces lost one to Split.
+                bool bFirstPiece = bFirst;
+                bFirst = false;
+                if (bFirstPiece || item.IndexOf(">") == -1)
                 {
-                    text += item;
+                    text += bFirstPiece ? item : "<" + item;
                     continue;
                 }
 
