@@ -12,16 +12,18 @@ public class MonoTimer
 {
     private float initVal;
     bool waitForTimeOut = false;
+    int stopCount = 0;
 
     public IEnumerator RunTimer(float timeOut, Action onTimeOut, Action<int> onTiming)
     {
         initVal = timeOut;
-        int ll_remvTime = (int)timeOut;
+        int ll_remvTime = Mathf.CeilToInt(timeOut);
         waitForTimeOut = true;
+        int ll_stopCount = stopCount;
 
         while (timeOut > 0f)
         {
-            if (!waitForTimeOut)
+            if (!waitForTimeOut || ll_stopCount != stopCount)
             {
                 UnityEngine.Debug.Log("time out stop: " + (initVal - timeOut));
                 yield break;
@@ -45,5 +47,6 @@ public class MonoTimer
     public void StopTimer()
     {
         waitForTimeOut = false;
+        stopCount++;
     }
 }
