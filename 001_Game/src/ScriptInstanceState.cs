@@ -256,6 +256,7 @@ public class ScriptInstanceState
                 // On the exception path the content pool is released before the context is dumped
                 // and logged.
                 CLS_ContentObjectPool.Release();
+                CLS_ValueObjectPool.ReleaseValue(pro);
 
                 string dump = m_context.CustomDump();
                 Debug.Log("ScriptSystem Exception:\n" + dump + "  " + scriptName + "  " + funcName);
