@@ -13,7 +13,7 @@ public class XDebug
 		if (bEnabel)
 		{
 			Debug.Log(message);
-			DlgLog.singleton.AddInfo( message.ToString() );
+			DlgLog.singleton.AddInfo( message != null ? message.ToString() : "Null" );
 		}
 	}
 	
