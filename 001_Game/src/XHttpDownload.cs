@@ -110,6 +110,7 @@ public class XHttpDownload
         else
         {
             bFileError = false;
+            DownloadLength = 0;
             mDownloadProgress = 0;
             progress = 0;
 
@@ -402,8 +403,8 @@ public class XHttpDownload
     }
 
     /// <summary>
-    /// Appends a whole buffered body to the file, opened in Append mode so the file is created when
-    /// missing, then updates the byte count and the fraction; null or empty data changes nothing.
+    /// Writes a whole buffered body to the file, opened in Create mode so any earlier file is
+    /// replaced, then updates the byte count and the fraction; null or empty data changes nothing.
     /// </summary>
     private void ProcessFile(byte[] fragments)
     {
@@ -411,7 +412,7 @@ public class XHttpDownload
         {
             var localPath = mSaveFilePath + mFileName;
             RealNetTime = Time.realtimeSinceStartup;
-            using (FileStream fs = new FileStream(localPath, System.IO.FileMode.Append))
+            using (FileStream fs = new FileStream(localPath, System.IO.FileMode.Create))
             {
                 fs.Write(fragments, 0, fragments.Length);
                 fs.Close();
@@ -446,7 +447,8 @@ public class XHttpDownload
             }
             for (int i = 0; i < fragments.Count; ++i)
                 mDownloadProgress += fragments[i].Length;
-            progress = (float)(mDownloadProgress) / (float)(DownloadLength);
+            if (DownloadLength > 0)
+                progress = (float)(mDownloadProgress) / (float)(DownloadLength);
             if (progress >= 0.999999)
             {
                 RealNetTime = 0;
