@@ -78,6 +78,8 @@ public class AnimatorColliderClut : MonoBehaviour {
         // Reads a file written by StartClutAnim. Only the collider section is parsed, and
         // dicAnimCol is not cleared, so calling this twice throws on duplicate keys.
         Stream fs = new FileStream(Application.dataPath + "/AnimCollider.dat", FileMode.Open, FileAccess.Read);
+        try
+        {
         BinaryReader r = new BinaryReader(fs);
         int iLen = r.ReadInt32();
         byte[] bytes = r.ReadBytes(iLen);
@@ -116,7 +118,11 @@ public class AnimatorColliderClut : MonoBehaviour {
             }
             dicAnimCol.Add(strModelName, dAnimCol);
         }
+        }
+        finally
+        {
         fs.Close();
+        }
 
     }
 
@@ -152,9 +158,9 @@ public class AnimatorColliderClut : MonoBehaviour {
             if (an != null && cols.Length > 0)
             {
                 GameObject fatherRenderGameObject = cols[0].gameObject;
-                // The marker spheres go under a copy of the first collider's parent pose, placed
-                // at each collider's centre. Their world positions are what ClutAnim samples, and
-                // the copy is destroyed once this prefab is done.
+                // The marker spheres go under each collider's own transform, placed at its
+                // centre. Their world positions are what ClutAnim samples, and they are destroyed
+                // with the prefab instance once this prefab is done.
                 GameObject faColRender = new GameObject("tempcolrender");
                 faColRender.transform.parent = fatherRenderGameObject.transform.parent;
                  faColRender.transform.localPosition = fatherRenderGameObject.transform.localPosition;
@@ -168,7 +174,7 @@ public class AnimatorColliderClut : MonoBehaviour {
                     lSize.Add(col.radius);
                     col.gameObject.layer = LayerMask.NameToLayer("TargetCollider");
                     GameObject tempSphere = GameObject.CreatePrimitive(PrimitiveType.Sphere);
-                    tempSphere.transform.parent = faColRender.transform;
+                    tempSphere.transform.parent = col.transform;
                     tempSphere.transform.localPosition = col.center;
                     tempSphere.transform.localScale = new Vector3(col.radius * 2, col.radius * 2, col.radius * 2);
                     tempSphere.name = "sphere" + i;
@@ -725,7 +731,8 @@ public class AnimatorColliderClut : MonoBehaviour {
         // iRealFrame plus one copy of the settled pose. If no earlier frame differs, iRealFrame
         // stays 0 and only frames 0 and 1 remain. With 30 frames where 20..29 are identical,
         // frames 0..20 are kept.
-        lsAllChildrenCollider.RemoveRange(iRealFrame+1 , lsAllChildrenCollider.Count- iRealFrame-1);
+        int iKeep = Mathf.Min(iRealFrame + 2, lsAllChildrenCollider.Count);
+        lsAllChildrenCollider.RemoveRange(iKeep , lsAllChildrenCollider.Count- iKeep);
         return lsAllChildrenCollider;
     }
 }
