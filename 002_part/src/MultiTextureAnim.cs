@@ -28,7 +28,7 @@ public class MultiTextureAnim : MonoBehaviour
         if (nFrameRate == 0 || Time.time - fLastFrameTime > 1.0f / nFrameRate)
         {
             fLastFrameTime = Time.time;
-            render.material.SetTexture(0, mainTexture[nRenderNum]);
+            render.material.mainTexture = mainTexture[nRenderNum];
             nRenderNum++;
             if (nRenderNum >= mainTexture.Count)
             {
