@@ -20,6 +20,7 @@ public class SetRenderQueue : MonoBehaviour {
 			foreach (var rd in mRd) {
 				if (rd != null && rd.sharedMaterials != null && rd.sharedMaterials.Length > 0) {
 					foreach (var ma in rd.sharedMaterials) {
+						if (ma == null) continue;
 						ma.renderQueue = ma.shader.renderQueue + mRendererQueue;
 					}
 				}
