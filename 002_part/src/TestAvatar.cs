@@ -225,12 +225,14 @@ public sealed class TestAvatar : MonoBehaviour
         SkinnedMeshRenderer[] renderers = avatar.GetComponentsInChildren<SkinnedMeshRenderer>(true);
         if (null == renderers || renderers.Length <= 0)
         {
+            Destroy(avatar);
             return;
         }
 
         SkinnedMeshRenderer renderer = renderers[0];
         if (null == renderer.sharedMesh)
         {
+            Destroy(avatar);
             return;
         }
         
@@ -261,6 +263,8 @@ public sealed class TestAvatar : MonoBehaviour
                 break;
             }
         }
+
+        Destroy(avatar);
     }
 
     /// <summary>
