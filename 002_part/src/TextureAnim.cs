@@ -31,7 +31,7 @@ public class TextureAnim : MonoBehaviour
         xSpeed = 1.0f / X;
         ySpeed = 1.0f / Y;
 
-        render.material.SetTexture(0, mainTexture);
+        render.material.SetTexture("_MainTex", mainTexture);
         render.material.SetTextureScale("_MainTex", new Vector2(xSpeed, ySpeed));
 
         
