@@ -40,11 +40,13 @@ public class XCameraMovement : MonoBehaviour, IXCameraMovement
 				{
 					XDebug.Log("未找到下个路径");
 				}
-
-                // Passing true keeps the current targets and the first segment's start, rollback
-                // time and rotation, so rollback returns to where the whole chain began.
-                Play(CurrentTarget, data.strNext, true);
-				return;
+				else
+				{
+                    // Passing true keeps the current targets and the first segment's start, rollback
+                    // time and rotation, so rollback returns to where the whole chain began.
+                    Play(CurrentTarget, data.strNext, true);
+					return;
+				}
 			}
 		}
 
