@@ -157,8 +157,10 @@ public class XUIHtml : XUIObject, IXUIObject, IXUIHtml
             // Reset so the flag reflects only this click.
             XUITool.IsEventProcessed = false;
 
-            // The code handler runs before m_LinkID is assigned, so GetLinkID inside it returns
-            // empty; the script function sees the new ID.
+            m_LinkID = s.linkText;
+
+            // m_LinkID is assigned before the code handler runs, so GetLinkID inside it and in
+            // the script function returns the new ID.
             if (null != m_HtmlClickEventHandler)
             {
                 if (m_HtmlClickEventHandler(this))
@@ -166,8 +168,6 @@ public class XUIHtml : XUIObject, IXUIObject, IXUIHtml
                     XUITool.IsEventProcessed = true;
                 }
             }
-
-            m_LinkID = s.linkText;
 
             // Built from the GameObject name, so an object named "Chat" calls "__OnChatClick". The
             // script runs even when the code handler returned true.
