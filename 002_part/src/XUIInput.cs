@@ -1,7 +1,8 @@
 /*
  * Wraps an NGUI UIInput so code and scripts can read and set its text, select it and react to
- * submitted or changed text. Init caches the UIInput and subscribes OnInputSubmit to its onSubmit
- * list, so submit events arrive only after Init has run. The text and selection accessors look the
+ * submitted or changed text. Init caches the UIInput and subscribes OnInputSubmit and
+ * OnInputChanged to its onSubmit and onChange lists, so these events arrive only after Init has
+ * run. The text and selection accessors look the
  * component up again on each call. Without a UIInput they do nothing or return empty. Events go
  * first to the registered delegate, then to a script function. Any true result sets
  * XUITool.IsEventProcessed.
@@ -40,6 +41,7 @@ public class XUIInput : XUIObject, IXUIObject, IXUIInput
         if (null != m_uiInput)
         {
             EventDelegate.Add(m_uiInput.onSubmit, OnInputSubmit);
+            EventDelegate.Add(m_uiInput.onChange, OnInputChanged);
         }
         else
         {
