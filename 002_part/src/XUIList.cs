@@ -137,7 +137,7 @@ public class XUIList : XUIObject, IXUIObject, IXUIList
   { 
     get
     {
-      if (m_uiCenterOnChild != null)
+      if (m_uiCenterOnChild != null && m_uiCenterOnChild.centeredObject != null)
       {        
         var ret = m_uiCenterOnChild.centeredObject.GetComponent<XUIListItem>();        
         return ret;
@@ -408,6 +408,10 @@ public class XUIList : XUIObject, IXUIObject, IXUIList
         // 500/120 = 4.17 gives 5 rows. Adding extShowLine and multiplying by maxPerLine gives the
         // pool size that must already be present as children.
         float shownum = height / uiGrid.cellHeight;
+        if (uiGrid.arrangement != UIGrid.Arrangement.Horizontal)
+        {
+          shownum = width / uiGrid.cellWidth;
+        }
         int maxShowLine = (int)shownum;
         if (shownum - maxShowLine > 0)
         {
@@ -1191,7 +1195,7 @@ public class XUIList : XUIObject, IXUIObject, IXUIList
     }
 
     // 得到滑动区域
-    UIScrollView uidScollView = this.gameObject.GetComponent<UIScrollView>();
+    UIScrollView uidScollView = NGUITools.FindInParents<UIScrollView>(gameObject);
     if (null == uidScollView || null == uidScollView.panel)
     {
       return;
