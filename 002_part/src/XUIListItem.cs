@@ -154,6 +154,8 @@ public class XUIListItem : XUIObject, IXUIObject, IXUIListItem
 
         // The name map has to be filled before the loop below, which sets each child's parent,
         // initialises it and copies the script state to it.
+        m_dicPath2ChildUIObject.Clear();
+        m_ChildUIObject.Clear();
         FindUIObjects(this.transform, ref m_dicPath2ChildUIObject, "");
 
         foreach (var obj in m_dicPath2ChildUIObject.Values)
@@ -378,6 +380,11 @@ public class XUIListItem : XUIObject, IXUIObject, IXUIListItem
         if (null != m_uiTexture && m_strTexture != strTexture)
         {
             m_strTexture = strTexture;
+            if (m_listLoadTaskTexture > 0)
+            {
+                XUITool.Instance.RemoveLoadTask(m_listLoadTaskTexture, this.OnLoadTextureFinished);
+                m_listLoadTaskTexture = 0;
+            }
             if (strTexture.Length > 0)
             {
                 // Texture names that contain "playerimage" are loaded through the head-image path,
@@ -393,8 +400,8 @@ public class XUIListItem : XUIObject, IXUIObject, IXUIListItem
             }
             else
             {
-                // With an empty name the texture is cleared. The previous task id is left as it is
-                // here, which differs from SetIconTextureImmediate.
+                // With an empty name the texture is cleared. The previous task has already been
+                // removed above.
                 m_uiTexture.mainTexture = null;
             }
         }
@@ -405,13 +412,17 @@ public class XUIListItem : XUIObject, IXUIObject, IXUIListItem
         if (null != m_uiTexture && m_strTexture != strTexture)
         {
             m_strTexture = strTexture;
+            if (m_listLoadTaskTexture > 0)
+            {
+                XUITool.Instance.RemoveLoadTask(m_listLoadTaskTexture, this.OnLoadTextureFinished);
+                m_listLoadTaskTexture = 0;
+            }
             if (strTexture.Length > 0)
             {
                 m_listLoadTaskTexture = XUITool.Instance.AddLoadTask(strTexture, this.OnLoadTextureFinished, true);
             }
             else
             {
-                m_listLoadTaskTexture = 0;
                 m_uiTexture.mainTexture = null;
             }
         }
