@@ -491,7 +491,8 @@ public class XUITool : MonoBehaviour, IXUITool
         {
             UICamera.MouseOrTouch touch = UICamera.activeTouches[i];
 
-            if (touch.current.CompareTag("MainCamera") ||
+            if (null == touch.current ||
+                touch.current.CompareTag("MainCamera") ||
                 touch.current.CompareTag("GameController"))
             {
                 continue;
@@ -535,7 +536,7 @@ public class XUITool : MonoBehaviour, IXUITool
     public bool IsMouseInDlg(Transform t)
     {
         // True when the hovered object is t itself or lies under t in the hierarchy.
-        return NGUITools.IsChild(t, UICamera.hoveredObject.gameObject.transform);
+        return null != UICamera.hoveredObject && NGUITools.IsChild(t, UICamera.hoveredObject.gameObject.transform);
     }
 
     /// <summary>
