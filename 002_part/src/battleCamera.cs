@@ -300,8 +300,8 @@ public sealed class battleCamera : MonoBehaviour {
 			    Vector3 distanceVector = currentPosition-posOfCameraOrigin;
 			    // Distance from the origin perpendicular to the view line, |d|² − (d·forward)²: a
 			    // move of 5 purely along forward gives 25 − 25 = 0.
-			    float distance = Mathf.Sqrt(Mathf.Pow(distanceVector.magnitude,2f)-
-			    	Mathf.Pow(Vector3.Dot(distanceVector,cameraForward),2f));
+			    float distance = Mathf.Sqrt(Mathf.Max(0f,Mathf.Pow(distanceVector.magnitude,2f)-
+			    	Mathf.Pow(Vector3.Dot(distanceVector,cameraForward),2f)));
 			    
 			    if (distance<0.00001f){
 				    // If the camera has moved only along its view line, its current position
