@@ -231,6 +231,7 @@ namespace Game.Platform
 			{
 				var myfilecnt = System.IO.File.OpenText(filecntpath);
 				string nativercinfo = myfilecnt.ReadToEnd();
+				myfilecnt.Close();
 				if (nativercinfo.Length != 0)
 				{
 					XDebug.Log("FileCnt " + nativercinfo);
@@ -275,6 +276,7 @@ namespace Game.Platform
 			{
 				var myfilecnt = System.IO.File.OpenText(filecntpath);
 				string nativercinfo = myfilecnt.ReadToEnd();
+				myfilecnt.Close();
 				if (nativercinfo.Length != 0)
 				{
 					XDebug.Log("FileCnt " + nativercinfo);
@@ -318,6 +320,7 @@ namespace Game.Platform
 				// read all string
 				var sr = File.OpenText(updateInfo);
 				string updateinfoS = sr.ReadToEnd();
+				sr.Close();
 				if (updateinfoS.Length == 0) return false;
 				
 				// convent to security element
@@ -928,6 +931,7 @@ namespace Game.Platform
 				// read all string
 				var wnr = File.OpenText(path);
 				string all = wnr.ReadToEnd();
+				wnr.Close();
 				if (all.Length == 0) return;
 				
 				// convent to security element
