@@ -291,9 +291,12 @@ namespace Game.Logic
                 ProcessCurrent(false);
             else
             {
-                // Assumes NextID resolves to an existing step, because nextNewhand is dereferenced
-                // without a null check.
                 DataActHelp nextNewhand = DataActHelpManager.GetInstance().FindById(GetInstance().CurrentNewhand1.NextID);
+                if (nextNewhand == null)
+                {
+                    ProcessCurrent(false);
+                    return;
+                }
                 bool bShow = false;
                 if (nextNewhand.ControlPath.Length > 0)
                     bShow = true;
