@@ -67,9 +67,9 @@ namespace Game
             DataConfig cfg = DataConfigManager.GetInstance().GetDataByIndex(key);
             if (cfg != null)
             {
-                // Parses with the current culture, so the decimal separator follows the device's
-                // settings.
-                return float.Parse(cfg.Value);
+                // Parses with the invariant culture, so the decimal separator does not follow the
+                // device's settings.
+                return float.Parse(cfg.Value, System.Globalization.CultureInfo.InvariantCulture);
             }
 
             return 0;
@@ -79,7 +79,7 @@ namespace Game
             DataConfig cfg = DataConfigManager.GetInstance().GetDataByIndex(key);
             if (cfg != null)
             {
-                return double.Parse(cfg.Value);
+                return double.Parse(cfg.Value, System.Globalization.CultureInfo.InvariantCulture);
             }
 
             return 0;

@@ -1042,7 +1042,7 @@ namespace Game.UI
                         DataStringConfig configData = DataStringConfigManager.GetInstance().GetDataByIndex("DlgFight_ArenaSpeedTime1");
                         if (configData != null)
                         {
-                            speedTime = float.Parse(configData.Value);
+                            speedTime = float.Parse(configData.Value, System.Globalization.CultureInfo.InvariantCulture);
                         }
 
                         Game.Logic.CustomTimerMgr.GetInstance().SetTimerAction(TimeActionDefine.ESystem_ArenaSpeed, OnArenaSpeed, speedTime);
@@ -2052,7 +2052,7 @@ namespace Game.UI
             DataStringConfig configData = DataStringConfigManager.GetInstance().GetDataByIndex("DlgFight_ArenaSpeedTime2");
             if (configData != null)
             {
-                time = float.Parse(configData.Value);
+                time = float.Parse(configData.Value, System.Globalization.CultureInfo.InvariantCulture);
             }
             Game.Logic.CustomTimerMgr.GetInstance().SetTimerAction(TimeActionDefine.ESystem_ArenaSpeedFinish, OnArenaSpeedFinish, time);
         }

@@ -392,7 +392,7 @@ namespace Game.UI
             DataStringConfig dataUnit = DataStringConfigManager.GetInstance().GetDataByIndex("BulletinFlyTextSpeed");
             if (dataUnit != null)
             {
-                scrollSpeed = float.Parse(dataUnit.Value);
+                scrollSpeed = float.Parse(dataUnit.Value, System.Globalization.CultureInfo.InvariantCulture);
             }
             
             Animation animation = item.ListItem.gameObject.animation;
