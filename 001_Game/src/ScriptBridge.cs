@@ -60,6 +60,8 @@ public class ScriptBridge
                     int count = (int) stream.Length;
                     byte[] buffer = reader.ReadBytes(count);
                     stream.Read(buffer, 0, count);
+                    reader.Close();
+                    stream.Close();
                     package.Stream.Write(buffer, 0, count);
                     package.Stream.Seek(0L, SeekOrigin.Begin);
                     // If Engine is null because Reset has not run, this throws inside the try. The
@@ -67,8 +69,6 @@ public class ScriptBridge
                     this.Engine.LoadPackage(package);
                     buffer = null;
                     package = null;
-                    reader.Close();
-                    stream.Close();
                     // Set only after LoadPackage returns, so a package that fails to load is never
                     // marked as loaded.
                     this.IsLoaded = true;

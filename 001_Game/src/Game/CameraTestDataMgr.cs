@@ -199,6 +199,7 @@ namespace Game
 			
 			StreamReader reader = File.OpenText(filename);
 			string pathtemp = reader.ReadToEnd();
+			reader.Close();
 			SecurityParser input = new SecurityParser();
 			input.LoadXml(pathtemp.ToString());
 			SecurityElement roottemp = input.ToXml();
@@ -218,7 +219,6 @@ namespace Game
 				}
 			}
 			
-			reader.Close();
 			return true;
 		}
 

@@ -136,12 +136,12 @@ public class EffectDataPool : ISceneListener
 
                 int size = bReader.ReadInt32();
                 byte[] datas = bReader.ReadBytes(size);
+                bReader.Close();
+                stream.Close();
 
                 ByteBuffer buffer = new ByteBuffer(datas);
                 OnEnter(buffer);
 
-                bReader.Close();
-                stream.Close();
                 return true;
             }
             catch (Exception e)

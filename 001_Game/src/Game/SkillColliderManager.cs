@@ -128,6 +128,7 @@ namespace Game
                 // then a second section with one cast position per frame.
                 int nBufferLen = br.ReadInt32();
                 byte[] buffer = br.ReadBytes(nBufferLen);
+                fstrmRead.Close();
                 MemoryStream mStream = new MemoryStream();
                 BinaryReader mfstrmRead = new BinaryReader(mStream);
                 mStream.Write(buffer, 0, buffer.Length);
@@ -185,7 +186,6 @@ namespace Game
                     }
                     m_dicSkillCastPosition.Add(strControlName, dicNewControl);
                 }
-                fstrmRead.Close();
             }
             catch (IOException)
             {
@@ -208,6 +208,7 @@ namespace Game
 
                 int nBufferLen = br.ReadInt32();
                 byte[] buffer = br.ReadBytes(nBufferLen);
+                fstrmRead.Close();
                 MemoryStream mStream = new MemoryStream();
                 BinaryReader mfstrmRead = new BinaryReader(mStream);
                 mStream.Write(buffer, 0, buffer.Length);
@@ -244,7 +245,6 @@ namespace Game
                     }
                     m_dicEffectColliderSize.Add(strEffectName, listColSize);
                 }
-                fstrmRead.Close();
             }
             catch (IOException)
             {
@@ -265,6 +265,7 @@ namespace Game
             }
             StreamReader reader = File.OpenText(path);
             string text = reader.ReadToEnd();
+            reader.Close();
             SecurityParser parser = new SecurityParser();
             parser.LoadXml(text.ToString());
             SecurityElement root = parser.ToXml();
@@ -302,7 +303,6 @@ namespace Game
                     }
                 }
             }
-            reader.Close();
             return true;
         }
         public bool SaveData()

@@ -143,11 +143,11 @@ namespace Game.Data
                 }
                 StreamReader reader = File.OpenText(path);
                 string str2 = reader.ReadToEnd();
+                reader.Close();
                 SecurityParser parser = new SecurityParser();
                 parser.LoadXml(str2.ToString());
                 SecurityElement se = parser.ToXml();
                 this.ParseServerList(se);
-                reader.Close();
             }
             catch (Exception exception)
             {
