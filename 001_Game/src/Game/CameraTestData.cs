@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Security;
 using UnityEngine;
 
@@ -88,18 +89,16 @@ namespace Game
                 }
                 if (temp.Tag == "fbtm")
                 {
-                    // Convert.ToSingle follows the current culture. Save writes with ToString in
-                    // the same culture, so the round trip holds only while that culture does not
-                    // change.
-                    fBeginAnimTime = Convert.ToSingle(temp.Text);
+                    // Read and written with the invariant culture, as the shipped files are dotted.
+                    fBeginAnimTime = Convert.ToSingle(temp.Text, CultureInfo.InvariantCulture);
                 }
                 if (temp.Tag == "msrt")
                 {
-                    fMonsterRefTime = Convert.ToSingle(temp.Text);
+                    fMonsterRefTime = Convert.ToSingle(temp.Text, CultureInfo.InvariantCulture);
                 }
                 if (temp.Tag == "msdt")
                 {
-                    fMonsterDieTime = Convert.ToSingle(temp.Text);
+                    fMonsterDieTime = Convert.ToSingle(temp.Text, CultureInfo.InvariantCulture);
                 }
                 // Each mspr element adds one entry to both monster lists together, which keeps
                 // their indexes in step for Save.
@@ -108,24 +107,24 @@ namespace Game
                     Vector3 p, r;
                     p = new Vector3();
                     r = new Vector3();
-                    p.x = Convert.ToSingle(temp.Attribute("px"));
-                    p.y = Convert.ToSingle(temp.Attribute("py"));
-                    p.z = Convert.ToSingle(temp.Attribute("pz"));
-                    r.x = Convert.ToSingle(temp.Attribute("rx"));
-                    r.y = Convert.ToSingle(temp.Attribute("ry"));
-                    r.z = Convert.ToSingle(temp.Attribute("rz"));
+                    p.x = Convert.ToSingle(temp.Attribute("px"), CultureInfo.InvariantCulture);
+                    p.y = Convert.ToSingle(temp.Attribute("py"), CultureInfo.InvariantCulture);
+                    p.z = Convert.ToSingle(temp.Attribute("pz"), CultureInfo.InvariantCulture);
+                    r.x = Convert.ToSingle(temp.Attribute("rx"), CultureInfo.InvariantCulture);
+                    r.y = Convert.ToSingle(temp.Attribute("ry"), CultureInfo.InvariantCulture);
+                    r.z = Convert.ToSingle(temp.Attribute("rz"), CultureInfo.InvariantCulture);
                     vMonsterPos.Add(p);
                     vMonsterRot.Add(r);
                 }
                 if (temp.Tag == "node")
                 {
                     CameraTestNode data = new CameraTestNode();
-                    data.vPos.x = Convert.ToSingle(temp.Attribute("px"));
-                    data.vPos.y = Convert.ToSingle(temp.Attribute("py"));
-                    data.vPos.z = Convert.ToSingle(temp.Attribute("pz"));
-                    data.vRot.x = Convert.ToSingle(temp.Attribute("rx"));
-                    data.vRot.y = Convert.ToSingle(temp.Attribute("ry"));
-                    data.vRot.z = Convert.ToSingle(temp.Attribute("rz"));
+                    data.vPos.x = Convert.ToSingle(temp.Attribute("px"), CultureInfo.InvariantCulture);
+                    data.vPos.y = Convert.ToSingle(temp.Attribute("py"), CultureInfo.InvariantCulture);
+                    data.vPos.z = Convert.ToSingle(temp.Attribute("pz"), CultureInfo.InvariantCulture);
+                    data.vRot.x = Convert.ToSingle(temp.Attribute("rx"), CultureInfo.InvariantCulture);
+                    data.vRot.y = Convert.ToSingle(temp.Attribute("ry"), CultureInfo.InvariantCulture);
+                    data.vRot.z = Convert.ToSingle(temp.Attribute("rz"), CultureInfo.InvariantCulture);
                     nodes.Add(data);
                 }
 			}
@@ -139,15 +138,15 @@ namespace Game
 			SecurityElement temp = new SecurityElement("Camera");
 			SecurityElement namestemp = new SecurityElement("name", Name);
 			temp.AddChild(namestemp);
-            SecurityElement fbtmtemp = new SecurityElement("fbtm", fBeginAnimTime.ToString());
+            SecurityElement fbtmtemp = new SecurityElement("fbtm", fBeginAnimTime.ToString(CultureInfo.InvariantCulture));
             temp.AddChild(fbtmtemp);
             SecurityElement rnametemp = new SecurityElement("rname", RoleName);
             temp.AddChild(rnametemp);
             SecurityElement anametemp = new SecurityElement("aname", AnimName);
             temp.AddChild(anametemp);
-            SecurityElement msrttemp = new SecurityElement("msrt", fMonsterRefTime.ToString());
+            SecurityElement msrttemp = new SecurityElement("msrt", fMonsterRefTime.ToString(CultureInfo.InvariantCulture));
             temp.AddChild(msrttemp);
-            SecurityElement msdttemp = new SecurityElement("msdt", fMonsterDieTime.ToString());
+            SecurityElement msdttemp = new SecurityElement("msdt", fMonsterDieTime.ToString(CultureInfo.InvariantCulture));
             temp.AddChild(msdttemp);
 
             // Reads vMonsterRot at the same index as vMonsterPos, so the rotation list must be at
@@ -157,12 +156,12 @@ namespace Game
                 Vector3 vPos = vMonsterPos[i];
                 Vector3 vRot = vMonsterRot[i];
                 SecurityElement mstemp = new SecurityElement("mspr");
-                mstemp.AddAttribute("px", vPos.x.ToString());
-                mstemp.AddAttribute("py", vPos.y.ToString());
-                mstemp.AddAttribute("pz", vPos.z.ToString());
-                mstemp.AddAttribute("rx", vRot.x.ToString());
-                mstemp.AddAttribute("ry", vRot.y.ToString());
-                mstemp.AddAttribute("rz", vRot.z.ToString());
+                mstemp.AddAttribute("px", vPos.x.ToString(CultureInfo.InvariantCulture));
+                mstemp.AddAttribute("py", vPos.y.ToString(CultureInfo.InvariantCulture));
+                mstemp.AddAttribute("pz", vPos.z.ToString(CultureInfo.InvariantCulture));
+                mstemp.AddAttribute("rx", vRot.x.ToString(CultureInfo.InvariantCulture));
+                mstemp.AddAttribute("ry", vRot.y.ToString(CultureInfo.InvariantCulture));
+                mstemp.AddAttribute("rz", vRot.z.ToString(CultureInfo.InvariantCulture));
                 temp.AddChild(mstemp);
             }
 
@@ -170,12 +169,12 @@ namespace Game
 			{
 				CameraTestNode data = nodes[i];
 				SecurityElement group = new SecurityElement("node");
-				group.AddAttribute("px", data.vPos.x.ToString());
-                group.AddAttribute("py", data.vPos.y.ToString());
-                group.AddAttribute("pz", data.vPos.z.ToString());
-                group.AddAttribute("rx", data.vRot.x.ToString());
-                group.AddAttribute("ry", data.vRot.y.ToString());
-                group.AddAttribute("rz", data.vRot.z.ToString());
+				group.AddAttribute("px", data.vPos.x.ToString(CultureInfo.InvariantCulture));
+                group.AddAttribute("py", data.vPos.y.ToString(CultureInfo.InvariantCulture));
+                group.AddAttribute("pz", data.vPos.z.ToString(CultureInfo.InvariantCulture));
+                group.AddAttribute("rx", data.vRot.x.ToString(CultureInfo.InvariantCulture));
+                group.AddAttribute("ry", data.vRot.y.ToString(CultureInfo.InvariantCulture));
+                group.AddAttribute("rz", data.vRot.z.ToString(CultureInfo.InvariantCulture));
                 temp.AddChild(group);
 			}
 			roottemp.AddChild(temp);

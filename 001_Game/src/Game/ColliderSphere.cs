@@ -118,7 +118,7 @@ public class ColliderSphere : ColliderBase
             if (se.Tag == "Center")
                 this.center = ParseVector3(se);
             else if (se.Tag == "Radius")
-                this.radius = Convert.ToSingle(se.Text);
+                this.radius = Convert.ToSingle(se.Text, System.Globalization.CultureInfo.InvariantCulture);
         }
 
         return true;
@@ -141,7 +141,7 @@ public class ColliderSphere : ColliderBase
         SaveVector3(center, this.center);
         sphere.AddChild(center);
 
-        SecurityElement radius = new SecurityElement("Radius", this.radius.ToString());
+        SecurityElement radius = new SecurityElement("Radius", this.radius.ToString(System.Globalization.CultureInfo.InvariantCulture));
         sphere.AddChild(radius);
 
         parent.AddChild(sphere);
