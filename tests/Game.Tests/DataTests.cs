@@ -201,6 +201,13 @@ namespace Game.Tests
                 Assert.Equal(2, history.UserLogins.Count);
                 Assert.Equal("role-data", history.GetRoleData("42"));
                 Assert.True(File.Exists(root + "/Data/config/user/userhistory.xml"));
+
+                // A fast login is saved without a password, and the others stay.
+                history.AddUserLogin("carol", null, 1);
+                history.UserLogins.Clear();
+                history.Read();
+                Assert.Equal(("carol", 1), (history.GetCurUserName(), history.CurUserIsFastLogin()));
+                Assert.Equal(new[] { "carol", "bob", "alice" }, history.UserLogins.ConvertAll(l => l.UserName));
             }
             finally
             {

@@ -70,6 +70,38 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ADelayedEffectOnTheRealClockShowsAndEndsWhileTheGameIsPaused()
+        {
+            Assert.True(EffectManager.Instance.LoadDat(Config("effect.dat")));
+            EffectInstanceData click = EffectManager.Instance.GetEffectData(10001).InstanceDatas[0];
+            var data = new EffectData { Id = 4343, Life = 1f };
+            data.InstanceDatas.Add(new EffectInstanceData { Path = click.Path, BindType = click.BindType, Life = 1f, StartDelay = 0.3f, UnTimeScale = true });
+            EffectManager.Instance.EffectDatas[4343] = data;
+            float oldScale = Time.timeScale;
+            Time.timeScale = 0f;
+            try
+            {
+                // 0.3 s delay and 1 s life on the real clock; frames of 0.1 s.
+                int id = EffectManager.Instance.PlayEffect(4343, new Vector3(1f, 0f, 2f), Vector3.zero, null);
+                bool shown = false;
+                for (int frames = 0; frames < 30 && EffectManager.Instance.GetEffect(id) != null; frames++)
+                {
+                    System.Threading.Thread.Sleep(100);
+                    EngineLoop.RunFrame();
+                    EffectManager.Instance.Update();
+                    shown |= EffectManager.Instance.GetEffectDirection(id) == new Vector3(1f, 0f, 2f);
+                }
+                Assert.True(shown);
+                Assert.Null(EffectManager.Instance.GetEffect(id));
+            }
+            finally
+            {
+                Time.timeScale = oldScale;
+                EffectManager.Instance.EffectDatas.Remove(4343);
+            }
+        }
+
+        [Fact]
         public void ASkillsHitsComeFromColliderXml() { WithSkill3001(SkillsHitsComeFromColliderXml); }
 
         static void SkillsHitsComeFromColliderXml()

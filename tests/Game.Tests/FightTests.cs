@@ -258,6 +258,38 @@ namespace Game.Tests
             team.m_uRoundFloorHitNum = 0;
             Fight.CalcFightScore();
             Assert.Equal((int)EFightRank.B, shown());
+            // A single attack hit has no special score: 100 is still a B.
+            team.m_uRoundAttackHit = 1;
+            team.m_uCalcComboNum = 1;
+            team.m_uRoundAirHitNum = 1;
+            Fight.CalcFightScore();
+            Assert.Equal((int)EFightRank.B, shown());
+        }
+
+        [Fact]
+        public void ATimedDamageShareKeepsItsLinkThroughThePassivePass()
+        {
+            var (hero, hero2, _) = TwoSides();
+            // Hero 2 takes half of hero's damage for two rounds.
+            hero.lStatus.Add(new SStatus { attr = EStatusAttr.伤害分担, Elapsed = 0.5f, uRealDuration = 2, uCasterID = hero2.Id });
+            hero.ProcessStatus(true, true, false);
+            hero.ProcessPassiveStatus(true, true, false);
+            Assert.Equal((hero2.Id, 0.5f), (hero.uDamageShareID, hero.fDamageShareRate));
+        }
+
+        [Fact]
+        public void AWalkAskedForAfterAFastMoveHasEndedRuns()
+        {
+            var (hero, _, _) = TwoSides();
+            hero.Pos = Vector3.zero; // (fighters wait off the arena)
+            // Each event runs on the next update and the walk takes one fixed step.
+            hero.EnqueueEvent(new MoveEvent { Type = MoveType.FastMove, Target = new Vector3(1f, 0f, 0f), Speed = 1000f });
+            hero.Update();
+            hero.FixedUpdate();
+            hero.EnqueueEvent(new MoveEvent { Type = MoveType.Normal, Target = new Vector3(2f, 0f, 0f), Speed = 1000f });
+            hero.Update();
+            hero.FixedUpdate();
+            Assert.Equal(new Vector3(2f, 0f, 0f), hero.Pos);
         }
 
         // Skills of the fight run (the skill table's rows). 9101: the heroes' one-target attack

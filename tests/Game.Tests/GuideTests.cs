@@ -228,6 +228,26 @@ class ScriptMain
         }
 
         [Fact]
+        public void FastSkipToANextStepWithNoRowEndsTheGuide()
+        {
+            LoadGuideRows();
+            NewHandMgr guide = NewHandMgr.GetInstance();
+            // Like row 1002 (no target, dialog indexes 0 read "NULL"), but its next step has no row.
+            guide.CurrentNewhand1 = new DataNewHand { ID = 9498, ControlPath = "NULL", NextID = 9499 };
+            try
+            {
+                guide.FastSkip();
+                Assert.Null(guide.CurrentNewhand1);
+            }
+            finally
+            {
+                guide.ClearData();
+                CustomTimerMgr.GetInstance().RemoveTimer(TimeActionDefine.ENewHand_WaitNewHand);
+                Frame();
+            }
+        }
+
+        [Fact]
         public void CurrentStepsNoteTypesOut()
         {
             LoadGuideRows();

@@ -51,6 +51,12 @@ namespace Game.Tests
             Assert.Equal((50f, 120f), (s_camera.fieldOfView, s_camera.farClipPlane));
             Assert.Equal(new Color(1f, 128 / 255f, 0f, 1f), s_camera.backgroundColor);
 
+            // The camera's own pitch is not the rig's angle, and a bad item skips only itself.
+            rig.ApplySettings("AngleX=35;CameraAngleX=10");
+            Assert.Equal(35f, rig.TargetAngleX);
+            rig.ApplySettings("Fov=abc;DistanceMin=3;DistanceMax=12;Distance=8");
+            Assert.Equal((3f, 12f, 8f), (rig.MinDistance, rig.MaxDistance, rig.Distance));
+
             // The player's own zoom is kept when it fits the new map's range, and dropped when not.
             rig.SavedDistance = 5f;
             rig.ApplySettings("distancemin=3;distancemax=12;distance=8");

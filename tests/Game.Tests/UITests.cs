@@ -158,6 +158,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void DialogShownAgainBeforeItsUnloadKeepsItsPanel()
+        {
+            FlyTextDialog fly = DlgBase<FlyTextDialog, FlyTextPanel>.singleton;
+            fly.SetVisible(true, "");
+            Assert.True(RunUntil(() => fly.Prepared));
+            FlyTextPanel panel = fly.Panel;
+            try
+            {
+                // The unload waits 30 s; the dialog is shown and loaded again before that.
+                fly.SetVisible(false, "");
+                fly.UnLoad();
+                fly.SetVisible(true, "");
+                fly.Load();
+                Frames(20);
+                Assert.Same(panel, fly.Panel);
+            }
+            finally
+            {
+                fly.SetVisible(false, "");
+                Frames(1);
+            }
+        }
+
+        [Fact]
         public void LogOverlayKeepsTheNewestLines()
         {
             DlgLog log = DlgBase<DlgLog, DlgLogBehaviour>.singleton;
