@@ -238,9 +238,9 @@ namespace Game
                 // This applies in every mode, despite the PVP name in the key, and comes before
                 // the per-mode grants below.
                 this.DefendTeam.AddPower(0, GameConfig.Instance.GetFloat("PVPDefendAddPower"));
-                // Only the first matching mode receives per-slot power. Because PVE is tested
-                // first, a day-active PVE fight takes the PVE keys, not the day-active ones. An
-                // auto PVP fight in zodiac mode falls through to the zodiac keys.
+                // Only the first matching mode receives per-slot power. PVE and day-active are
+                // separate scene types, so each takes its own keys. An auto PVP fight in zodiac
+                // mode falls through to the zodiac keys.
                 if (this.IsPVE())
                 {
                     this.DefendTeam.AddPowerByIndex(0, GameConfig.Instance.GetFloat("PVEDefendAddPower0"));
