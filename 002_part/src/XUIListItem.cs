@@ -109,11 +109,7 @@ public class XUIListItem : XUIObject, IXUIObject, IXUIListItem
     /// </summary>
     public override void UnLoad()
     {
-        if (m_listLoadTaskTexture > 0)
-        {
-            XUITool.Instance.RemoveLoadTask(m_listLoadTaskTexture, this.OnLoadTextureFinished);
-            m_listLoadTaskTexture = 0;
-        }
+        CancelTextureLoad();
         foreach (uint i in m_listLoadTaskAtlas)
         {
             XUITool.Instance.RemoveLoadTask(i, this.OnLoadAtlasFinished);
@@ -373,6 +369,15 @@ public class XUIListItem : XUIObject, IXUIObject, IXUIListItem
         return false;
     }
 
+    private void CancelTextureLoad()
+    {
+        if (m_listLoadTaskTexture > 0)
+        {
+            XUITool.Instance.RemoveLoadTask(m_listLoadTaskTexture, this.OnLoadTextureFinished);
+            m_listLoadTaskTexture = 0;
+        }
+    }
+
     public void SetIconTexture(string strTexture)
     {
         // The call does nothing when the name has not changed, so asking again for the same
@@ -380,11 +385,7 @@ public class XUIListItem : XUIObject, IXUIObject, IXUIListItem
         if (null != m_uiTexture && m_strTexture != strTexture)
         {
             m_strTexture = strTexture;
-            if (m_listLoadTaskTexture > 0)
-            {
-                XUITool.Instance.RemoveLoadTask(m_listLoadTaskTexture, this.OnLoadTextureFinished);
-                m_listLoadTaskTexture = 0;
-            }
+            CancelTextureLoad();
             if (strTexture.Length > 0)
             {
                 // Texture names that contain "playerimage" are loaded through the head-image path,
@@ -412,11 +413,7 @@ public class XUIListItem : XUIObject, IXUIObject, IXUIListItem
         if (null != m_uiTexture && m_strTexture != strTexture)
         {
             m_strTexture = strTexture;
-            if (m_listLoadTaskTexture > 0)
-            {
-                XUITool.Instance.RemoveLoadTask(m_listLoadTaskTexture, this.OnLoadTextureFinished);
-                m_listLoadTaskTexture = 0;
-            }
+            CancelTextureLoad();
             if (strTexture.Length > 0)
             {
                 m_listLoadTaskTexture = XUITool.Instance.AddLoadTask(strTexture, this.OnLoadTextureFinished, true);
