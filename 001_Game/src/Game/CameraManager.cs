@@ -735,10 +735,6 @@ namespace Game
                 }
                 else
                 {
-					if (ExtraCameras[0] != null)
-					{
-						ExtraCameras[0].SetActive(true);
-					}
 					for (int i = 0; i < ExtraCameras.Count; ++i)
 					{
 						GameObject entityCamera = this.ExtraCameras[i];

@@ -378,8 +378,6 @@ namespace Game
                     byte[] bytes = r.ReadBytes(DataLen);
                     ByteBuffer data = new ByteBuffer(bytes);
                     OnEnter(data);
-                    r.Close();
-                    fs.Close();
                     return true;
                     }
                     finally

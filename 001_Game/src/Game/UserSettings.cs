@@ -578,7 +578,6 @@ namespace Game
                 using (StreamWriter outStream = new StreamWriter(path))
                 {
                     outStream.Write(content);
-                    outStream.Close();
                 }
             }
             catch (Exception e)

@@ -58,7 +58,6 @@ namespace Game.Data
                             this.MapId = Convert.ToUInt32(element2.Attribute("value"));
                         }
                     }
-                    reader.Close();
                 }
             }
             catch (Exception exception)

@@ -187,8 +187,6 @@ namespace Game.Data
                     }
                 }
             }
-
-            r.Close();       
         }
 
         public void Write()
