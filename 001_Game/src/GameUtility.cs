@@ -420,15 +420,14 @@ public class GameUtility
         if (arrFormat.Count() > 1)
         {
             text = string.Empty;
-            bool bFirst = true;
+            bool bFirstPiece = true;
             foreach (var item in arrFormat)
             {
                 // The first piece comes before any '<', so only later pieces lost one to Split.
-                bool bFirstPiece = bFirst;
-                bFirst = false;
                 if (bFirstPiece || item.IndexOf(">") == -1)
                 {
                     text += bFirstPiece ? item : "<" + item;
+                    bFirstPiece = false;
                     continue;
                 }
 
