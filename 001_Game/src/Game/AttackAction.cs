@@ -903,6 +903,7 @@ namespace Game
                         // Clearing the mesh makes the MeshFilter.mesh getter create a fresh mesh,
                         // so BakeMesh writes the current skinned pose into a new mesh instead of
                         // the old snapshot.
+                        UnityEngine.Object.Destroy(_mf.sharedMesh);
                         _mf.mesh = null;
                         owner.BodySkinnedRenderer.BakeMesh(_mf.mesh);
                         ShadowObjects[ShadowIndex].name = "shadow";
@@ -910,6 +911,9 @@ namespace Game
                         ShadowObjects[ShadowIndex].transform.rotation = owner.BodySkinnedRenderer.transform.rotation;
                         ShadowObjects[ShadowIndex].layer = owner.Object.layer;
                         SharedShadowMat.SetColor("_TintColor", new UnityEngine.Color((float)GameConfig.Instance.GetFloat("ShadowColorR"), (float)GameConfig.Instance.GetFloat("ShadowColorG"), (float)GameConfig.Instance.GetFloat("ShadowColorB"), (float)GameConfig.Instance.GetFloat("ShadowColorA")));
+                        // The instance the last snapshot made for this object goes first.
+                        if (_mr.sharedMaterial != SharedShadowMat)
+                            UnityEngine.Object.Destroy(_mr.sharedMaterial);
                         _mr.material = SharedShadowMat;
                         // Reading Renderer.material gives each afterimage its own material
                         // instance. The texture, queue and fading tint are therefore per object,
@@ -1845,8 +1849,13 @@ namespace Game
                         LinkFighterList.Add(fighter);
                     }
                 }
-                MissedDamage = (uint)((long)Damage / LinkFighterList.Count);
-                Damage = (uint)((long)Damage - (long) MissedDamage * (LinkFighterList.Count - 1)); 
+                // A defender already dead is not in the list, and with no other living link there
+                // is nothing to split.
+                if (LinkFighterList.Count > 0)
+                {
+                    MissedDamage = (uint)((long)Damage / LinkFighterList.Count);
+                    Damage = (uint)((long)Damage - (long) MissedDamage * (LinkFighterList.Count - 1)); 
+                }
             }
             Fighter ShareTarget = null;
             uint ShareDamage = 0;
@@ -1934,12 +1943,13 @@ namespace Game
             }
             FightManager.Instance.ChangePower(defender.Id, fPowerScale*(1+defender.BeAttackAddPower));
 
-            // Each linked fighter in the list loses the split amount, gains power and plays hurt
-            // if idle, hurt or running; the same mode check guards its HP.
+            // Each other linked fighter in the list loses the split amount, gains power and plays
+            // hurt if idle, hurt or running; the same mode check guards its HP. The defender took
+            // its share above.
             for (int i = 0; i < LinkFighterList.Count; i++)
             {
                 Fighter fighter = LinkFighterList[i];
-                if (fighter != null && !fighter.IsDead() && MissedDamage != 0)
+                if (fighter != null && fighter != defender && !fighter.IsDead() && MissedDamage != 0)
                 {
                     if (!fightMgr.IsTestFight() && !fightMgr.m_bFightTest && !fightMgr.m_bTrain)
                     {
