@@ -90,9 +90,8 @@ namespace Game
         }
 
         /// <summary>
-        /// Unknown ids are ignored. The new id is appended first, so the exit call goes to the
-        /// entry before it; with one entry GetPreviousState returns the new state itself and its
-        /// own exit runs before its enter.
+        /// Unknown ids are ignored. The state being left gets its exit call before the new one
+        /// gets its enter; the first state entered has nothing to leave.
         /// </summary>
         int CurrentState
         {
@@ -101,6 +100,7 @@ namespace Game
             {
                 if (states.ContainsKey(value))
                 {
+                    int pre = GetState();
                     //进队列
                    stateQueue.Add(value);
                     //从前出队列
@@ -116,7 +116,6 @@ namespace Game
 
                     //所有的处理方法都只处理最后一个状态
                     int last = stateQueue[stateQueue.Count - 1];
-                    int pre = GetPreviousState();
                     if (states.ContainsKey(pre))
                     {
                         if (states[pre].OnExit != null)
