@@ -284,6 +284,15 @@ namespace Game.UI
                         Panel.m_Anchor_Center1.SetLocalPos(v);
                     }
                 }
+                if (Panel.m_Anchor_Center != null)
+                {
+                    Vector3 v = Panel.m_Anchor_Center.GetLocalPos();
+                    if (v.z > 50000.0f)
+                    {
+                        v.z -= 100000.0f;
+                        Panel.m_Anchor_Center.SetLocalPos(v);
+                    }
+                }
 
                 Vector3 scale = Panel.transform.localPosition;
                 scale.z = 0.0f;
