@@ -125,10 +125,9 @@ namespace Game
 						m_bPlayAnim = false;
                         RestoreAfterPlay();
 					}
+					// The next recording plays from its own start.
+					m_fPlayTime = 0.0f;
 				}
-				// The time is never reset when the recording changes. The next recording is
-				// therefore read from the same elapsed time, and its node 0 is used only as the
-				// test for whether it exists.
 				m_fPlayTime +=Time.deltaTime;
 			}
 		}
