@@ -86,9 +86,9 @@ namespace Game
         public static int GetSpellByOneChar(char onechar)//onechar是中文或者字母.
         {
             string chars = onechar.ToString();
-            // Depends on the system default encoding; a single-byte encoding sends every character
-            // down the non-Chinese branch.
-            byte[] array = Encoding.Default.GetBytes(chars);
+            // The buckets below are GB2312 codes, so the character is encoded as GB2312 whatever
+            // the system default is.
+            byte[] array = Encoding.GetEncoding("GB2312").GetBytes(chars);
             if (array.Length > 1)//如果是中文。
 
             {
