@@ -47,6 +47,27 @@ public class ColliderBase
     }
 
     /// <summary>
+    /// The text a GUI field shows: what was typed, kept while it is empty or partial, until the
+    /// value changes from elsewhere.
+    /// </summary>
+    protected static string FieldText(string text, float value)
+    {
+        float parsed;
+        if (text == null || (float.TryParse(text, out parsed) && parsed != value))
+            return value.ToString();
+        return text;
+    }
+
+    /// <summary>
+    /// The value changes only when the typed text parses as a number.
+    /// </summary>
+    protected static float ParseField(string text, float value)
+    {
+        float parsed;
+        return float.TryParse(text, out parsed) ? parsed : value;
+    }
+
+    /// <summary>
     /// Axes that are missing stay 0. A non-numeric value throws. Null SE is not checked.
     /// </summary>
     public Vector3 ParseVector3(SecurityElement SE)

@@ -11,6 +11,8 @@ public class ColliderBox : ColliderBase
 {
     public Vector3 size;
 
+    private string centerXText, centerYText, sizeXText, sizeYText;
+
 	public ColliderBox()
 	{
 		type = ColliderType.Collider_Box;
@@ -38,18 +40,22 @@ public class ColliderBox : ColliderBase
         y += 20;
         GUI.Label(new Rect(40, y, 30, 20), "位置:");
         GUI.Label(new Rect(75, y, 15, 20), "X");
-        // float.Parse throws on empty or non-numeric text, so clearing a field while typing raises
-        // an exception during drawing.
-        this.center.x = float.Parse(GUI.TextField(new Rect(95, y, 80, 20), this.center.x.ToString()));
+        // The typed text is kept while it is empty or partial, and the value changes only when
+        // the text parses as a number.
+        this.centerXText = GUI.TextField(new Rect(95, y, 80, 20), FieldText(this.centerXText, this.center.x));
+        this.center.x = ParseField(this.centerXText, this.center.x);
         GUI.Label(new Rect(180, y, 15, 20), "Y");
-        this.center.y = float.Parse(GUI.TextField(new Rect(200, y, 80, 20), this.center.y.ToString()));
+        this.centerYText = GUI.TextField(new Rect(200, y, 80, 20), FieldText(this.centerYText, this.center.y));
+        this.center.y = ParseField(this.centerYText, this.center.y);
 
         y += 20;
         GUI.Label(new Rect(40, y, 30, 20), "大小:");
         GUI.Label(new Rect(75, y, 15, 20), "长");
-        this.size.x = float.Parse(GUI.TextField(new Rect(95, y, 80, 20), this.size.x.ToString()));
+        this.sizeXText = GUI.TextField(new Rect(95, y, 80, 20), FieldText(this.sizeXText, this.size.x));
+        this.size.x = ParseField(this.sizeXText, this.size.x);
         GUI.Label(new Rect(180, y, 15, 20), "高");
-        this.size.y = float.Parse(GUI.TextField(new Rect(200, y, 80, 20), this.size.y.ToString()));
+        this.sizeYText = GUI.TextField(new Rect(200, y, 80, 20), FieldText(this.sizeYText, this.size.y));
+        this.size.y = ParseField(this.sizeYText, this.size.y);
 
         // The rows take 20 + 20 + 30 pixels, so this returns the starting y plus 70, the same
         // value GetLayoutOffset gives.
@@ -75,9 +81,11 @@ public class ColliderBox : ColliderBase
         {
             GUILayout.Label("位置:");
             GUILayout.Label("X");
-            this.center.x = float.Parse(GUILayout.TextField(this.center.x.ToString()));
+            this.centerXText = GUILayout.TextField(FieldText(this.centerXText, this.center.x));
+            this.center.x = ParseField(this.centerXText, this.center.x);
             GUILayout.Label("Y");
-            this.center.y = float.Parse(GUILayout.TextField(this.center.y.ToString()));
+            this.centerYText = GUILayout.TextField(FieldText(this.centerYText, this.center.y));
+            this.center.y = ParseField(this.centerYText, this.center.y);
         }
         GUILayout.EndHorizontal();
 
@@ -85,9 +93,11 @@ public class ColliderBox : ColliderBase
         {
             GUILayout.Label("大小:");
             GUILayout.Label("长");
-            this.size.x = float.Parse(GUILayout.TextField(this.size.x.ToString()));
+            this.sizeXText = GUILayout.TextField(FieldText(this.sizeXText, this.size.x));
+            this.size.x = ParseField(this.sizeXText, this.size.x);
             GUILayout.Label("高");
-            this.size.y = float.Parse(GUILayout.TextField(this.size.y.ToString()));
+            this.sizeYText = GUILayout.TextField(FieldText(this.sizeYText, this.size.y));
+            this.size.y = ParseField(this.sizeYText, this.size.y);
         }
         GUILayout.EndHorizontal();
     }

@@ -93,20 +93,6 @@ public class ColliderSphere : ColliderBase
         return y;
     }
 
-    private static string FieldText(string text, float value)
-    {
-        float parsed;
-        if (text == null || (float.TryParse(text, out parsed) && parsed != value))
-            return value.ToString();
-        return text;
-    }
-
-    private static float ParseField(string text, float value)
-    {
-        float parsed;
-        return float.TryParse(text, out parsed) ? parsed : value;
-    }
-
     /// <summary>
     /// A missing Radius keeps the current value, which is 0.5 on a new instance. A non-numeric
     /// radius throws.
