@@ -214,6 +214,7 @@ namespace Game
         public void InitParam(uint uCsvID, Vector3 vPos, bool reflex, uint lv)
         {
             bDead = false;
+            bDeadOver = false;
 
             this.SessionId = uCsvID;
             this.pos = vPos;
