@@ -120,8 +120,8 @@ namespace Game
                 record.IsReceived = true;
                 record.Count = 1;
                 record.PacketSum = (uint)message.GetLength();
-                // The new record leaves BaseType and SubType unset, so the report prints their
-                // defaults for it.
+                record.BaseType = message.GetPacketType();
+                record.SubType = message.GetSubType();
                 records[(uint)message.GetPacketType()] = record;
             }
         }
@@ -150,6 +150,8 @@ namespace Game
                 record.IsReceived = false;
                 record.Count = 1;
                 record.PacketSum = (uint)payload.GetLength();
+                record.BaseType = packet.GetPacketType();
+                record.SubType = packet.GetSubType();
                 records[(uint)packet.GetPacketType()] = record;
             }
         }
