@@ -522,8 +522,9 @@ namespace Game.Platform
 					XDebug.Log(serverlistS.ToString());
 					UpdateState = 16;
 					XDebug.Log("DOWNLOAD_SERVERLIST_FAILED");
-					File.Delete(serverlist);
 					sr.Close();
+					File.Delete(serverlist);
+					return;
 				}
 				
 				sr.Close();
