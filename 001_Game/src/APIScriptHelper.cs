@@ -74,7 +74,7 @@ public class APIScriptHelper
 
     public string GetUserIP()
     {
-        return Dns.GetHostEntry(Dns.GetHostName()).AddressList.FirstOrDefault(a => a.AddressFamily.ToString().Equals("InterNetwork")).ToString();
+        return Dns.GetHostEntry(Dns.GetHostName()).AddressList.FirstOrDefault(a => a.AddressFamily.ToString().Equals("InterNetwork"))?.ToString();
     }
 
     public void SendRequest(eAPIRequestType type, string strParam)
