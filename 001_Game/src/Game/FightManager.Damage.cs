@@ -417,7 +417,7 @@ namespace Game {
 
         #region 属性相克
         /// <summary>
-        /// Returns the element that the given one beats, matching GetElementRelation: 2 beats 1, 3
+        /// Returns the element that beats the given one, matching GetElementRelation: 2 beats 1, 3
         /// beats 2, 1 beats 3. 4 and 5 beat each other. Any other value gives 0.
         /// </summary>
         public sbyte PhaseGrams(sbyte element) {
