@@ -278,6 +278,48 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ALifeLinkSplitsAHitOverTheLinkedLivingOnly()
+        {
+            var (hero, hero2, monster) = TwoSides();
+            hero.m_bStatusLifeLink = hero2.m_bStatusLifeLink = true;
+            DataSkill skill = new DataSkill { SkillID = 9003 };
+            // 1000 over the two links: the defender keeps 500 of it and hero 2 takes the other 500.
+            new AttackAction().ApplyDamage(monster, hero, skill, 1000, 0, 0, false, false, false, false, false, 1, 1f, new SDamageCalc());
+            Assert.Equal((4500u, 4500u), (hero.Hp, hero2.Hp));
+            // A further hit on a defender already down, with no linked fighter left alive, is its
+            // own.
+            hero.Hp = hero2.Hp = 0;
+            new AttackAction().ApplyDamage(monster, hero, skill, 1000, 0, 0, false, false, false, false, false, 1, 1f, new SDamageCalc());
+            Assert.Equal((0u, 0u), (hero.Hp, hero2.Hp));
+        }
+
+        [Fact]
+        public void AStateChangeLeavesTheOldStateBeforeEnteringTheNew()
+        {
+            List<string> calls = new List<string>();
+            GStateMachine machine = new GStateMachine(1);
+            foreach (int id in new[] { 1, 2 })
+                machine.RegisterState(id, new GState("s" + id, () => calls.Add("enter" + id), null, () => calls.Add("exit" + id)));
+            machine.ChangeState(1);
+            machine.ChangeState(2);
+            Assert.Equal(new[] { "enter1", "exit1", "enter2" }, calls);
+        }
+
+        [Fact]
+        public void TheEndOfThePvpSpeedIntroPutsItsAnchorBack()
+        {
+            DlgFight dialog = DlgBase<DlgFight, DlgFightBehaviour>.singleton;
+            dialog.SetVisible(true, "");
+            RunUntil(() => dialog.IsDlgVisible(), 100);
+            Vector3 centre = dialog.Panel.m_Anchor_Center.GetLocalPos();
+            // PVP hides the panel and the intro lifts its centre anchor out of the hidden depth.
+            dialog.Hide();
+            dialog.ShowSpeed();
+            dialog.OnArenaSpeedFinish();
+            Assert.Equal((0f, centre), (dialog.Panel.transform.localPosition.z, dialog.Panel.m_Anchor_Center.GetLocalPos()));
+        }
+
+        [Fact]
         public void AWalkAskedForAfterAFastMoveHasEndedRuns()
         {
             var (hero, _, _) = TwoSides();
@@ -472,6 +514,11 @@ class ScriptMain
             for (int i = 0; i < 20; i++)
                 path.AddNodes(new Vector3(2f, 1.5f, -4f), new Vector3(10f, -25f, 0f));
             CameraTestDataMgr.Instance.m_CameraDatas["closeup1"] = path;
+            // The path goes on with its second recording, from that one's start.
+            var path2 = new CameraTestData { Name = "closeup2" };
+            for (int i = 0; i < 20; i++)
+                path2.AddNodes(new Vector3(3f, 1.5f, -3f), new Vector3(10f, 0f, 0f));
+            CameraTestDataMgr.Instance.m_CameraDatas["closeup2"] = path2;
             try
             {
                 // The script's part: no clash fight left running (it would hold the turn fight),
@@ -517,12 +564,13 @@ class ScriptMain
                 dialog.OnPressProcess(1);
                 Assert.Equal(FightState.Round_ManualSkill, Fight.GetState());
                 Assert.Equal(10f, Fight.m_RoleTeam.GetPower(hero1.Id), 3);
-                // Its camera path plays first ("closeup1": node by node from the staging area,
-                // 10000 along x, where the caster stands), then the fight goes on.
+                // Its camera path plays first ("closeup1", then "closeup2": node by node from the
+                // staging area, 10000 along x, where the caster stands), then the fight goes on.
                 var seen = new List<Vector3>();
                 RunUntil(() => { if (CameraTestDataMgr.Instance.IsPlay()) seen.Add(Camera.main.transform.localPosition); return Fight.GetState() != FightState.Round_ManualSkill; }, 600);
                 Assert.Contains(new Vector3(10000f, 1.5f, -5f), seen);
                 Assert.Contains(new Vector3(10002f, 1.5f, -4f), seen);
+                Assert.Contains(new Vector3(10003f, 1.5f, -3f), seen);
                 // 900 * 2 * 0.99 (defence) * 1.5 (two-attack heroes) in two halves of 1337.
                 Assert.Equal((FightState.Round_Fight, 5000u - 2674, 5000u - 2674), (Fight.GetState(), monster0.Hp, monster1.Hp));
 
@@ -554,6 +602,7 @@ class ScriptMain
                 strings.LanguageString = oldLanguage;
                 strings.BaseString = oldBase;
                 CameraTestDataMgr.Instance.m_CameraDatas.Remove("closeup1");
+                CameraTestDataMgr.Instance.m_CameraDatas.Remove("closeup2");
                 foreach (int id in new[] { 9101, 9102, 9201 })
                     DataSkillManager.GetInstance().Entries.Remove(id);
                 foreach (uint id in new uint[] { 101, 102 })

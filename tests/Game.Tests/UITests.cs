@@ -182,6 +182,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void NamesSortByTheInitialOfEachCharacterChineseAfterLatin()
+        {
+            // 中 (zhong), 八 (ba) and 啊 (a) sort by their initials, after the Latin letters.
+            var names = new[] { "中", "八", "啊", "z", "Ba" }.Select(n => SortByChines.GetSort(n, 0)).ToList();
+            names.Sort();
+            Assert.Equal(new[] { "Ba", "z", "啊", "八", "中" }, names.Select(n => n.Name));
+        }
+
+        [Fact]
         public void LogOverlayKeepsTheNewestLines()
         {
             DlgLog log = DlgBase<DlgLog, DlgLogBehaviour>.singleton;
