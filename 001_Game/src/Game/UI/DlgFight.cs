@@ -264,41 +264,30 @@ namespace Game.UI
         {
             if (Prepared)
             {
-                if (Panel.m_Anchor_BottomLeft != null)
-                {
-                    Vector3 v = Panel.m_Anchor_BottomLeft.GetLocalPos();
-                    // A z above 50000 marks an anchor that ShowEnemy or ShowSpeed lifted.
-                    // Subtracting restores its own depth before the panel is put back at z = 0.
-                    if (v.z > 50000.0f)
-                    {
-                        v.z -= 100000.0f;
-                        Panel.m_Anchor_BottomLeft.SetLocalPos(v);
-                    }
-                }
-                if (Panel.m_Anchor_Center1 != null)
-                {
-                    Vector3 v = Panel.m_Anchor_Center1.GetLocalPos();
-                    if (v.z > 50000.0f)
-                    {
-                        v.z -= 100000.0f;
-                        Panel.m_Anchor_Center1.SetLocalPos(v);
-                    }
-                }
-                if (Panel.m_Anchor_Center != null)
-                {
-                    Vector3 v = Panel.m_Anchor_Center.GetLocalPos();
-                    if (v.z > 50000.0f)
-                    {
-                        v.z -= 100000.0f;
-                        Panel.m_Anchor_Center.SetLocalPos(v);
-                    }
-                }
+                LowerAnchor(Panel.m_Anchor_BottomLeft);
+                LowerAnchor(Panel.m_Anchor_Center1);
+                LowerAnchor(Panel.m_Anchor_Center);
 
                 Vector3 scale = Panel.transform.localPosition;
                 scale.z = 0.0f;
                 Panel.transform.localPosition = scale;
             }
             ScriptInstanceState.Instance.CallFunction("DlgFight_Script", "a2307");
+        }
+
+        private static void LowerAnchor(IXUIGroup anchor)
+        {
+            if (anchor != null)
+            {
+                Vector3 v = anchor.GetLocalPos();
+                // A z above 50000 marks an anchor that ShowEnemy or ShowSpeed lifted.
+                // Subtracting restores its own depth before the panel is put back at z = 0.
+                if (v.z > 50000.0f)
+                {
+                    v.z -= 100000.0f;
+                    anchor.SetLocalPos(v);
+                }
+            }
         }
 
         public void ShowEnemy()
